@@ -19,13 +19,13 @@ namespace BASS_22_GUI_code
 			// Starts empty so getCommandComment-free code never sees null.
 			this.commandComment = String.Empty;
 			// handle initial data
-			this.getFilter().addProcedure (bassMessage.procedure.GET_OTHER_BASS_DATA_RETURN);
+			this.getFilter().addProcedure (bassMessage.procedure.commandInserted);
 
 			// handle save failed msgs
-			this.getFilter().addProcedure(bassMessage.procedure.SET_OTHER_BASS_DATA_FAIL);
+			this.getFilter().addProcedure(bassMessage.procedure.saveCommandFailed);
 
 			// handle save completed msgs
-			this.getFilter().addProcedure(bassMessage.procedure.BIND_EDITORS_COMPLETE);
+			this.getFilter().addProcedure(bassMessage.procedure.bringWindowToFront);
 		}
 
 		public override void initializeEditor()
@@ -43,14 +43,14 @@ namespace BASS_22_GUI_code
 
 		protected virtual void saveCommand()
 		{
-			// Cleared before each save; a SET_OTHER_BASS_DATA_FAIL message arriving during the
+			// Cleared before each save; a saveCommandFailed message arriving during the
 			// send sets it again.
 			this.saveFailed = false;
 		}
 		protected bassMessage getSaveMessage()
 		{
 			bassMessage msg = new bassMessage();
-			msg.setProcedure (bassMessage.procedure.SET_OTHER_BASS_DATA);
+			msg.setProcedure (bassMessage.procedure.saveCommand);
 			msg.setSourceDataPath (this.getDataXPath());
 			msg.setMessageData (this.saveData());
 			return msg;
@@ -132,12 +132,12 @@ namespace BASS_22_GUI_code
 		public override void handleMessage(bassMessage msg)
 		{
 			// Only messages whose procedures were added to the filter arrive here;
-			// MAKE_ASSOCIATION_COMPLETE is never added in this class.
+			// commandAssociationResult is never added in this class.
 			base.handleMessage(msg);
 
 			switch (msg.getProcedure())
 			{
-				case bassMessage.procedure.GET_OTHER_BASS_DATA_RETURN:
+				case bassMessage.procedure.commandInserted:
 					// Data for other editors' paths is ignored, since all observers receive the
 					// same broadcast.
 					if (this.isXPathMatch (msg.getSourceDataPath()))
@@ -146,17 +146,17 @@ namespace BASS_22_GUI_code
 						this.dataArrived();
 					}
 					break;
-				case bassMessage.procedure.SET_OTHER_BASS_DATA_FAIL:
+				case bassMessage.procedure.saveCommandFailed:
 					this.saveFailed = true;
 					break;
-				case bassMessage.procedure.MAKE_ASSOCIATION_COMPLETE:
+				case bassMessage.procedure.commandAssociationResult:
 					if (this.performAssociation)
 					{
 						((_Command)this.getWindow()).appendSourceText (" associated with " + msg.getProcedureParameter());
 						this.performAssociation = false;
 					}
 					break;
-				case bassMessage.procedure.BIND_EDITORS_COMPLETE:
+				case bassMessage.procedure.bringWindowToFront:
 					// Shows the window only once binding completes for the same file and same
 					// command.
 					if (this.getDataXPath() != null && msg.getSourceDataPath() != null 

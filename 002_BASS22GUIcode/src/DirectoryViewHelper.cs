@@ -86,14 +86,14 @@ namespace BASS_22_GUI_code
         public void initialize()
         {
             // Only data-path replies and shutdown reach handleMessage.
-            getFilter().addProcedure(bassMessage.procedure.PPG_DATA_PATH);
-            getFilter().addProcedure(bassMessage.procedure.SHUTDOWN);
+            getFilter().addProcedure(bassMessage.procedure.DOMdataRequestResult);
+            getFilter().addProcedure(bassMessage.procedure.closeDirView);
             
             view = new DirectoryView();
             view.Closing += new System.ComponentModel.CancelEventHandler(view_Closing);
             view.getTree().DoubleClick += new System.EventHandler(this.DirectoryViewHelper_DoubleClick);
             thisSourcePath = new dataPath();
-            thisSourcePath.fileKind = dataPath.kindOfFile.XMLFile;
+            thisSourcePath.fileKind = dataPath.kindOfFile.root;
             xslt = new XmlDocument();
             xslt.Load(xslfile);
 
@@ -140,7 +140,7 @@ namespace BASS_22_GUI_code
 
         /// <summary>
         /// Saves the expanded state first, because dataArrived clears and rebuilds every node. The
-        /// reply comes back through handleMessage as PPG_DATA_PATH.
+        /// reply comes back through handleMessage as DOMdataRequestResult.
         /// </summary>
         protected void requestTreeData()
         {
@@ -148,9 +148,9 @@ namespace BASS_22_GUI_code
                 saveTreeState();
             bassMessage req = new bassMessage();
             dataPath theSource = new dataPath();
-            theSource.fileKind = dataPath.kindOfFile.XMLFile;
+            theSource.fileKind = dataPath.kindOfFile.root;
             req.setSourceDataPath(theSource);
-            req.setProcedure(bassMessage.procedure.PPG_READ);
+            req.setProcedure(bassMessage.procedure.DOMdataRequest);
             req.setProcedureParameter("//bass:bass");
             req.setShouldTransform(true);
             req.setStyleSheet(xslt);
@@ -310,12 +310,12 @@ namespace BASS_22_GUI_code
         {
             // Base handling runs first. Only XML data-path replies rebuild the tree.
             base.handleMessage(msg);
-            if (msg.getProcedure() == bassMessage.procedure.PPG_DATA_PATH 
-                && msg.getSourceDataPath().fileKind == dataPath.kindOfFile.XMLFile)
+            if (msg.getProcedure() == bassMessage.procedure.DOMdataRequestResult 
+                && msg.getSourceDataPath().fileKind == dataPath.kindOfFile.root)
             {
                 dataArrived(msg);
             }
-            else if (msg.getProcedure() == bassMessage.procedure.SHUTDOWN)
+            else if (msg.getProcedure() == bassMessage.procedure.closeDirView)
             {
                 view.Close();
             }
@@ -333,14 +333,14 @@ namespace BASS_22_GUI_code
             bassMessage OpenMsg = new bassMessage();
             dataPath toOpen = new dataPath(xpath);
             OpenMsg.setSourceDataPath(toOpen);
-            OpenMsg.setProcedure(bassMessage.procedure.FILELOAD);
+            OpenMsg.setProcedure(bassMessage.procedure.openFile);
             sendMessage(OpenMsg);
            
             bassMessage NewWinMsg = OpenMsg.Clone();
             // The second message gets its own copy of the path, so the two messages do not share
             // one dataPath.
             NewWinMsg.setSourceDataPath((dataPath)toOpen.Clone());
-            NewWinMsg.setProcedure(bassMessage.procedure.ADD_TEXT_VIEW_CPP_PARSER);
+            NewWinMsg.setProcedure(bassMessage.procedure.loadFileElements);
             sendMessage(NewWinMsg);
         }
 
@@ -406,7 +406,7 @@ namespace BASS_22_GUI_code
             else
             {
                 newMsg.setSourceDataPath(new dataPath());
-                newMsg.setProcedure(bassMessage.procedure.UNKNOWN);               
+                newMsg.setProcedure(bassMessage.procedure.errorReport);               
             }
             return newMsg;
         }
@@ -417,7 +417,7 @@ namespace BASS_22_GUI_code
         private void sendViewBSSFile(object sender, System.EventArgs e)
         {
             bassMessage newMsg = new bassMessage();
-            newMsg.setProcedure(bassMessage.procedure.ADD_GDD_QT_TREE);
+            newMsg.setProcedure(bassMessage.procedure.viewBSSFile);
             TreeNode tn = view.getTree().SelectedNode;
             if (tn.Tag != null)
             {
@@ -439,7 +439,7 @@ namespace BASS_22_GUI_code
         private void sendViewProjectMessageFile(object sender, System.EventArgs e)
         {
             bassMessage newMsg = new bassMessage();
-            newMsg.setProcedure(bassMessage.procedure.PPG_READ_IN_INFO);
+            newMsg.setProcedure(bassMessage.procedure.viewProjectMessageFile);
             TreeNode tn = view.getTree().SelectedNode;
             if (tn.Tag != null)
             {
@@ -467,7 +467,7 @@ namespace BASS_22_GUI_code
             }
             readingXMLOutput = true;
             bassMessage newMsg = new bassMessage();
-            newMsg.setProcedure(bassMessage.procedure.ADD_OUTPUTANALYZER_AS_WINDOW);
+            newMsg.setProcedure(bassMessage.procedure.startOutputAnalyzer);
             TreeNode tn = view.getTree().SelectedNode;
             if (tn.Tag != null && BASS_Interfaces.bassStaticCommon.publicMDI != null)
             {
@@ -496,9 +496,9 @@ namespace BASS_22_GUI_code
             // The procedure is chosen from the menu caption. A caption other than these two leaves
             // the procedure unset.
             if (((MenuItem)sender).Text.Equals("&Validate Project"))
-                newMsg.setProcedure(bassMessage.procedure.SHOW_API_PROGRESS_INTERFACE);
+                newMsg.setProcedure(bassMessage.procedure.validateProject);
             else if (((MenuItem)sender).Text.Equals("&Run Project"))
-                newMsg.setProcedure(bassMessage.procedure.COMMONAPI_RUN);
+                newMsg.setProcedure(bassMessage.procedure.startModel);
             TreeNode tn = view.getTree().SelectedNode;
             if (tn.Tag != null)
             {
@@ -533,9 +533,9 @@ namespace BASS_22_GUI_code
                     return;
                 TreeNode node = view.getTree().SelectedNode;
                 bassMessage newMsg = newBassMessageWithSourceTag();
-                if (bassMessage.procedure.UNKNOWN != newMsg.getProcedure())
+                if (bassMessage.procedure.errorReport != newMsg.getProcedure())
                 {
-                    newMsg.setProcedure(bassMessage.procedure.PPG_REMOVE_PRJ_DIR);
+                    newMsg.setProcedure(bassMessage.procedure.deleteProjectDir);
                     // For directories, the parameter is the path without the prefix. For files, it
                     // is the full tag.
                     newMsg.setProcedureParameter(node.Tag.ToString().Substring(dirTag.Length));
@@ -559,9 +559,9 @@ namespace BASS_22_GUI_code
                 }
                 TreeNode node = view.getTree().SelectedNode;
                 bassMessage newMsg = newBassMessageWithSourceTag();
-                if (bassMessage.procedure.UNKNOWN != newMsg.getProcedure())
+                if (bassMessage.procedure.errorReport != newMsg.getProcedure())
                 {
-                    newMsg.setProcedure(bassMessage.procedure.FILE_DELETE);
+                    newMsg.setProcedure(bassMessage.procedure.deleteFile);
                     newMsg.setProcedureParameter(node.Tag.ToString());
                     sendAndRefresh(newMsg);
                     view.adjustControls();
@@ -578,11 +578,11 @@ namespace BASS_22_GUI_code
         private void sendCopy(object sender, System.EventArgs e)
         {
             bassMessage newMsg = newBassMessageWithSourceTag();
-            if (bassMessage.procedure.UNKNOWN != newMsg.getProcedure())
+            if (bassMessage.procedure.errorReport != newMsg.getProcedure())
             {
-                // The source path goes out with the FILE_COPY message. The pasted name is later
+                // The source path goes out with the copyFile message. The pasted name is later
                 // read back from bassStaticCommon.clipboard.
-                newMsg.setProcedure(bassMessage.procedure.FILE_COPY);           
+                newMsg.setProcedure(bassMessage.procedure.copyFile);           
                 sendMessage(newMsg);
             }
             else
@@ -639,7 +639,7 @@ namespace BASS_22_GUI_code
             newMsg.setProcedureParameter(name);//setting the new file name.
             dataPath source = new dataPath(targetPath);
             newMsg.setSourceDataPath(source);
-            newMsg.setProcedure(bassMessage.procedure.FILE_ADD);
+            newMsg.setProcedure(bassMessage.procedure.pasteFile);
             sendAndRefresh(newMsg);
         }
 
@@ -681,9 +681,9 @@ namespace BASS_22_GUI_code
                 cloneFile = "copy_of_" + cloneFile;
             else//other copies exist.
                 cloneFile = "copy_" + copyFound + "_of_" + cloneFile;
-            if (bassMessage.procedure.UNKNOWN != newMsg.getProcedure())
+            if (bassMessage.procedure.errorReport != newMsg.getProcedure())
             {
-                newMsg.setProcedure(bassMessage.procedure.PPG_CLONE_PRJ);
+                newMsg.setProcedure(bassMessage.procedure.cloneProject);
                 newMsg.setProcedureParameter(cloneFile);
                 sendAndRefresh(newMsg);
             }
@@ -725,9 +725,9 @@ namespace BASS_22_GUI_code
             // Uses the message prepared when the edit began. sendAndRefresh later sets
             // pendingMessage to null, so each edit finishes only once.
             bassMessage newMsg = pendingMessage;
-            if (bassMessage.procedure.UNKNOWN != newMsg.getProcedure())
+            if (bassMessage.procedure.errorReport != newMsg.getProcedure())
             {
-                newMsg.setProcedure(bassMessage.procedure.PPG_RENAME_FILE);
+                newMsg.setProcedure(bassMessage.procedure.renameFile);
                 newMsg.setProcedureParameter(userEditedName);
                 sendAndRefresh(newMsg);
             }
@@ -741,9 +741,9 @@ namespace BASS_22_GUI_code
         private void sendDirRename()
         {
             bassMessage newMsg = pendingMessage;
-            if (bassMessage.procedure.UNKNOWN != newMsg.getProcedure())
+            if (bassMessage.procedure.errorReport != newMsg.getProcedure())
             {
-                newMsg.setProcedure(bassMessage.procedure.PPG_RENAME_PRJ_DIR);
+                newMsg.setProcedure(bassMessage.procedure.renameProjDir);
                 newMsg.setProcedureParameter(userEditedName);
                 sendAndRefresh(newMsg);
             }
@@ -757,7 +757,7 @@ namespace BASS_22_GUI_code
         private void sendRename(object sender, System.EventArgs e)
         {
             pendingMessage = newBassMessageWithSourceTag();
-            if (bassMessage.procedure.UNKNOWN != pendingMessage.getProcedure())
+            if (bassMessage.procedure.errorReport != pendingMessage.getProcedure())
                 if (view.getTree().SelectedNode.Tag.ToString().StartsWith(dirTag))
                 {
                     currentOp = op.DIRRENAME;
@@ -785,26 +785,26 @@ namespace BASS_22_GUI_code
             switch(currentOp)
             {
                 case (op.NEWPRJ):
-                    source.fileKind = dataPath.kindOfFile.PPGFile;
+                    source.fileKind = dataPath.kindOfFile.project;
                     break;
                 case (op.NEWPRP):
-                    source.fileKind = dataPath.kindOfFile.GDDFile;
+                    source.fileKind = dataPath.kindOfFile.chemicalProperty;
                     break;
                 case (op.NEWFSH):
-                    source.fileKind = dataPath.kindOfFile.ModelFile;
+                    source.fileKind = dataPath.kindOfFile.fish;
                     break;
                 case (op.NEWDAT):
-                    source.fileKind = dataPath.kindOfFile.WatershedFile;
+                    source.fileKind = dataPath.kindOfFile.datFile;
                     break;
                 case (op.NEWCMM):
-                    source.fileKind = dataPath.kindOfFile.ModelConfigFile;
+                    source.fileKind = dataPath.kindOfFile.community;
                     break;
                 case (op.NEWCHM):
-                    source.fileKind = dataPath.kindOfFile.CoreConfigFile;
+                    source.fileKind = dataPath.kindOfFile.chemicalExposure;
                     break;
             }
             newMsg.setDestinationDataPath(source);
-            newMsg.setProcedure(bassMessage.procedure.FILE_CREATE);
+            newMsg.setProcedure(bassMessage.procedure.createFile);
             sendAndRefresh(newMsg);
         }
 
@@ -812,7 +812,7 @@ namespace BASS_22_GUI_code
         {
             bassMessage newMsg = pendingMessage;
             newMsg.setProcedureParameter(userEditedName);
-            newMsg.setProcedure(bassMessage.procedure.PPG_ADD_PRJ_DIR);
+            newMsg.setProcedure(bassMessage.procedure.createDir);
             sendAndRefresh(newMsg);
         }
 
@@ -826,7 +826,7 @@ namespace BASS_22_GUI_code
             currentOp = op.NEWPRJ;
             nameFilter = fileRegex;
             pendingMessage = newBassMessageWithSourceTag();
-            if (bassMessage.procedure.UNKNOWN != pendingMessage.getProcedure())
+            if (bassMessage.procedure.errorReport != pendingMessage.getProcedure())
             {
                 // The placeholder's text is what the user edits. The next tree reload removes it.
                 TreeNode dNode = new TreeNode(".prj");
@@ -841,7 +841,7 @@ namespace BASS_22_GUI_code
             currentOp = op.NEWCMM;
             nameFilter = fileRegex;
             pendingMessage = newBassMessageWithSourceTag();
-            if (bassMessage.procedure.UNKNOWN != pendingMessage.getProcedure())
+            if (bassMessage.procedure.errorReport != pendingMessage.getProcedure())
             {
                 TreeNode dNode = new TreeNode(".cmm");
                 view.getTree().SelectedNode.Nodes.Add(dNode);
@@ -855,7 +855,7 @@ namespace BASS_22_GUI_code
             currentOp = op.NEWFSH;
             nameFilter = fileRegex;
             pendingMessage = newBassMessageWithSourceTag();
-            if (bassMessage.procedure.UNKNOWN != pendingMessage.getProcedure())
+            if (bassMessage.procedure.errorReport != pendingMessage.getProcedure())
             {
                 TreeNode dNode = new TreeNode(".fsh");
                 view.getTree().SelectedNode.Nodes.Add(dNode);
@@ -869,7 +869,7 @@ namespace BASS_22_GUI_code
             currentOp = op.NEWPRP;
             nameFilter = fileRegex;
             pendingMessage = newBassMessageWithSourceTag();
-            if (bassMessage.procedure.UNKNOWN != pendingMessage.getProcedure())
+            if (bassMessage.procedure.errorReport != pendingMessage.getProcedure())
             {
                 TreeNode dNode = new TreeNode(".prp");
                 view.getTree().SelectedNode.Nodes.Add(dNode);
@@ -883,7 +883,7 @@ namespace BASS_22_GUI_code
             currentOp = op.NEWDAT;
             nameFilter = fileRegex;
             pendingMessage = newBassMessageWithSourceTag();
-            if (bassMessage.procedure.UNKNOWN != pendingMessage.getProcedure())
+            if (bassMessage.procedure.errorReport != pendingMessage.getProcedure())
             {
                 TreeNode dNode = new TreeNode(".dat");
                 view.getTree().SelectedNode.Nodes.Add(dNode);
@@ -897,7 +897,7 @@ namespace BASS_22_GUI_code
             currentOp = op.NEWCHM;
             nameFilter = fileRegex;
             pendingMessage = newBassMessageWithSourceTag();
-            if (bassMessage.procedure.UNKNOWN != pendingMessage.getProcedure())
+            if (bassMessage.procedure.errorReport != pendingMessage.getProcedure())
             {
                 TreeNode dNode = new TreeNode(".chm");
                 view.getTree().SelectedNode.Nodes.Add(dNode);
@@ -914,7 +914,7 @@ namespace BASS_22_GUI_code
             currentOp = op.NEWDIR;
             nameFilter = dirRegex;
             pendingMessage = newBassMessageWithSourceTag();
-            if (bassMessage.procedure.UNKNOWN != pendingMessage.getProcedure())
+            if (bassMessage.procedure.errorReport != pendingMessage.getProcedure())
             {
                 TreeNode dNode = new TreeNode("new_project");
                 view.getTree().SelectedNode.Nodes.Add(dNode);
@@ -1086,7 +1086,7 @@ namespace BASS_22_GUI_code
         private void LaunchOutputAnalyzer_Click(object sender, System.EventArgs e)
         {
             bassMessage ovrmsg = new bassMessage();
-            ovrmsg.setProcedure(BASS_Interfaces.bassMessage.procedure.LAUNCH_OUTPUT_ANALYZER);
+            ovrmsg.setProcedure(BASS_Interfaces.bassMessage.procedure.launchVB6OutputAnalyzer);
             // This parameter is replaced below when the node has a tag.
             ovrmsg.setProcedureParameter(view.getTree().SelectedNode.Tag.ToString());
             TreeNode tn = view.getTree().SelectedNode;

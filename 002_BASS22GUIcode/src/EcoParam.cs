@@ -108,10 +108,10 @@ namespace BASS_22_GUI_code
 				dvTable.Rows.Add(dr);
 			}
 
-			getFilter().addProcedure(bassMessage.procedure.GET_XML_DOCUMENT);
+			getFilter().addProcedure(bassMessage.procedure.DOMdataRequestResult);
 			bassMessage bm = new bassMessage();
 			bm.setSourceDataPath(getDataXPath());
-			bm.setProcedure(bassMessage.procedure.NOTIFY_DATA_COLUMN_LISTENERS);
+			bm.setProcedure(bassMessage.procedure.commandAssociationRequest);
 			// performAssociation stays true while this request is in flight, so handleMessage
 			// sends the reply to the base class instead of treating it as the fish list.
 			performAssociation = true;
@@ -332,10 +332,10 @@ namespace BASS_22_GUI_code
 				if(fish == null)
 				{
 					// Request FISH prey list
-					getFilter().addProcedure(bassMessage.procedure.GET_XML_DOCUMENT);
+					getFilter().addProcedure(bassMessage.procedure.DOMdataRequestResult);
 					bassMessage bm = new bassMessage();
 					bm.setSourceDataPath(getDataXPath());
-					bm.setProcedure (bassMessage.procedure.GET_ROW_VALUES);
+					bm.setProcedure (bassMessage.procedure.DOMdataRequest);
 					bm.setProcedureParameter("//bass:common_name");
 					sendMessage(bm);
 				   
@@ -379,15 +379,15 @@ namespace BASS_22_GUI_code
 		public override void handleMessage(bassMessage msg)
 		{
 			// Is this the data we are listening to?
-			if(msg.getProcedure() == bassMessage.procedure.GET_XML_DOCUMENT &&
+			if(msg.getProcedure() == bassMessage.procedure.DOMdataRequestResult &&
 				isXPathMatch(msg.getSourceDataPath()) && !performAssociation)
 			{
-				// After the first non-null reply, GET_XML_DOCUMENT is removed from the filter, so
+				// After the first non-null reply, DOMdataRequestResult is removed from the filter, so
 				// later documents no longer replace the fish list.
 				if(msg.getMessageData() != null)
 				{
 					loadRowData(msg.getMessageData());
-					getFilter().removeProcedure(bassMessage.procedure.GET_XML_DOCUMENT);
+					getFilter().removeProcedure(bassMessage.procedure.DOMdataRequestResult);
 			    }
 			}
 			else

@@ -25,7 +25,7 @@ namespace BASS_22_GUI_code
             savedMessages = new ArrayList();
                         
             // Populate the message Filter.
-            this.getFilter().addProcedure(bassMessage.procedure.error);
+            this.getFilter().addProcedure(bassMessage.procedure.errorReport);
             // Create the user interface and map it to the helper and visaversa.
             setWindow(new ErrorReporter());
             getWindow().Show();

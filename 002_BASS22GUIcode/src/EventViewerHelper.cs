@@ -28,7 +28,7 @@ namespace BASS_22_GUI_code
 		{
                 bassMessage.procedure.fire_event, bassMessage.procedure.added, bassMessage.procedure.deleted,
                 bassMessage.procedure.propertySavedEvent, bassMessage.procedure.statusReportEvent, bassMessage.procedure.closeCommandEvent,
-                bassMessage.procedure.bmicomplete, bassMessage.procedure.bmiStatusUpdate, bassMessage.procedure.save_object_failed
+                bassMessage.procedure.bmicomplete, bassMessage.procedure.bmiStatusUpdate, bassMessage.procedure.saveCommandFailed
 		};
 
         SaveFileDialog sfd = new SaveFileDialog();
@@ -204,7 +204,7 @@ namespace BASS_22_GUI_code
 
                 case bassMessage.procedure.logMessage:
 
-                case bassMessage.procedure.warning:
+                case bassMessage.procedure.warningReport:
                     
                 default:
                     break;
@@ -218,7 +218,7 @@ namespace BASS_22_GUI_code
                     
                 case bassMessage.procedure.deleted:
 
-                case bassMessage.procedure.save_object_failed:
+                case bassMessage.procedure.saveCommandFailed:
                     
                 case bassMessage.procedure.propertySavedEvent:
                     
@@ -245,7 +245,7 @@ namespace BASS_22_GUI_code
                     } 
                     else
                     {
-                        if (msg.getProcedure() == bassMessage.procedure.warning
+                        if (msg.getProcedure() == bassMessage.procedure.warningReport
                             || msg.getProcedure() == bassMessage.procedure.statusReportEvent)
                         {    
                             if(sourceRelativeFilePath.Equals(""))
@@ -350,7 +350,7 @@ namespace BASS_22_GUI_code
                 case bassMessage.procedure.logMessage:
                     break;
                     
-                case bassMessage.procedure.warning:
+                case bassMessage.procedure.warningReport:
                     break;
                     
             }

@@ -115,10 +115,10 @@ namespace BASS_22_GUI_code
         { // send a message to load the other comboBox.
           bassMessage msg = new bassMessage();
           msg.setSourceDataPath(getCurrentMsg().getSourceDataPath());
-          msg.setProcedure(bassMessage.procedure.GET_FILE_CHOICE_COMBO);
-          // XML_CONTENT_DETECTED is added to the filter just before the request, and handleMessage
+          msg.setProcedure(bassMessage.procedure.reportFoundsIncludes);
+          // DOMdataRequestResult is added to the filter just before the request, and handleMessage
           // removes it again after one matching reply.
-          getFilter().addProcedure(bassMessage.procedure.XML_CONTENT_DETECTED);
+          getFilter().addProcedure(bassMessage.procedure.DOMdataRequestResult);
           sendMessage(msg);
 
         }
@@ -134,12 +134,12 @@ namespace BASS_22_GUI_code
 
     protected void setMessages()
     {
-      getFilter().addProcedure(bassMessage.procedure.DATA_ARRIVED);
-      getFilter().addProcedure(bassMessage.procedure.TEXTUAL_CONTENT);
-      getFilter().addProcedure(bassMessage.procedure.UPDATE_LABEL);
-      getFilter().addProcedure(bassMessage.procedure.BASS_WINDOW_KILL);
-      getFilter().addProcedure(bassMessage.procedure.XML_CONTENT);
-      getFilter().addProcedure(bassMessage.procedure.FILE_REMOVED);
+      getFilter().addProcedure(bassMessage.procedure.fileElementsInserted);
+      getFilter().addProcedure(bassMessage.procedure.transformedFileInserted);
+      getFilter().addProcedure(bassMessage.procedure.updateLabel);
+      getFilter().addProcedure(bassMessage.procedure.closeFile);
+      getFilter().addProcedure(bassMessage.procedure.modifiedFile);
+      getFilter().addProcedure(bassMessage.procedure.removeCommand);
     }
       #region Message Handlers
 
@@ -260,7 +260,7 @@ namespace BASS_22_GUI_code
           path.fileOrder = (int) row["originalorder"];
           bassMessage msg = new bassMessage();
           msg.setSourceDataPath(path);
-          msg.setProcedure(bassMessage.procedure.DO_FILE_REMOVE);
+          msg.setProcedure(bassMessage.procedure.deleteElementFromFile);
           sendMessage(msg);
         }
       }
@@ -274,7 +274,7 @@ namespace BASS_22_GUI_code
       //rebuild the file               
       bassMessage rebuild = new bassMessage();
       rebuild.setSourceDataPath(this.getDataXPath());
-      rebuild.setProcedure(bassMessage.procedure.REBUILD_FILE);
+      rebuild.setProcedure(bassMessage.procedure.reorderElements);
       // buildContent writes originalorder as order and the current order as neworder, so the
       // receiver can map each old position to its new one.
       rebuild.setMessageData(this.buildContent());
@@ -311,7 +311,7 @@ namespace BASS_22_GUI_code
     protected void refreshTextView()
     {
       bassMessage msg = this.getCurrentMsg().Clone();
-      msg.setProcedure(bassMessage.procedure.GET_KEYWORD_FORMATED_FILE);
+      msg.setProcedure(bassMessage.procedure.loadTransformedFile);
       sendMessage(msg);
     }
 
@@ -371,11 +371,11 @@ namespace BASS_22_GUI_code
       temp.bassCommand = element;
       
 
-      // If this command path is already open, a DOUBLE_OPEN is sent instead of a second editor.
+      // If this command path is already open, a bringWindowToFront is sent instead of a second editor.
       if (dataPathAlreadyExists(temp))
       {
         bassMessage msg = new bassMessage();
-        msg.setProcedure(bassMessage.procedure.DOUBLE_OPEN);
+        msg.setProcedure(bassMessage.procedure.bringWindowToFront);
         msg.setSourceDataPath(temp);
         sendMessage(msg);
 
@@ -383,13 +383,13 @@ namespace BASS_22_GUI_code
       else
       {
         bassMessage msg = new bassMessage();
-        msg.setProcedure(bassMessage.procedure.SHOW_EDITOR);
+        msg.setProcedure(bassMessage.procedure.openEditor);
         msg.setSourceDataPath(temp);
         sendMessage(msg);
         // add the xml fragment representing the command
         // to the editor.
         bassMessage tempMsg = msg.Clone();
-        tempMsg.setProcedure(bassMessage.procedure.GET_COMMAND_CONTENT);
+        tempMsg.setProcedure(bassMessage.procedure.loadCommand);
         sendMessage(tempMsg);
       }
     }
@@ -527,7 +527,7 @@ namespace BASS_22_GUI_code
     } // remove
 
     /// <summary>
-    /// The mark is not made here but when the FILE_REMOVED message comes back through
+    /// The mark is not made here but when the removeCommand message comes back through
     /// handleMessage, so removedNDX must still hold this index then. Removing several selections in
     /// a row depends on each echo arriving before the next call overwrites it.
     /// </summary>
@@ -536,7 +536,7 @@ namespace BASS_22_GUI_code
 
       removedNDX = ndx;
       bassMessage msg = getCurrentMsg().Clone();
-      msg.setProcedure(bassMessage.procedure.FILE_REMOVED);
+      msg.setProcedure(bassMessage.procedure.removeCommand);
       sendMessage(msg);
      }
     
@@ -566,10 +566,10 @@ namespace BASS_22_GUI_code
         this.setCurrentMsg(msg);
         switch (msg.getProcedure())
         {
-          case bassMessage.procedure.DATA_ARRIVED:
+          case bassMessage.procedure.fileElementsInserted:
             this.dataArrived();
             break;
-          case bassMessage.procedure.BASS_WINDOW_KILL:
+          case bassMessage.procedure.closeFile:
             /* OK, I may not do all of the clean up here, I don't think
              * App is preventing a kill from coming when every window
              * has already been killed.
@@ -577,22 +577,22 @@ namespace BASS_22_GUI_code
             getController().removeObserver(this);
             closeWindow();
             break;
-          case bassMessage.procedure.XML_CONTENT:
+          case bassMessage.procedure.modifiedFile:
             if (isShowingTextView)
               this.refreshTextView();
             break;
-          case bassMessage.procedure.TEXTUAL_CONTENT:
+          case bassMessage.procedure.transformedFileInserted:
             ((InputFileEditor)getWindow()).getTextView().Text = msg.getProcedureParameter();
             ((InputFileEditor)getWindow()).showValueInLabel();
             break;
-          case bassMessage.procedure.UPDATE_LABEL:
+          case bassMessage.procedure.updateLabel:
             //the label spot in the project file editor has no editor, so do nothing.
             break;
-          case bassMessage.procedure.FILE_REMOVED:
+          case bassMessage.procedure.removeCommand:
             this.removeCommand();
             break;
-          case bassMessage.procedure.XML_CONTENT_DETECTED:
-            if (msg.getProcedure() != bassMessage.procedure.XML_CONTENT_DETECTED)
+          case bassMessage.procedure.DOMdataRequestResult:
+            if (msg.getProcedure() != bassMessage.procedure.DOMdataRequestResult)
               break;
             if (this.isXPathMatch(msg.getSourceDataPath()))
             {
@@ -689,7 +689,7 @@ namespace BASS_22_GUI_code
               }
               // The filter is cleared after one matching reply, so later broadcasts of this
               // procedure are ignored until a new request re-adds it.
-              getFilter().removeProcedure(bassMessage.procedure.XML_CONTENT_DETECTED);
+              getFilter().removeProcedure(bassMessage.procedure.DOMdataRequestResult);
             } break;
           default:
             Console.WriteLine("Message filtered but not handled: "
@@ -754,31 +754,31 @@ namespace BASS_22_GUI_code
             switch (ending)
             {
               case ".cmm":
-                path.fileKind = dataPath.kindOfFile.COMMUNITY;
+                path.fileKind = dataPath.kindOfFile.community;
                 break;
               case ".chm":
-                path.fileKind = dataPath.kindOfFile.EXPERT;
+                path.fileKind = dataPath.kindOfFile.chemicalExposure;
                 break;
               case ".fsh":
-                path.fileKind = dataPath.kindOfFile.FISH;
+                path.fileKind = dataPath.kindOfFile.fish;
                 break;
               case ".prp":
-                path.fileKind = dataPath.kindOfFile.PROPERTY;
+                path.fileKind = dataPath.kindOfFile.chemicalProperty;
                 break;
               case ".dat":
               case ".hsi":
               case ".wat":
-                path.fileKind = dataPath.kindOfFile.CVFORC;
+                path.fileKind = dataPath.kindOfFile.datFile;
                 break;
             }
 
-            open.setProcedure(bassMessage.procedure.GET_FILE_CONTENT);
+            open.setProcedure(bassMessage.procedure.openFile);
             open.setProcedureParameter(view2["Xpath"].ToString());
             open.setSourceDataPath(path);
             this.sendMessage(open);
 
             bassMessage msg = open.Clone();
-            msg.setProcedure(bassMessage.procedure.COMMAND_CONTENT);   
+            msg.setProcedure(bassMessage.procedure.loadFileElements);   
             sendMessage(msg);
           }         
           break;
@@ -787,7 +787,7 @@ namespace BASS_22_GUI_code
           bassMessage msg2 = getCurrentMsg();
           // The detection reply is re-armed before the requests go out, so the reply to this
           // include is caught.
-          getFilter().addProcedure(bassMessage.procedure.XML_CONTENT_DETECTED);
+          getFilter().addProcedure(bassMessage.procedure.DOMdataRequestResult);
           if (msg2 != null)
           {
             msg2 = msg2.Clone();
@@ -816,21 +816,21 @@ namespace BASS_22_GUI_code
               switch (ending)
               {
                 case ".cmm":
-                  msg2.getSourceDataPath().fileKind = dataPath.kindOfFile.COMMUNITY;
+                  msg2.getSourceDataPath().fileKind = dataPath.kindOfFile.community;
                   break;
                 case ".chm":
-                  msg2.getSourceDataPath().fileKind = dataPath.kindOfFile.EXPERT;
+                  msg2.getSourceDataPath().fileKind = dataPath.kindOfFile.chemicalExposure;
                   break;
                 case ".fsh":
-                  msg2.getSourceDataPath().fileKind = dataPath.kindOfFile.FISH;
+                  msg2.getSourceDataPath().fileKind = dataPath.kindOfFile.fish;
                   break;
                 case ".prp":
-                  msg2.getSourceDataPath().fileKind = dataPath.kindOfFile.PROPERTY;
+                  msg2.getSourceDataPath().fileKind = dataPath.kindOfFile.chemicalProperty;
                   break;
                 case ".dat":
                 case ".hsi":
                 case ".wat":
-                  msg2.getSourceDataPath().fileKind = dataPath.kindOfFile.CVFORC;
+                  msg2.getSourceDataPath().fileKind = dataPath.kindOfFile.datFile;
                   break;
               }
             }
@@ -839,17 +839,17 @@ namespace BASS_22_GUI_code
               bassErrorMessage error = new bassErrorMessage();
               dataPath p1 = new dataPath("");
               error.setSourceDataPath(p1);
-              error.setProcedure(bassMessage.procedure.UPDATE_LABEL);
+              error.setProcedure(bassMessage.procedure.updateLabel);
               error.setProcedureParameter("The file name for the include file was not valid.");
               sendMessage(error);
               break;
             }
-            msg2.setProcedure(bassMessage.procedure.GET_FILE_CONTENT);
+            msg2.setProcedure(bassMessage.procedure.openFile);
             String orderQuery = msg2.getSourceDataPath().getXPathToFile() + "/bass:status";
 
             // this message is for future reference when arrived
             // isEditableFile
-            update.setProcedure(bassMessage.procedure.XPATH_ATTRIBUTE);
+            update.setProcedure(bassMessage.procedure.DOMdataRequest);
             update.setProcedureParameter(orderQuery);
             sendMessage(update);
 
@@ -865,13 +865,13 @@ namespace BASS_22_GUI_code
               test.bassDir = orig.bassDir;
               switch (test.fileKind)
               {
-                case dataPath.kindOfFile.COMMUNITY:
+                case dataPath.kindOfFile.community:
                   test.addDirectory("community");
                   break;
-                case dataPath.kindOfFile.FISH:
+                case dataPath.kindOfFile.fish:
                   test.addDirectory("fish");
                   break;
-                case dataPath.kindOfFile.PROPERTY:
+                case dataPath.kindOfFile.chemicalProperty:
                   test.addDirectory("property");
                   break;
               }
@@ -880,7 +880,7 @@ namespace BASS_22_GUI_code
               msg2.setSourceDataPath(test);
               sendMessage(msg2);
               bassMessage msg3 = msg2.Clone();
-              msg3.setProcedure(bassMessage.procedure.COMMAND_CONTENT);
+              msg3.setProcedure(bassMessage.procedure.loadFileElements);
               sendMessage(msg3);
             }
             else
@@ -888,7 +888,7 @@ namespace BASS_22_GUI_code
               msg2.setProcedureParameter(msg2.getSourceDataPath().getXPath());
               sendMessage(msg2);
               bassMessage msg3 = msg2.Clone();
-              msg3.setProcedure(bassMessage.procedure.COMMAND_CONTENT);
+              msg3.setProcedure(bassMessage.procedure.loadFileElements);
               sendMessage(msg3);
             }
           }
@@ -942,7 +942,7 @@ namespace BASS_22_GUI_code
     {
       bassMessage msg = getCurrentMsg().Clone();
 
-      msg.setProcedure(bassMessage.procedure.BASS_WINDOW_KILL);
+      msg.setProcedure(bassMessage.procedure.closeFile);
       sendMessage(msg);
     }
     #endregion Win Form Events handlers

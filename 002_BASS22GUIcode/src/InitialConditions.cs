@@ -91,7 +91,7 @@ namespace BASS_22_GUI_code
 					bassMessage bass = new bassMessage();
 					bassMessage msg = getCurrentMsg();
 					bass.setProcedureParameter("Column name not found in initial conditions data.");
-					bass.setProcedure(bassMessage.procedure.wait);
+					bass.setProcedure(bassMessage.procedure.errorReport);
 					sendMessage(bass);
 					return;
 				}
@@ -418,12 +418,12 @@ DialogResult dr = MessageBox.Show("Removing a column(s) removes the column and i
 
 		private void getChemNames()
 		{
-			// The filter is told to expect bass_getTools replies; handleMessage removes that entry
+			// The filter is told to expect DOMdataRequestResult replies; handleMessage removes that entry
 			// once a reply carries chemical names.
-			getFilter().addProcedure(bassMessage.procedure.bass_getTools);
+			getFilter().addProcedure(bassMessage.procedure.DOMdataRequestResult);
 			bassMessage msg = new bassMessage();
 			msg.setSourceDataPath(getDataXPath());
-			msg.setProcedure(bassMessage.procedure.getDataForSourcePath);
+			msg.setProcedure(bassMessage.procedure.DOMdataRequest);
 			msg.setProcedureParameter("//bass:chemical");
 			sendMessage(msg);
 		}
@@ -431,10 +431,10 @@ DialogResult dr = MessageBox.Show("Removing a column(s) removes the column and i
 		public override void handleMessage(bassMessage msg)
 		{
 			// Other messages, and replies with no chemical, go to the base handler.
-			if(msg.getProcedure() == bassMessage.procedure.bass_getTools &&
+			if(msg.getProcedure() == bassMessage.procedure.DOMdataRequestResult &&
 				isXPathMatch(msg.getSourceDataPath()) &&
 				isChemical(msg.getMessageData()))
-				getFilter().removeProcedure(bassMessage.procedure.bass_getTools);
+				getFilter().removeProcedure(bassMessage.procedure.DOMdataRequestResult);
 			else
 				base.handleMessage(msg);
 		}

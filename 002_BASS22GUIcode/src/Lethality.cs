@@ -200,13 +200,13 @@ namespace BASS_22_GUI_code
 			{
 				if (fish == null)
 				{
-					// The filter must accept OTHER_PR before the request goes out, or
+					// The filter must accept DOMdataRequestResult before the request goes out, or
 					// handleMessage never routes the reply to loadRowData.
-					getFilter().addProcedure(bassMessage.procedure.OTHER_PR);
+					getFilter().addProcedure(bassMessage.procedure.DOMdataRequestResult);
 					
 					bassMessage msg = new bassMessage();
 					msg.setSourceDataPath(getDataXPath());
-					msg.setProcedure(bassMessage.procedure.XPATH_PR);
+					msg.setProcedure(bassMessage.procedure.DOMdataRequest);
 					msg.setProcedureParameter("//bass:common_name");
 					sendMessage(msg);
 
@@ -235,12 +235,12 @@ namespace BASS_22_GUI_code
 
 		public override void handleMessage(bassMessage msg)
 		{
-			if (msg.getProcedure() == bassMessage.procedure.OTHER_PR && isXPathMatch(msg.getSourceDataPath()))
+			if (msg.getProcedure() == bassMessage.procedure.DOMdataRequestResult && isXPathMatch(msg.getSourceDataPath()))
 			{
 				loadRowData(msg.getMessageData());
-				// Once the names are loaded, later OTHER_PR messages fall through to the base
+				// Once the names are loaded, later DOMdataRequestResult messages fall through to the base
 				// handler.
-				getFilter().removeProcedure(bassMessage.procedure.OTHER_PR);
+				getFilter().removeProcedure(bassMessage.procedure.DOMdataRequestResult);
 			}
 			else
 			{

@@ -215,9 +215,9 @@ namespace BASS_22_GUI_code
 
 		public void handleMessage(bassMessage msg)
 		{
-            // Only this exact showMessage text with the transform flag marks a failed root. Every
+            // Only this exact errorReport text with the transform flag marks a failed root. Every
             // other message is ignored.
-            if (msg.getProcedure().Equals(bassMessage.procedure.showMessage) && msg.getProcedureParameter().Equals("Data request returned null document") && msg.getShouldTransform())
+            if (msg.getProcedure().Equals(bassMessage.procedure.errorReport) && msg.getProcedureParameter().Equals("Data request returned null document") && msg.getShouldTransform())
 			{
 				bassRootError = true;
 			}
@@ -247,7 +247,7 @@ namespace BASS_22_GUI_code
 			msg1.setProcedure(bassMessage.procedure.openFile);
 		
 			myIcon.accept(msg1);
-			msg1.setProcedure(bassMessage.procedure.viewDBIInf);
+			msg1.setProcedure(bassMessage.procedure.openEditor);
 			myIcon.accept(msg1);
 		}
 		private void openFileCommand(dataPath dp)
@@ -256,11 +256,11 @@ namespace BASS_22_GUI_code
 			msg.setSourceDataPath(dp);
 			// Asks whether the document is loaded before sending the open request. The two
 			// messages go out in this order.
-			msg.setProcedure(bassMessage.procedure.isDocumentLoaded);
+			msg.setProcedure(bassMessage.procedure.openFile);
 			myIcon.accept(msg);		
 
 			bassMessage msg2 = new bassMessage();
-			msg2.setProcedure(bassMessage.procedure.open);
+			msg2.setProcedure(bassMessage.procedure.loadFileElements);
 			msg2.setSourceDataPath(dp.Clone());
 			myIcon.accept(msg2);
 		}
@@ -278,7 +278,7 @@ namespace BASS_22_GUI_code
 		private void mnuOpenProperty_Click(object sender, System.EventArgs e)
 		{
 			dataPath dp = new dataPath();
-			dp.fileKind = dataPath.kindOfFile.property;
+			dp.fileKind = dataPath.kindOfFile.chemicalProperty;
 			dp.fileName = "methyl_hg.prp";
 			dp.addDirectory("property");
 			openFileCommand(dp);
@@ -296,7 +296,7 @@ namespace BASS_22_GUI_code
 		private void mnuChemical_Click(object sender, System.EventArgs e)
 		{
 			dataPath dp = new dataPath();
-			dp.fileKind = dataPath.kindOfFile.chemical;
+			dp.fileKind = dataPath.kindOfFile.chemicalExposure;
 			dp.fileName = "mercury.chm";
 			dp.addDirectory("projects");
 			dp.addDirectory("example1");
@@ -325,7 +325,7 @@ namespace BASS_22_GUI_code
 
 			if(result.Equals(DialogResult.OK ))
 			{
-				// The status bar is shown before createNewXML is sent, so sendParsingFeedback has
+				// The status bar is shown before setBASSRoot is sent, so sendParsingFeedback has
 				// a visible bar during parsing. feedbackFinished removes it again.
 				this.statusBar1.Dock = System.Windows.Forms.DockStyle.Top;
 				this.statusBar1.Location = new System.Drawing.Point(0, 0);
@@ -336,7 +336,7 @@ namespace BASS_22_GUI_code
 				this.Controls.Add(this.statusBar1);
 				bassMessage msg = new bassMessage();
 				msg = new bassMessage();
-				msg.setProcedure(bassMessage.procedure.createNewXML);
+				msg.setProcedure(bassMessage.procedure.setBASSRoot);
 				string fileString = string.Empty;
 				fileString = folderBrowserDialog1.SelectedPath;
 
@@ -429,9 +429,9 @@ namespace BASS_22_GUI_code
 		{
 			bassMessage msg = new bassMessage();
 			dataPath blah = new dataPath();
-			blah.fileKind = dataPath.kindOfFile.directory;
+			blah.fileKind = dataPath.kindOfFile.root;
 			msg.setSourceDataPath(blah);
-			msg.setProcedure(bassMessage.procedure.viewFileSystem);
+			msg.setProcedure(bassMessage.procedure.openDirView);
 			myIcon.accept(msg);
 		}
 		private void mnuEventViewer_Click(object sender, System.EventArgs e)
@@ -552,7 +552,7 @@ namespace BASS_22_GUI_code
 				this.Controls.Add(this.statusBar1);
 				bassMessage msg = new bassMessage();
 				msg = new bassMessage();
-				msg.setProcedure(bassMessage.procedure.createNewXML);
+				msg.setProcedure(bassMessage.procedure.setBASSRoot);
 				msg.setProcedureParameter(menuString);
 				dataPath dp = new dataPath(String.Empty);
 				msg.setSourceDataPath(dp);

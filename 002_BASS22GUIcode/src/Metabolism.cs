@@ -150,9 +150,9 @@ namespace BASS_22_GUI_code
         {
             // isChemical runs only when the first two tests pass. It fills sd as a side effect,
             // and the filter then stops listening for dataArrived.
-            if(msg.getProcedure() == bassMessage.procedure.dataArrived && this.isXPathMatch(msg.getSourceDataPath()) && isChemical(msg.getMessageData()))
+            if(msg.getProcedure() == bassMessage.procedure.DOMdataRequestResult && this.isXPathMatch(msg.getSourceDataPath()) && isChemical(msg.getMessageData()))
             {
-                this.getFilter().removeProcedure(bassMessage.procedure.dataArrived);
+                this.getFilter().removeProcedure(bassMessage.procedure.DOMdataRequestResult);
             }
             else
                 base.handleMessage(msg);
@@ -160,7 +160,7 @@ namespace BASS_22_GUI_code
         private bool isChemical(XmlDocument xdoc)
         {
             XmlNamespaceManager xnsm = new XmlNamespaceManager(xdoc.NameTable);
-            xnsm.AddNamespace("bass", "http://www.epa.gov/ATHENS/research/modeling/bass.html");
+            xnsm.AddNamespace("bass", dataPath.XMLNAMESPACE);
             XmlNodeList xnl = xdoc.SelectNodes("//bass:chemical", xnsm);
 
             // Each chemical name is added once, and "none" is always added so a daughter product
@@ -188,11 +188,11 @@ namespace BASS_22_GUI_code
 		private void getChemNamesForChemicalDropDown()
 		{
             // Tell ourselves to listen for something once we get "dataArrived" instead of all other messages.
-            this.getFilter().addProcedure(bassMessage.procedure.dataArrived);
+            this.getFilter().addProcedure(bassMessage.procedure.DOMdataRequestResult);
 
             bassMessage msg = new bassMessage();
             msg.setSourceDataPath(this.getDataXPath());
-            msg.setProcedure(bassMessage.procedure.getDataFromXPath);
+            msg.setProcedure(bassMessage.procedure.DOMdataRequest);
 			msg.setProcedureParameter("//bass:chemical");
             sendMessage(msg);
 		}

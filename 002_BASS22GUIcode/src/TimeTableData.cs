@@ -199,11 +199,11 @@ namespace BASS_22_GUI_code
 		{
 			// Chemical replies are tested first. isFish returns true for any non-null document, so
 			// any other matching reply is taken as fish names. Each accepted reply drops
-			// returnXPathData from the filter.
-			if (msg.getProcedure() == bassMessage.procedure.returnXPathData && this.isXPathMatch(msg.getSourceDataPath()) && this.isChemical(msg.getMessageData()))
-				this.getFilter().removeProcedure(bassMessage.procedure.returnXPathData);
-			else if (msg.getProcedure() == bassMessage.procedure.returnXPathData && this.isXPathMatch(msg.getSourceDataPath()) && this.isFish(msg.getMessageData()))
-				this.getFilter().removeProcedure(bassMessage.procedure.returnXPathData);
+			// DOMdataRequestResult from the filter.
+			if (msg.getProcedure() == bassMessage.procedure.DOMdataRequestResult && this.isXPathMatch(msg.getSourceDataPath()) && this.isChemical(msg.getMessageData()))
+				this.getFilter().removeProcedure(bassMessage.procedure.DOMdataRequestResult);
+			else if (msg.getProcedure() == bassMessage.procedure.DOMdataRequestResult && this.isXPathMatch(msg.getSourceDataPath()) && this.isFish(msg.getMessageData()))
+				this.getFilter().removeProcedure(bassMessage.procedure.DOMdataRequestResult);
 			else
 				base.handleMessage(msg);
 		}
@@ -211,7 +211,7 @@ namespace BASS_22_GUI_code
 		public bool isChemical(XmlDocument xdoc)
 		{
 			XmlNamespaceManager nsmgr = new XmlNamespaceManager(xdoc.NameTable);
-			nsmgr.AddNamespace("bass", "http://models.example/modeling/bass.html");
+			nsmgr.AddNamespace("bass", dataPath.XMLNAMESPACE);
 			XmlNodeList list = xdoc.SelectNodes("//bass:chemical",nsmgr);
 			if (list.Count > 0)
 			{
@@ -353,20 +353,20 @@ namespace BASS_22_GUI_code
 		{
 			// The filter is opened to replies before the request is sent, so the answer is not
 			// discarded.
-			this.getFilter().addProcedure(bassMessage.procedure.returnXPathData);
+			this.getFilter().addProcedure(bassMessage.procedure.DOMdataRequestResult);
 			bassMessage m = new bassMessage();
 			m.setSourceDataPath(this.getDataXPath());
-			m.setProcedure(bassMessage.procedure.getXPathData);
+			m.setProcedure(bassMessage.procedure.DOMdataRequest);
 			m.setProcedureParameter("//bass:chemical");
 			this.sendMessage(m);
 		}
 
 		private void getFishNames()
 		{
-			this.getFilter().addProcedure(bassMessage.procedure.returnXPathData);
+			this.getFilter().addProcedure(bassMessage.procedure.DOMdataRequestResult);
 			bassMessage m = new bassMessage();
 			m.setSourceDataPath(this.getDataXPath());
-			m.setProcedure(bassMessage.procedure.getXPathData);
+			m.setProcedure(bassMessage.procedure.DOMdataRequest);
 			m.setProcedureParameter("//bass:common_name");
 			this.sendMessage(m);
 		}

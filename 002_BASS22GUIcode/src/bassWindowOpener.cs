@@ -17,11 +17,11 @@ namespace BASS_22_GUI_code
 
 		public bassWindowOpener(IControllerObservable bassController) : base()
 		{
-			this.getFilter().addProcedure(bassMessage.procedure.MAKE_SINGLE_EDIT_WINDOW);	// open
-			this.getFilter().addProcedure(bassMessage.procedure.MAKE_FILE_EDIT_WINDOW);		// open
-			this.getFilter().addProcedure(bassMessage.procedure.MAKE_MDI_CONTAINER);		// open
-			this.getFilter().addProcedure(bassMessage.procedure.MAKE_DIRECTORY_VIEW);		// open
-			this.getFilter().addProcedure (bassMessage.procedure.OPEN_EVENT_VIEWER);
+			this.getFilter().addProcedure(bassMessage.procedure.openEditor);	// open
+			this.getFilter().addProcedure(bassMessage.procedure.openFile);		// open
+			this.getFilter().addProcedure(bassMessage.procedure.openMDI);		// open
+			this.getFilter().addProcedure(bassMessage.procedure.openDirView);		// open
+			this.getFilter().addProcedure (bassMessage.procedure.showEventViewer);
 
 			this.controllerHandle = bassController;
 
@@ -40,7 +40,7 @@ namespace BASS_22_GUI_code
 		{
 			EditorWindowHelper editor = null;
 
-			if (msg.getProcedure() == bassMessage.procedure.MAKE_SINGLE_EDIT_WINDOW)
+			if (msg.getProcedure() == bassMessage.procedure.openEditor)
 			{
 				/*
 				 * switch
@@ -132,7 +132,7 @@ namespace BASS_22_GUI_code
 				// the controller.
 				Application.DoEvents();	// for new editor
 			}
-			else if (msg.getProcedure() == bassMessage.procedure.MAKE_FILE_EDIT_WINDOW)
+			else if (msg.getProcedure() == bassMessage.procedure.openFile)
 			{
 				editor = new FileEditorHelper();
 				editor.setController(this.controllerHandle);
@@ -142,19 +142,19 @@ namespace BASS_22_GUI_code
 				editor.setCurrentMsg(msg);
 				editor.initializeEditor();
 			}
-			else if (msg.getProcedure() == bassMessage.procedure.MAKE_MDI_CONTAINER)
+			else if (msg.getProcedure() == bassMessage.procedure.openMDI)
 			{
 				// The container is not kept here; it is expected to register itself through the
 				// controller.
 				MDIContainer containr = new MDIContainer(this.controllerHandle);
 			}
-			else if (msg.getProcedure() == bassMessage.procedure.MAKE_DIRECTORY_VIEW)
+			else if (msg.getProcedure() == bassMessage.procedure.openDirView)
 			{
 				DirectoryViewHelper dir = new DirectoryViewHelper();
 				dir.setController(this.controllerHandle);
 				dir.initialize();
 			}
-			else if (msg.getProcedure() == bassMessage.procedure.OPEN_EVENT_VIEWER)
+			else if (msg.getProcedure() == bassMessage.procedure.showEventViewer)
 			{
 				this.eventVwrHlper = new EventViewerHelper();
 				this.eventVwrHlper.setConfigData(this.configDoc);

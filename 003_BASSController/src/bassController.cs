@@ -64,7 +64,7 @@ namespace BASS_Controller
             observers = new ArrayList();
             
 			//Add procedures to the controller's message filter.
-			messageFilter.addProcedure(bassMessage.procedure.checkOut);
+			messageFilter.addProcedure(bassMessage.procedure._all);
             
             // Create a new DOM Manager
             DOM_Manager.bassDOMmanager dom_man = 
@@ -161,7 +161,7 @@ namespace BASS_Controller
 		/// Handle an error reporting message by broadcasting it to all
 		/// observers (GUI forms).
 		/// </summary>
-		/// <param name="msg">bassMessage of type errorReporting to handle</param>
+		/// <param name="msg">bassMessage of type errorReport to handle</param>
 		//******************************************************************
 		protected void handleErrorReport(bassMessage msg)
 		{
@@ -218,7 +218,7 @@ namespace BASS_Controller
                     // first send a close request for the project.  The DOM Manager will
                     // ask to save changes if the document is dirty.
                     bassMessage closeProjFile = msg.Clone();
-                    closeProjFile.setProcedure(bassMessage.procedure.closeProject);
+                    closeProjFile.setProcedure(bassMessage.procedure.closeDirView);
                     broadcast(closeProjFile);
                 }
 
@@ -252,7 +252,7 @@ namespace BASS_Controller
 
                 // lastly reopen the project window
                 bassMessage openProjFile = msg.Clone();
-                openProjFile.setProcedure(bassMessage.procedure.openProject);
+                openProjFile.setProcedure(bassMessage.procedure.openDirView);
 
                 // The original message goes out first so the GUI can reset before the project
                 // reopens. The project is reopened only if one was open before.
@@ -351,7 +351,7 @@ namespace BASS_Controller
 		/// checks to see if file is open in other editor, if true, sends an 
 		/// error, otherwise, sends to all listeners.
 		/// </summary>
-		/// <param name="msg">bassMessage of type checkRemoveCommand to handle</param>
+		/// <param name="msg">bassMessage of type removeCommand to handle</param>
 		//******************************************************************
 		protected void handleRemoveCommand(bassMessage msg)
 		{
@@ -470,7 +470,7 @@ namespace BASS_Controller
 					handleOpenEditor(msg);
 					break;
 				
-				case (bassMessage.procedure.errorReporting):
+				case (bassMessage.procedure.errorReport):
 					handleErrorReport(msg);
 					break;
 
@@ -486,7 +486,7 @@ namespace BASS_Controller
 					handleOpenFile(msg);
 					break;
 
-                case (bassMessage.procedure.checkRemoveCommand):
+                case (bassMessage.procedure.removeCommand):
 					handleRemoveCommand(msg);
 					break;
 

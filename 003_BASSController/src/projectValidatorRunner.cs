@@ -45,10 +45,10 @@ namespace BASS_Controller
 			filter = new bassMessageFilter (this);
 
 			filter.addProcedure(bassMessage.procedure.validateProject);
-			filter.addProcedure(bassMessage.procedure.exportMessageFile);
-			filter.addProcedure(bassMessage.procedure.exportOMFMessageFile);
-			filter.addProcedure(bassMessage.procedure.displayGraphResults);
-			filter.addProcedure(bassMessage.procedure.exportOutputFile);
+			filter.addProcedure(bassMessage.procedure.startModel);
+			filter.addProcedure(bassMessage.procedure.viewProjectMessageFile);
+			filter.addProcedure(bassMessage.procedure.startOutputAnalyzer);
+			filter.addProcedure(bassMessage.procedure.viewBSSFile);
 			filter.addProcedure(bassMessage.procedure.launchVB6OutputAnalyzer);
 			controller = contrl;
 		}
@@ -120,19 +120,19 @@ namespace BASS_Controller
 
 			switch(msg.getProcedure())
 			{
-				case(bassMessage.procedure.exportMessageFile):
+				case(bassMessage.procedure.startModel):
 				case(bassMessage.procedure.validateProject):
-				case(bassMessage.procedure.exportOMFMessageFile):
+				case(bassMessage.procedure.viewProjectMessageFile):
 					// Replace the file extenstion with .msg
 					filePath = filePath.Remove(filePath.Length-4, 4);
 					filePath += ".msg";
 					break;
-				case(bassMessage.procedure.exportOutputFile):
+				case(bassMessage.procedure.viewBSSFile):
 					// Replace the file extenstion with .bss
 					filePath = filePath.Remove(filePath.Length-4,4);
 					filePath += ".bss";
 					break;
-				case(bassMessage.procedure.displayGraphResults):
+				case(bassMessage.procedure.startOutputAnalyzer):
 				case(bassMessage.procedure.launchVB6OutputAnalyzer):
 					// Replace the file extenstion with .xml
 					projectPath = filePath.Remove(filePath.Length-4,4);
@@ -142,8 +142,8 @@ namespace BASS_Controller
 
 			switch(msg.getProcedure())
 			{
-				case(bassMessage.procedure.exportOMFMessageFile):
-				case(bassMessage.procedure.exportOutputFile):
+				case(bassMessage.procedure.viewProjectMessageFile):
+				case(bassMessage.procedure.viewBSSFile):
 					try
 					{
 						// Call Windows notepad.exe to open the message file.
@@ -161,7 +161,7 @@ namespace BASS_Controller
 					}
 					catch (System.IO.FileNotFoundException)
 					{
-						sendMessage(bassMessage.procedure.errorReporting,
+						sendMessage(bassMessage.procedure.errorReport,
 							"Could not find the message file: " + filePath + " or notepad.exe was not found.",
 							msg.getDestinationDataPath().getXPathToFile());
 					}
@@ -212,12 +212,12 @@ namespace BASS_Controller
 
 						for (int i = 0; i < errorList.Count; i++)
 						{
-							sendErrorOrWarning(bassMessage.procedure.projectValidatorError, System.Convert.ToString(errorList[i]));
+							sendErrorOrWarning(bassMessage.procedure.projectValidationError, System.Convert.ToString(errorList[i]));
 						}
 
 						for (int i = 0; i < warnList.Count; i++)
 						{
-							sendErrorOrWarning(bassMessage.procedure.warningReporting, System.Convert.ToString(warnList[i]));
+							sendErrorOrWarning(bassMessage.procedure.warningReport, System.Convert.ToString(warnList[i]));
 						}
 
 						// A project counts as valid only when there are no errors and the end
@@ -226,17 +226,17 @@ namespace BASS_Controller
 						if (errorList.Count == 0 && doneFlag != false)
 						{
 							// Send project valid message
-							sendMessage(bassMessage.procedure.projectValidatorOutput, "PROJECT VALIDATED",
+							sendMessage(bassMessage.procedure.projectValidated, "PROJECT VALIDATED",
 								msg.getSourceDataPath().getXPath());
-							sendMessage(bassMessage.procedure.generateOutputFile,
+							sendMessage(bassMessage.procedure.startModel,
 								msg.getProcedureParameter(),
 								msg.getSourceDataPath().getXPath());
 						}
 						else
 						{
-							sendErrorOrWarning(bassMessage.procedure.projectValidatorError, "The BASS program did not finish producing the message file," + filePath + ".  Open the message file for further details.");
+							sendErrorOrWarning(bassMessage.procedure.projectValidationError, "The BASS program did not finish producing the message file," + filePath + ".  Open the message file for further details.");
 							// Send project validation failed message
-							sendErrorOrWarning(bassMessage.procedure.projectValidationFailed, "PROJECT VALIDATION FAILED");
+							sendErrorOrWarning(bassMessage.procedure.projectNotValidated, "PROJECT VALIDATION FAILED");
 						}
 					}
 					catch (Exception)
@@ -245,18 +245,18 @@ namespace BASS_Controller
 
 						dataPath path = new dataPath("");
 						err.setSourceDataPath(path);
-						err.setProcedure(bassMessage.procedure.errorReporting);
+						err.setProcedure(bassMessage.procedure.errorReport);
 						err.setProcedureParameter("BASS message file,(FILEPATH), could not be read");
 						this.accept(err);
 					}
 					break;
-				case(bassMessage.procedure.exportMessageFile):
+				case(bassMessage.procedure.startModel):
                     // A message-file export runs the model with the configured options and does
                     // not read the result.
                     runModel(bassStaticCommon.commandLineOptions,
 						msg.getProcedureParameter(), filePath);
 						break;
-				case(bassMessage.procedure.displayGraphResults):
+				case(bassMessage.procedure.startOutputAnalyzer):
                     runAnalyzer(projectPath);
 						break;
 				case(bassMessage.procedure.launchVB6OutputAnalyzer):

@@ -105,7 +105,25 @@ namespace BASS_Interfaces
 			acceptForeignOpenFile, 
 			returnForeignOpenFile,
 			removeForeignOpenFile,
-			launchVB6OutputAnalyzer
+			launchVB6OutputAnalyzer,
+			nearestIncludeFileRequest,
+			commandAssociationResult,
+			foreignOpenFileReturned,
+			updateLabel,
+			saveCommandFailed,
+			fire_event,
+			added,
+			deleted,
+			propertySavedEvent,
+			statusReportEvent,
+			closeCommandEvent,
+			bmicomplete,
+			bmiStatusUpdate,
+			dataImportError,
+			feedOptionStatusChange,
+			backAnalysisOption,
+			logMessage,
+			cancelOperation
 		}
 
 		public bassMessage() {}

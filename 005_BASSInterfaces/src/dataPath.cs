@@ -13,7 +13,7 @@ namespace BASS_Interfaces
 		public enum kindOfFile{simulation, project, community, fish, chemicalExposure, chemicalProperty, datFile, root, unknown};
 		//These are the namespace elements...
 		public static readonly String XMLPREFIX = "bass";
-		public static readonly String XMLNAMESPACE = "http://www.epa.gov/ATHENS/research/modeling/bass.html";
+		public static readonly String XMLNAMESPACE = "http://www.models.example/research/modeling/bass.html";
 		/// <summary>
 		/// Shared by every dataPath and built on first call with only the bass prefix mapped.
 		/// </summary>

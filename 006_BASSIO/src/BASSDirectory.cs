@@ -113,8 +113,8 @@ namespace BASS_IO
     {
       XmlBuilder bassXml = new XmlBuilder();
       bassXml.beginTag("bass:bass");
-      bassXml.addAttribute("xmlns","http://www.models.example/research/modeling/bass.html");
-      bassXml.addAttribute("xmlns:bass","http://www.models.example/research/modeling/bass.html");
+      bassXml.addAttribute("xmlns",dataPath.XMLNAMESPACE);
+      bassXml.addAttribute("xmlns:bass",dataPath.XMLNAMESPACE);
       bassXml.addAttribute("name",directoryInfo.FullName);
 
       DirectoryInfo[] subDirs = directoryInfo.GetDirectories();
@@ -159,7 +159,7 @@ namespace BASS_IO
       foreach(FileInfo fInfo in fileInfos)
       {
 	//display something
-        if(BASS_Interfaces.bassStaticCommon.bassRoot != String.Empty)
+        if(!String.IsNullOrEmpty(BASS_Interfaces.bassStaticCommon.bassRoot))
 	{
           // Gives the path relative to bassRoot, skipping its separator; this assumes every file
           // lies under bassRoot.

@@ -110,7 +110,8 @@ namespace BASS_IO
 	    fileComponent.addLine(line+lineContinue);
 	    lineContinue = string.Empty;
 	  }
-	  fileComponent.addLine(line);
+	  else
+	    fileComponent.addLine(line);
 	}
 	else //unparsed?
 	{
@@ -241,7 +242,7 @@ namespace BASS_IO
 		}
 		string comment = (string)comp.getParameterComments()[dcIndx++];
 		if(!comment.Equals(string.Empty))
-                  xmlbuild.addAttribute("comment",comment);
+                  xmlbuild.addAttribute("comment",encodeLn(comment));
 		xmlbuild.endTag();
 	      }
 	    }

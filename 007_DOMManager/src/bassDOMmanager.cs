@@ -59,33 +59,33 @@ namespace DOM_Manager {
             // Only the procedures registered with the filter reach handleMessage; a procedure must
             // be both added here and given a case there to be handled.
             messageFilter = new bassMessageFilter(this);
-			messageFilter.addProcedure(bassMessage.procedure.OpenFile);
-			messageFilter.addProcedure(bassMessage.procedure.LoadCommand);
-			messageFilter.addProcedure(bassMessage.procedure.NewCommand);
-			messageFilter.addProcedure(bassMessage.procedure.SaveCommand);
-			messageFilter.addProcedure(bassMessage.procedure.SaveFile);
-			messageFilter.addProcedure(bassMessage.procedure.CloseFile);
-			messageFilter.addProcedure(bassMessage.procedure.RequestDOMdata);
-			messageFilter.addProcedure(bassMessage.procedure.RequestNearestIncludeFile);
-			messageFilter.addProcedure(bassMessage.procedure.LoadFileElements);
-			messageFilter.addProcedure(bassMessage.procedure.AddFileElement);
-			messageFilter.addProcedure(bassMessage.procedure.LoadTransformedFile);
-			messageFilter.addProcedure(bassMessage.procedure.SequenceElements);
-			messageFilter.addProcedure(bassMessage.procedure.RemoveFileElement);
-			messageFilter.addProcedure(bassMessage.procedure.SetBASSRoot);
-			messageFilter.addProcedure(bassMessage.procedure.DeleteFile);
-			messageFilter.addProcedure(bassMessage.procedure.DeleteProjectDir);
-			messageFilter.addProcedure(bassMessage.procedure.CopyFile);
-			messageFilter.addProcedure(bassMessage.procedure.CloneFile);
-			messageFilter.addProcedure(bassMessage.procedure.CreateDir);
-			messageFilter.addProcedure(bassMessage.procedure.CreateFile);
-			messageFilter.addProcedure(bassMessage.procedure.PasteFile);
-			messageFilter.addProcedure(bassMessage.procedure.RenameFile);
-            messageFilter.addProcedure(bassMessage.procedure.RenameProjDir);
-			messageFilter.addProcedure(bassMessage.procedure.GetIncludesFound);
-			messageFilter.addProcedure(bassMessage.procedure.AcceptForeignFile);
-			messageFilter.addProcedure(bassMessage.procedure.ReturnForeignFile);
-			messageFilter.addProcedure(bassMessage.procedure.RemoveForeignFile);
+			messageFilter.addProcedure(bassMessage.procedure.openFile);
+			messageFilter.addProcedure(bassMessage.procedure.loadCommand);
+			messageFilter.addProcedure(bassMessage.procedure.addElementToFile);
+			messageFilter.addProcedure(bassMessage.procedure.saveCommand);
+			messageFilter.addProcedure(bassMessage.procedure.saveFile);
+			messageFilter.addProcedure(bassMessage.procedure.closeFile);
+			messageFilter.addProcedure(bassMessage.procedure.DOMdataRequest);
+			messageFilter.addProcedure(bassMessage.procedure.nearestIncludeFileRequest);
+			messageFilter.addProcedure(bassMessage.procedure.loadFileElements);
+			messageFilter.addProcedure(bassMessage.procedure.addElementToFile);
+			messageFilter.addProcedure(bassMessage.procedure.loadTransformedFile);
+			messageFilter.addProcedure(bassMessage.procedure.reorderElements);
+			messageFilter.addProcedure(bassMessage.procedure.deleteElementFromFile);
+			messageFilter.addProcedure(bassMessage.procedure.setBASSRoot);
+			messageFilter.addProcedure(bassMessage.procedure.deleteFile);
+			messageFilter.addProcedure(bassMessage.procedure.deleteProjectDir);
+			messageFilter.addProcedure(bassMessage.procedure.copyFile);
+			messageFilter.addProcedure(bassMessage.procedure.cloneProject);
+			messageFilter.addProcedure(bassMessage.procedure.createDir);
+			messageFilter.addProcedure(bassMessage.procedure.createFile);
+			messageFilter.addProcedure(bassMessage.procedure.pasteFile);
+			messageFilter.addProcedure(bassMessage.procedure.renameFile);
+            messageFilter.addProcedure(bassMessage.procedure.renameProjDir);
+			messageFilter.addProcedure(bassMessage.procedure.reportFoundsIncludes);
+			messageFilter.addProcedure(bassMessage.procedure.acceptForeignOpenFile);
+			messageFilter.addProcedure(bassMessage.procedure.returnForeignOpenFile);
+			messageFilter.addProcedure(bassMessage.procedure.removeForeignOpenFile);
 			scratchFileNodes=new Hashtable();
 			// The shared clipboard is created here, before the manager starts receiving messages.
 			bassClipboard.makeTheClipboard();
@@ -207,7 +207,7 @@ namespace DOM_Manager {
 					bassMessage contentMsg = new bassMessage();
 					contentMsg.setMessageData(contentDoc);
 					contentMsg.setSourceDataPath(msg.getSourceDataPath());
-					contentMsg.setProcedure(bassMessage.procedure.LOADEDsomething);
+					contentMsg.setProcedure(bassMessage.procedure.commandInserted);
 					controller.accept(contentMsg);
 				}
 				else {
@@ -271,7 +271,7 @@ namespace DOM_Manager {
         /// Send command to commit this file to all modules
         protected void commit(dataPath fileToCommitPath) {
 			bassMessage commitMsg = new bassMessage();
-			commitMsg.setProcedure(bassMessage.procedure.SaveFile);
+			commitMsg.setProcedure(bassMessage.procedure.saveFile);
             // Clearing the command and the file order turns the path into one that names the whole
             // file rather than a command inside it.
             fileToCommitPath.bassCommand=String.Empty;
@@ -411,7 +411,7 @@ namespace DOM_Manager {
 			}
 			if(fileContent!=null){
 				bassMessage contentMsg = msg.Clone();
-				contentMsg.setProcedure(bassMessage.procedure.RETURNdomData);
+				contentMsg.setProcedure(bassMessage.procedure.DOMdataRequestResult);
 				// When a transform is asked for, the stylesheet output must be well-formed XML,
 				// since it is parsed back into an XmlDocument.
 				if (msg.getShouldTransform()) {
@@ -456,7 +456,7 @@ namespace DOM_Manager {
 			}
 			if(fileElements!=null){
 				bassMessage contentMsg = msg.Clone();
-				contentMsg.setProcedure(bassMessage.procedure.RETURNfileElements);
+				contentMsg.setProcedure(bassMessage.procedure.fileElementsInserted);
 				contentMsg.setMessageData(fileElements);
 				controller.accept(contentMsg);
 			}
@@ -494,7 +494,7 @@ namespace DOM_Manager {
 			// An empty result string is treated as a failed transform and reported as an error.
 			if(htmlString!=String.Empty){
 				bassMessage contentMsg = msg.Clone();
-				contentMsg.setProcedure(bassMessage.procedure.LOADEDtransformedFile);
+				contentMsg.setProcedure(bassMessage.procedure.transformedFileInserted);
 				contentMsg.setProcedureParameter(htmlString); 
 				controller.accept(contentMsg);
 			}
@@ -579,7 +579,7 @@ namespace DOM_Manager {
 				return;
 			}
 			bassMessage ret = msg.Clone();
-			ret.setProcedure(bassMessage.procedure.RETURNdomData);
+			ret.setProcedure(bassMessage.procedure.DOMdataRequestResult);
 			ret.setProcedureParameter(includeFile); 
 			controller.accept(ret);
 		}
@@ -674,11 +674,11 @@ namespace DOM_Manager {
 		/// Remove File from Project Directory and from the file system.
 		protected void handleDeleteFile(bassMessage msg) {
             bassMessage fileClosure;
-            // An open file is closed first; if it is still listed after CloseFile, some module
+            // An open file is closed first; if it is still listed after closeFile, some module
             // kept it open, and nothing is deleted.
             if (controller.dataPathAlreadyExists(msg.getSourceDataPath())){
                 fileClosure = msg.Clone();
-                fileClosure.setProcedure(bassMessage.procedure.CloseFile);
+                fileClosure.setProcedure(bassMessage.procedure.closeFile);
                 controller.accept(fileClosure);
                 if (controller.dataPathAlreadyExists(msg.getSourceDataPath())) return; 
             }
@@ -801,13 +801,13 @@ namespace DOM_Manager {
 					case dataPath.kindOfFile.fish:
 						newFile = (XmlElement)blankFiles.SelectSingleNode("/bass:fragment/bass:fish",getNSManager());
 						break;
-					case dataPath.kindOfFile.chemExposure:
+					case dataPath.kindOfFile.chemicalExposure:
 						newFile = (XmlElement)blankFiles.SelectSingleNode("/bass:fragment/bass:chemicalExposure",getNSManager());
 						break;
-					case dataPath.kindOfFile.chemProperty:
+					case dataPath.kindOfFile.chemicalProperty:
 						newFile = (XmlElement)blankFiles.SelectSingleNode("/bass:fragment/bass:chemicalProperty",getNSManager());
 						break;
-					case dataPath.kindOfFile.temperature:
+					case dataPath.kindOfFile.datFile:
 						newFile = (XmlElement)blankFiles.SelectSingleNode("/bass:fragment/bass:datFile",getNSManager());
 						break;
 					case dataPath.kindOfFile.simulation:
@@ -823,7 +823,7 @@ namespace DOM_Manager {
 				XmlElement returnFile=navvy.addElementAt(tempPath,newFile);
 				if (returnFile!=null) {
 					navvy.setFileOrDirectoryName(returnFile,name);
-                    // The new file is written to disk through the same SaveFile path as any other
+                    // The new file is written to disk through the same saveFile path as any other
                     // commit.
                     commit(newDataPath);
 				}
@@ -885,9 +885,9 @@ namespace DOM_Manager {
 			dataPath fileData=msg.getSourceDataPath();
 			string oldName = fileData.getXPathToFile();
 			string newName=msg.getProcedureParameter();
-			// A profile is renamed through its containing element, and the open-file check does
-			// not apply to it.
-			if (fileData.fileKind==dataPath.kindOfFile.profile) {
+			// A directory's path names no file (its kind is unknown), so the directory element is
+			// renamed, and the open-file check does not apply to it.
+			if (fileData.fileKind==dataPath.kindOfFile.unknown) {
 				oldName = oldName.Substring(0,oldName.LastIndexOf("/"));
 			}
 			else if (scratchFileNodes.Contains(fileData.GetFileHashCode())) {
@@ -946,7 +946,7 @@ namespace DOM_Manager {
 			}
 
 			bassMessage commandMsg = msg.Clone();
-			commandMsg.setProcedure(bassMessage.procedure.RETURNdomData);
+			commandMsg.setProcedure(bassMessage.procedure.DOMdataRequestResult);
 
 			foreach (string s in allIncludes)  includedFound+=s+"\n";
 
@@ -968,7 +968,7 @@ namespace DOM_Manager {
 			if (scratchFileNodes.Contains(fileData.GetFileHashCode())) {
 				XmlDocument fileContent=(XmlDocument)scratchFileNodes[fileData.GetFileHashCode()];
                 bassMessage fileMsg=msg.Clone();
-				fileMsg.setProcedure(bassMessage.procedure.RETURNforeignFile);
+				fileMsg.setProcedure(bassMessage.procedure.foreignOpenFileReturned);
                 fileMsg.setMessageData(fileContent);
 				controller.accept(fileMsg);
 			}
@@ -1094,79 +1094,79 @@ namespace DOM_Manager {
 			errorsGenerated="";
 			incomingProc=msg.getProcedure();
 			switch (incomingProc) {
-				case bassMessage.procedure.OpenFile:
+				case bassMessage.procedure.openFile:
 					handleOpenFile(msg);
 					break;
-				case bassMessage.procedure.LoadCommand:
+				case bassMessage.procedure.loadCommand:
 					handleLoadCommand(msg);
 					break;
-				case bassMessage.procedure.SaveCommand:
+				case bassMessage.procedure.saveCommand:
 					handleSaveCommand(msg);
 					break;
-				case bassMessage.procedure.SaveFile:
+				case bassMessage.procedure.saveFile:
 					handleSaveFile(msg);
 					break;
-				case bassMessage.procedure.RequestDOMdata:
+				case bassMessage.procedure.DOMdataRequest:
 					handleDOMdataRequest(msg);
 					break;
-				case bassMessage.procedure.RequestNearestIncludeFile:
+				case bassMessage.procedure.nearestIncludeFileRequest:
 					handleNearestIncludeFile(msg);
 					break;
-				case bassMessage.procedure.LoadFileElements:
+				case bassMessage.procedure.loadFileElements:
 					handleLoadFileElements(msg);
 					break;
-				case bassMessage.procedure.LoadTransformedFile:
+				case bassMessage.procedure.loadTransformedFile:
 					handleLoadTransformedFile(msg);
 					break;
-				case bassMessage.procedure.SequenceElements:
+				case bassMessage.procedure.reorderElements:
 					handleReorder(msg);
 					break;
-				case bassMessage.procedure.RemoveFileElement:
+				case bassMessage.procedure.deleteElementFromFile:
 					handleRemoveFileElement(msg);
 					break;
-				case bassMessage.procedure.CloseFile:
+				case bassMessage.procedure.closeFile:
 					handleCloseFile(msg);
 					break;
-				case bassMessage.procedure.SetBASSRoot:
+				case bassMessage.procedure.setBASSRoot:
 					handleSetBASSroot(msg);
 					break;
-				case bassMessage.procedure.DeleteFile:
+				case bassMessage.procedure.deleteFile:
 					handleDeleteFile(msg);
 					break;
-				case bassMessage.procedure.DeleteProjectDir:
+				case bassMessage.procedure.deleteProjectDir:
 					handleDeleteProjectDir(msg);
 					break;
-				case bassMessage.procedure.CopyFile:
+				case bassMessage.procedure.copyFile:
 					handleCopyFile(msg);
 					break;
-				case bassMessage.procedure.CloneFile:
+				case bassMessage.procedure.cloneProject:
 					handleClone(msg);
 					break;
-				case bassMessage.procedure.CreateDir:
+				case bassMessage.procedure.createDir:
 					handleCreateDir(msg);
 					break;
-				case bassMessage.procedure.CreateFile:
+				case bassMessage.procedure.createFile:
 					handleCreateFile(msg);
 					break;
-				case bassMessage.procedure.PasteFile:
+				case bassMessage.procedure.pasteFile:
 					handlePasteFile(msg);
 					break;
-				case bassMessage.procedure.RenameFile:
+				case bassMessage.procedure.renameFile:
 					handleRenameFile(msg);
 					break;
-                case bassMessage.procedure.RenameProjDir:
+                case bassMessage.procedure.renameProjDir:
                     handleRenameProjDir(msg);
                     break;
-                case bassMessage.procedure.GetIncludesFound:
+                case bassMessage.procedure.reportFoundsIncludes:
 					handleGetIncludesFound(msg);
 					break;
-				case bassMessage.procedure.AcceptForeignFile:
+				case bassMessage.procedure.acceptForeignOpenFile:
 					handleAcceptForeignFile(msg);
 					break;
-				case bassMessage.procedure.ReturnForeignFile:
+				case bassMessage.procedure.returnForeignOpenFile:
 					handleReturnForeignFile(msg);
 					break;
-				case bassMessage.procedure.RemoveForeignFile:
+				case bassMessage.procedure.removeForeignOpenFile:
 					handleRemoveForeignFile(msg);
 					break;
 				default:
