@@ -71,12 +71,21 @@ public class Recorder : IbassMessageReceiver
 		return null;
 	}
 
-	public ArrayList errors()
+	public string[] texts(bassMessage.procedure p)
+	{
+		ArrayList texts = new ArrayList();
+		foreach (bassMessage m in messages)
+			if (m.getProcedure() == p)
+				texts.Add(m.getProcedureParameter());
+		return (string[])texts.ToArray(typeof(string));
+	}
+
+	public string[] errors()
 	{
 		ArrayList texts = new ArrayList();
 		foreach (bassMessage m in messages)
 			if (m is bassErrorMessage)
 				texts.Add(m.getProcedureParameter());
-		return texts;
+		return (string[])texts.ToArray(typeof(string));
 	}
 }

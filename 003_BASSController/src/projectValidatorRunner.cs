@@ -34,8 +34,8 @@ namespace BASS_Controller
 		// projectValidatorRunner constructor
 		//******************************************************************
 		/// <summary>
-		/// Default constructor, watches for: validateProject, exportMessageFile, 
-		/// exportOMFMessageFile, displayGraphResults, exportOutputFile and
+		/// Default constructor, watches for: validateProject, startModel, 
+		/// viewProjectMessageFile, startOutputAnalyzer, viewBSSFile and
 		/// launchVB6OutputAnalyzer.
 		/// </summary>
 		//******************************************************************
@@ -114,7 +114,8 @@ namespace BASS_Controller
 		public void handleMessage(bassMessage msg)
 		{
 			// Both paths start as the procedure parameter. The first switch rewrites only the one
-			// that the second switch will use for this procedure.
+			// that the second switch will use for this procedure, as a path in the model folder
+			// (the directory view sends paths relative to it).
 			string filePath = msg.getProcedureParameter();
 			string projectPath = msg.getProcedureParameter();
 
@@ -124,18 +125,18 @@ namespace BASS_Controller
 				case(bassMessage.procedure.validateProject):
 				case(bassMessage.procedure.viewProjectMessageFile):
 					// Replace the file extenstion with .msg
-					filePath = filePath.Remove(filePath.Length-4, 4);
+					filePath = Path.Combine(bassStaticCommon.bassRoot, filePath.Remove(filePath.Length-4, 4));
 					filePath += ".msg";
 					break;
 				case(bassMessage.procedure.viewBSSFile):
 					// Replace the file extenstion with .bss
-					filePath = filePath.Remove(filePath.Length-4,4);
+					filePath = Path.Combine(bassStaticCommon.bassRoot, filePath.Remove(filePath.Length-4,4));
 					filePath += ".bss";
 					break;
 				case(bassMessage.procedure.startOutputAnalyzer):
 				case(bassMessage.procedure.launchVB6OutputAnalyzer):
 					// Replace the file extenstion with .xml
-					projectPath = filePath.Remove(filePath.Length-4,4);
+					projectPath = Path.Combine(bassStaticCommon.bassRoot, filePath.Remove(filePath.Length-4,4));
 					projectPath += ".xml";
 					break;
 			}
@@ -152,18 +153,19 @@ namespace BASS_Controller
 						startInfo = new ProcessStartInfo();
 						
 						startInfo.FileName = "notepad.exe";
-						startInfo.Arguments = filePath;
+						startInfo.Arguments = "\"" + filePath + "\"";
 						startInfo.WindowStyle = ProcessWindowStyle.Normal;
 						startInfo.UseShellExecute = true;
 
 						// The editor is started without waiting; the handler returns at once.
 						Process processRunner = Process.Start(startInfo);
 					}
-					catch (System.IO.FileNotFoundException)
+					// A missing program throws Win32Exception, a missing file FileNotFoundException.
+					catch (SystemException)
 					{
 						sendMessage(bassMessage.procedure.errorReport,
 							"Could not find the message file: " + filePath + " or notepad.exe was not found.",
-							msg.getDestinationDataPath().getXPathToFile());
+							msg.getSourceDataPath().getXPathToFile());
 					}
 					break;
 				case(bassMessage.procedure.validateProject):
@@ -246,8 +248,8 @@ namespace BASS_Controller
 						dataPath path = new dataPath("");
 						err.setSourceDataPath(path);
 						err.setProcedure(bassMessage.procedure.errorReport);
-						err.setProcedureParameter("BASS message file,(FILEPATH), could not be read");
-						this.accept(err);
+						err.setProcedureParameter("BASS message file, " + filePath + ", could not be read");
+						controller.accept(err);
 					}
 					break;
 				case(bassMessage.procedure.startModel):
@@ -274,7 +276,7 @@ namespace BASS_Controller
             // executable. The window is hidden and nothing waits for it.
             startInfo.WorkingDirectory = bassStaticCommon.bassRoot;
             startInfo.FileName = Application.StartupPath + "\\OutputClient.exe";
-            startInfo.Arguments = xmlFilePath;
+            startInfo.Arguments = "\"" + xmlFilePath + "\"";
             startInfo.WindowStyle = ProcessWindowStyle.Hidden;
 
             Process processRunner = new Process();
@@ -296,7 +298,8 @@ namespace BASS_Controller
 			// Create a new process to run the BASS model
             startInfo = new ProcessStartInfo();
 			startInfo.WorkingDirectory = bassStaticCommon.bassRoot;
-            startInfo.FileName = bassStaticCommon.getModelExeName();
+            // The model lies in the model folder; Mono does not look for it in WorkingDirectory.
+            startInfo.FileName = Path.Combine(bassStaticCommon.bassRoot, bassStaticCommon.getModelExeName());
             // The project path is quoted so paths with spaces survive, for example -i "C:\p\x.prj"
             // -w.
             startInfo.Arguments = "-i \"" + projectFilePath + "\" " + option;

@@ -718,10 +718,10 @@ namespace BASSPlotFish
 				}
 				else
 				{
-					// Chemical numbers start at 1 because 0 is passed for "activity". The
-					// chemical's position in the sorted combo box therefore maps to chemID = index
-					// + 1, so the first listed chemical is 1.
-					chemID = Convert.ToInt32(cboChemical.SelectedIndex+1);  // zero is activity, adding one to compensate.
+					// Chemical numbers start at 1 because 0 is passed for "activity". The combo box
+					// is sorted by name, so the ID is the chosen name's place in the reader's list
+					// (ordered by ID) plus one.
+					chemID = Array.IndexOf(bassXmlReader.getChemnames(), cboChemical.SelectedValue)+1;  // zero is activity, adding one to compensate.
 				}
 				chemIDEXCEPTION = chemID;
 
@@ -792,6 +792,8 @@ namespace BASSPlotFish
 			int speciesID = 0;
 			string variableLookup = "";
 			speciesID = (int)cboPlotBySpec.SelectedIndex;
+			// A new species filter can leave the variable list with no selection.
+			if(cboNonChemVariable.SelectedIndex < 0) cboNonChemVariable.SelectedIndex = 0;
 			variableLookup = ((DataRowView)cboNonChemVariable.SelectedItem).Row["Expression"].ToString();
 
 			
@@ -898,8 +900,10 @@ namespace BASSPlotFish
 			try
 			{
 				axMSChart1.EditCopy();
-				System.Windows.Forms.IDataObject isaveData = System.Windows.Forms.Clipboard.GetDataObject();
-				Bitmap bmp = (Bitmap)isaveData.GetData(System.Windows.Forms.DataFormats.Bitmap, true);
+				// The clipboard does not carry bitmaps on every platform, so the picture is drawn
+				// from the chart itself.
+				Bitmap bmp = new Bitmap(axMSChart1.Width, axMSChart1.Height);
+				axMSChart1.DrawToBitmap(bmp, axMSChart1.ClientRectangle);
 				bmp.Save(saveFileDialog1.FileName, ImageFormat.Jpeg);
 			}
 			catch(Exception)
@@ -936,9 +940,9 @@ namespace BASSPlotFish
 					axMSChart1.EditCopy();
 					Application.DoEvents();
 
-					System.Windows.Forms.IDataObject iSaveData = System.Windows.Forms.Clipboard.GetDataObject();
 					// Kept in the field because pd_PrintPage draws this bitmap after Print starts.
-					bmp = (Bitmap)iSaveData.GetData(System.Windows.Forms.DataFormats.Bitmap, true);
+					bmp = new Bitmap(axMSChart1.Width, axMSChart1.Height);
+					axMSChart1.DrawToBitmap(bmp, axMSChart1.ClientRectangle);
 
 					pdoc.PrinterSettings = printDialog1.PrinterSettings;
 					pdoc.PrintPage += new PrintPageEventHandler(this.pd_PrintPage);

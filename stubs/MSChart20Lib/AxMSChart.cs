@@ -117,7 +117,10 @@ namespace AxMSChart20Lib
 			g.DrawString(max.ToString("G4"), Font, Brushes.Black, area.Left - 50, area.Top - 6);
 			g.DrawString(min.ToString("G4"), Font, Brushes.Black, area.Left - 50, area.Bottom - 6);
 			string yTitle = plot.get_Axis(VtChAxisId.VtChAxisIdY, 1).AxisTitle.Text;
-			g.DrawString(yTitle, Font, Brushes.Black, 2, area.Top + area.Height / 2, new StringFormat(StringFormatFlags.DirectionVertical));
+			g.TranslateTransform(2, area.Top + (area.Height + g.MeasureString(yTitle, Font).Width) / 2);
+			g.RotateTransform(-90);
+			g.DrawString(yTitle, Font, Brushes.Black, 0, 0);
+			g.ResetTransform();
 			string xTitle = plot.get_Axis(VtChAxisId.VtChAxisIdX, 1).AxisTitle.Text;
 			g.DrawString(xTitle, Font, Brushes.Black, area.Left + (area.Width - g.MeasureString(xTitle, Font).Width) / 2, area.Bottom + 18);
 

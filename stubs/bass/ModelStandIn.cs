@@ -52,7 +52,15 @@ namespace BASS_Model
 			msg.Append("species: " + String.Join(", ", (string[])species.ToArray(typeof(string))) + "\n");
 			msg.Append("chemicals: " + String.Join(", ", (string[])chemicals.ToArray(typeof(string))) + "\n");
 			msg.Append("days: " + days + "\nEOF\n");
-			File.WriteAllText(baseName + ".msg", msg.ToString());
+			try
+			{
+				File.WriteAllText(baseName + ".msg", msg.ToString());
+			}
+			catch (IOException e)
+			{
+				Console.Error.WriteLine(e.Message);
+				return 3;
+			}
 			if (!validateOnly && errors.Count == 0)
 				writeOutput(baseName);
 			return errors.Count;
