@@ -801,6 +801,15 @@ namespace BASS_FORM_LIBRARY
 		{
 		}
 
+		/// <summary>
+		/// Keeps the point last clicked in the diet grid: splitting and removing a month range act
+		/// on the column there.
+		/// </summary>
+		private void dgDietEditor_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+		{
+			this.pt = new Point(e.X, e.Y);
+		}
+
 		private void butAddAFish_Click(object sender, System.EventArgs e)
 		{
 		}

@@ -678,6 +678,13 @@ namespace BASS_FORM_LIBRARY
 		private void dataGrid1_Navigate(object sender, NavigateEventArgs ne)
 		{
 		}
+		/// <summary>
+		/// Keeps the point last clicked in the grid.
+		/// </summary>
+		private void dataGrid1_MouseDown(object sender, MouseEventArgs e)
+		{
+			pt = new Point(e.X, e.Y);
+		}
 		//	*****
 		enum months
 		{
