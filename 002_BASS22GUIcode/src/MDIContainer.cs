@@ -215,9 +215,9 @@ namespace BASS_22_GUI_code
 
 		public void handleMessage(bassMessage msg)
 		{
-            // Only this exact errorReport text with the transform flag marks a failed root. Every
-            // other message is ignored.
-            if (msg.getProcedure().Equals(bassMessage.procedure.errorReport) && msg.getProcedureParameter().Equals("Data request returned null document") && msg.getShouldTransform())
+            // Only the DOM manager's report of a folder it could not load marks a failed root.
+            // Every other message is ignored.
+            if (msg.getProcedure().Equals(bassMessage.procedure.errorReport) && ("" + msg.getProcedureParameter()).StartsWith("BASS directory not found"))
 			{
 				bassRootError = true;
 			}

@@ -31,6 +31,11 @@ namespace BASS_22_GUI_code
 		private System.ComponentModel.Container components = null;
 		public System.Windows.Forms.Button butClose;
 		public System.Windows.Forms.Label lblInternalVersion;
+		/// <summary>
+		/// Where file-loading feedback went before this screen took it; it goes back there when
+		/// the screen closes.
+		/// </summary>
+		private iBASSFeedback previousFeedback;
 
 
 		public SplashScreen()
@@ -42,6 +47,7 @@ namespace BASS_22_GUI_code
 			// Registers this form as the shared feedback target, so parsing progress is shown
 			// here.
 			bassStaticCommon.splashScreenVisible = true;
+			previousFeedback = bassStaticCommon.commonfeedBack;
 			bassStaticCommon.commonfeedBack = this;
 			// The window title comes from the heading label.
 			Text = label1.Text;
@@ -239,6 +245,8 @@ namespace BASS_22_GUI_code
 
 		private void SplashScreen_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
+			bassStaticCommon.splashScreenVisible = false;
+			bassStaticCommon.commonfeedBack = previousFeedback;
 		}
 
 		private void textBox1_TextChanged(object sender, System.EventArgs e)

@@ -10,7 +10,7 @@ namespace BASS_22_GUI_code
 	using System.Data;
 	using BASS_FORM_LIBRARY;
 
-	public class TimeTableData : BASS_Interfaces.StaticGrid
+	public class TimeTableData : StaticGrid
 	{
 		private DatFileData datfiledata;
 		private DataGrid grid;

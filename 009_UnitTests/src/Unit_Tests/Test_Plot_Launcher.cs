@@ -1,10 +1,25 @@
+using System;
+using System.Windows.Forms;
+using BASS_Interfaces;
+using BASS_22_GUI_code;
+
 namespace Unit_Tests
 {
 	public class Test_Plot_Launcher
 	{
+		/// <summary>
+		/// The output of the example project once it has been run.
+		/// </summary>
+		private string outputFile = Application.StartupPath + "\\..\\example\\projects\\demo\\demo.xml";
+
 		public void OpenPlotForm()
 		{
-			
+			// The plot window reports its progress to the main window; a splash screen, which
+			// takes the feedback, stands in for it.
+			bassStaticCommon.publicMDI = new SplashScreen();
+			BASSPlotFish.Form1 plot = new BASSPlotFish.Form1(outputFile);
+			plot.doPlotting(true);
+			Application.Run(plot);
 		}
 		
 		/// <summary>
@@ -14,6 +29,7 @@ namespace Unit_Tests
 		{
 			OpenPlotForm();
 		}
+		[STAThread]
 		public static void Main()
 		{
 			Test_Plot_Launcher bplt = new Test_Plot_Launcher();
