@@ -42,7 +42,7 @@ public class StartTests : IDisposable
 		Assert.Contains(folder.Root, mdi.Text);
 		Assert.Same(mdi, bassStaticCommon.commonfeedBack);
 		Assert.False(bassStaticCommon.splashScreenVisible);
-		DirectoryView view = (DirectoryView)mdi.MdiChildren[0];
+		DirectoryView view = directoryView();
 		Assert.Equal(new string[] {"community", "projects", "property", "fish"}, names(view.getTree().Nodes[0]));
 
 		bassMessage validate = new bassMessage();
@@ -67,12 +67,22 @@ public class StartTests : IDisposable
 		setRoot.MenuItems[2].PerformClick();
 		Assert.Contains(folder.Root, mdi.Text);
 		Assert.Contains("BASS directory not found", recorder.errors()[0]);
+		Assert.Equal(folder.Root, bassStaticCommon.bassRoot);
+		Assert.Equal(folder.Root, bassStaticCommon.getBASSConfigDoc().SelectSingleNode("/bassconfig/bassRoot").InnerText);
 
 		setRoot.MenuItems[3].PerformClick();
 		Assert.EndsWith(second, mdi.Text);
 		Assert.Equal(second, bassStaticCommon.bassRoot);
-		DirectoryView view = (DirectoryView)mdi.MdiChildren[0];
+		DirectoryView view = directoryView();
 		Assert.Equal(4, view.getTree().Nodes[0].Nodes.Count);
+	}
+
+	private DirectoryView directoryView()
+	{
+		foreach (Form child in mdi.MdiChildren)
+			if (child is DirectoryView && !child.IsDisposed)
+				return (DirectoryView)child;
+		return null;
 	}
 
 	private static string[] names(TreeNode parent)

@@ -22,13 +22,16 @@ namespace BASS_22_GUI_code
         private ArrayList savedEvents = new ArrayList();
         /// <summary>
         /// Procedures this viewer subscribes to; dataImportError is added separately in the
-        /// constructor.
+        /// constructor. The errors, warnings and validation results that the other parts send
+        /// are status reports, and showEventViewer (View > Event Viewer) opens the viewer.
         /// </summary>
         public bassMessage.procedure[] activeMessages = new bassMessage.procedure[]
 		{
                 bassMessage.procedure.fire_event, bassMessage.procedure.added, bassMessage.procedure.deleted,
                 bassMessage.procedure.propertySavedEvent, bassMessage.procedure.statusReportEvent, bassMessage.procedure.closeCommandEvent,
-                bassMessage.procedure.bmicomplete, bassMessage.procedure.bmiStatusUpdate, bassMessage.procedure.saveCommandFailed
+                bassMessage.procedure.bmicomplete, bassMessage.procedure.bmiStatusUpdate, bassMessage.procedure.saveCommandFailed,
+                bassMessage.procedure.errorReport, bassMessage.procedure.warningReport, bassMessage.procedure.projectValidated,
+                bassMessage.procedure.projectNotValidated, bassMessage.procedure.projectValidationError, bassMessage.procedure.showEventViewer
 		};
 
         SaveFileDialog sfd = new SaveFileDialog();
@@ -176,6 +179,16 @@ namespace BASS_22_GUI_code
                 case bassMessage.procedure.propertySavedEvent:
                     
                 case bassMessage.procedure.statusReportEvent:
+
+                case bassMessage.procedure.errorReport:
+
+                case bassMessage.procedure.projectValidated:
+
+                case bassMessage.procedure.projectNotValidated:
+
+                case bassMessage.procedure.projectValidationError:
+
+                case bassMessage.procedure.showEventViewer:
                     
                 case bassMessage.procedure.bmiStatusUpdate:
                     
@@ -224,6 +237,16 @@ namespace BASS_22_GUI_code
                     
                 case bassMessage.procedure.statusReportEvent:
 
+                case bassMessage.procedure.errorReport:
+
+                case bassMessage.procedure.warningReport:
+
+                case bassMessage.procedure.projectValidated:
+
+                case bassMessage.procedure.projectNotValidated:
+
+                case bassMessage.procedure.projectValidationError:
+
                     
                     // With message data, the detail is its root element's XML. Without it, a
                     // status report uses its parameter text and the other procedures leave the
@@ -246,7 +269,11 @@ namespace BASS_22_GUI_code
                     else
                     {
                         if (msg.getProcedure() == bassMessage.procedure.warningReport
-                            || msg.getProcedure() == bassMessage.procedure.statusReportEvent)
+                            || msg.getProcedure() == bassMessage.procedure.statusReportEvent
+                            || msg.getProcedure() == bassMessage.procedure.errorReport
+                            || msg.getProcedure() == bassMessage.procedure.projectValidated
+                            || msg.getProcedure() == bassMessage.procedure.projectNotValidated
+                            || msg.getProcedure() == bassMessage.procedure.projectValidationError)
                         {    
                             if(sourceRelativeFilePath.Equals(""))
                             {
@@ -348,9 +375,6 @@ namespace BASS_22_GUI_code
                     break;
                     
                 case bassMessage.procedure.logMessage:
-                    break;
-                    
-                case bassMessage.procedure.warningReport:
                     break;
                     
             }

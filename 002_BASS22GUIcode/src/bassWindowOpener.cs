@@ -21,7 +21,6 @@ namespace BASS_22_GUI_code
 			this.getFilter().addProcedure(bassMessage.procedure.openFile);		// open
 			this.getFilter().addProcedure(bassMessage.procedure.openMDI);		// open
 			this.getFilter().addProcedure(bassMessage.procedure.openDirView);		// open
-			this.getFilter().addProcedure (bassMessage.procedure.showEventViewer);
 
 			this.controllerHandle = bassController;
 
@@ -34,6 +33,14 @@ namespace BASS_22_GUI_code
 				EditorWindowHelper hlpr = new ErrorReporterHelper();
 				hlpr.setController(this.controllerHandle);
 			}
+
+			// The event viewer keeps the events from the start; it opens its window itself, on
+			// showEventViewer or on an event the user needs to see.
+			this.eventVwrHlper = new EventViewerHelper();
+			this.eventVwrHlper.setConfigData(this.configDoc);
+			// Config data must be set before reading the saved-events limit from it.
+			this.eventVwrHlper.setMaxSavedEventsFromConfig();
+			this.eventVwrHlper.setController(this.controllerHandle);
 		}
 
 		public override void handleMessage(bassMessage msg)
@@ -153,14 +160,6 @@ namespace BASS_22_GUI_code
 				DirectoryViewHelper dir = new DirectoryViewHelper();
 				dir.setController(this.controllerHandle);
 				dir.initialize();
-			}
-			else if (msg.getProcedure() == bassMessage.procedure.showEventViewer)
-			{
-				this.eventVwrHlper = new EventViewerHelper();
-				this.eventVwrHlper.setConfigData(this.configDoc);
-				// Config data must be set before reading the saved-events limit from it.
-				this.eventVwrHlper.setMaxSavedEventsFromConfig();
-				this.eventVwrHlper.setController(this.controllerHandle);
 			}
 		}
 

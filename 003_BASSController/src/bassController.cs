@@ -211,6 +211,12 @@ namespace BASS_Controller
                 errorMessage.setProcedureParameter("Cannot change BASS root because editors are open.");
                 broadcast(errorMessage);
             }
+            else if (!BASS_IO.BASSDirectory.setDirectory(msg.getProcedureParameter()))
+            {
+                // A folder that is not a model folder does not become the root: the DOM Manager
+                // reports it, and the config and the project window keep the current root.
+                broadcast(msg);
+            }
             else
             {
                 if (projectOpen)
