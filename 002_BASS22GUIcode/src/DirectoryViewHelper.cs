@@ -126,6 +126,7 @@ namespace BASS_22_GUI_code
             ((MenuItem)d["refresh"]).Click += new EventHandler(sendRefresh);
             
             ((MenuItem)d["outputanalyzer"]).Click += new System.EventHandler(LaunchOutputAnalyzer_Click);
+            ((MenuItem)d["outputanalyzer"]).Click += new System.EventHandler(sendRunOutputAnalyzer);
             
 
             view.getTree().AfterLabelEdit += new NodeLabelEditEventHandler(DirectoryViewHelper_AfterLabelEdit);
@@ -668,9 +669,9 @@ namespace BASS_22_GUI_code
                 
             foreach (TreeNode node in parentNode.Nodes)
             {
-                // Unlike paste, the pattern has no underscore after "copy", and the name is not
-                // escaped.
-                string copyRegex = @"copy\d*_*of_" + cloneFile;
+                // As for paste, the pattern matches copy_of_ and copy_N_of_; unlike paste, the name
+                // is not escaped.
+                string copyRegex = @"copy_\d*_*of_" + cloneFile;
                 RegexOptions ro = RegexOptions.IgnoreCase | RegexOptions.Singleline | RegexOptions.IgnorePatternWhitespace;
                 if(Regex.IsMatch(node.Text,copyRegex,ro))//if some other copy has been defined.
                 {

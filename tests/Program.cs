@@ -1,0 +1,133 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Windows.Forms;
+using BASS_22_App;
+using BASS_22_GUI_code;
+using BASS_FORM_LIBRARY;
+using BASS_Interfaces;
+
+/// <summary>
+/// The program started by its own start code on a fresh copy of the example folder, with its
+/// main window shown, and the user's ways into it: the directory view's tree and menus.
+/// </summary>
+public class Program : IDisposable
+{
+	public readonly ModelFolder folder = new ModelFolder();
+	public readonly Recorder recorder = new Recorder();
+	public readonly Form mdi;
+
+	public Program()
+	{
+		bassEntryPoint.start();
+		bassEntryPoint.controller.addObserver(recorder);
+		mdi = bassEntryPoint.controller.getMDI();
+		mdi.Show();
+		Application.DoEvents();
+	}
+
+	public void Dispose()
+	{
+		foreach (Form form in new ArrayList(Application.OpenForms))
+			if (form != mdi && !form.IsDisposed)
+				form.Close();
+		mdi.Close();
+		folder.Dispose();
+	}
+
+	public T window<T>() where T : Form
+	{
+		foreach (Form form in Application.OpenForms)
+			if (form is T && !form.IsDisposed && form.Visible)
+				return (T)form;
+		return null;
+	}
+
+	public DirectoryView view
+	{
+		get { return window<DirectoryView>(); }
+	}
+
+	public TreeNode node(string name)
+	{
+		return find(view.getTree().Nodes[0], name);
+	}
+
+	private static TreeNode find(TreeNode parent, string name)
+	{
+		foreach (TreeNode child in parent.Nodes)
+		{
+			if (child.Text == name)
+				return child;
+			TreeNode found = find(child, name);
+			if (found != null)
+				return found;
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Selects the node of that name and clicks the directory view's menu item of that key.
+	/// </summary>
+	public void click(string name, string key)
+	{
+		view.getTree().SelectedNode = node(name);
+		((MenuItem)view.getMenuItems()[key]).PerformClick();
+	}
+
+	/// <summary>
+	/// Types the name into the node being edited in place, and ends the edit.
+	/// </summary>
+	public void type(string text)
+	{
+		TreeView tree = view.getTree();
+		foreach (Control c in tree.Controls)
+			if (c is TextBox)
+				c.Text = text;
+		tree.SelectedNode.EndEdit(false);
+	}
+
+	public string[] names(string name)
+	{
+		TreeNode parent = node(name);
+		string[] result = new string[parent.Nodes.Count];
+		for (int i = 0; i < result.Length; i++)
+			result[i] = parent.Nodes[i].Text;
+		return result;
+	}
+
+	public void send(bassMessage.procedure p, string parameter, dataPath source)
+	{
+		bassMessage msg = new bassMessage();
+		msg.setProcedure(p);
+		msg.setProcedureParameter(parameter);
+		msg.setSourceDataPath(source);
+		bassEntryPoint.controller.accept(msg);
+	}
+
+	/// <summary>
+	/// The command line of each program started from the program's folder, such as notepad.exe.
+	/// </summary>
+	public static string[] started(string program)
+	{
+		ArrayList lines = new ArrayList();
+		foreach (string dir in Directory.GetDirectories("/proc"))
+		{
+			try
+			{
+				string line = File.ReadAllText(dir + "/cmdline").Replace('\0', ' ');
+				if (line.IndexOf(program) >= 0 && line.IndexOf("xunit") < 0)
+					lines.Add(Path.GetFileName(dir) + " " + line);
+			}
+			catch (IOException) {}
+			catch (UnauthorizedAccessException) {}
+		}
+		return (string[])lines.ToArray(typeof(string));
+	}
+
+	public static void stop(string[] processes)
+	{
+		foreach (string line in processes)
+			try { System.Diagnostics.Process.GetProcessById(Int32.Parse(line.Split(' ')[0])).Kill(); } catch (Exception) {}
+	}
+}
