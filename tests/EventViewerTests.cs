@@ -8,76 +8,53 @@ using Xunit;
 /// <summary>
 /// The event viewer in the program as its start joins it.
 /// </summary>
-public class EventViewerTests : IDisposable
+public class EventViewerTests
 {
-	private ModelFolder folder = new ModelFolder();
-	private Form mdi;
-
-	public void Dispose()
+	private static ListView events(Program program)
 	{
-		mdi.Close();
-		folder.Dispose();
-	}
-
-	private void start()
-	{
-		bassEntryPoint.start();
-		mdi = bassEntryPoint.controller.getMDI();
-		mdi.Show();
-		Application.DoEvents();
-	}
-
-	private void send(bassMessage msg, bassMessage.procedure p, string parameter, dataPath source)
-	{
-		msg.setProcedure(p);
-		msg.setProcedureParameter(parameter);
-		msg.setSourceDataPath(source);
-		bassEntryPoint.controller.accept(msg);
-	}
-
-	private ListView events()
-	{
-		foreach (Form child in mdi.MdiChildren)
-			if (child is EventViewer && child.Visible)
-				return (ListView)child.Controls["events"];
-		return null;
+		EventViewer viewer = program.window<EventViewer>();
+		return viewer == null ? null : (ListView)viewer.Controls["events"];
 	}
 
 	[Fact]
 	public void TheViewerShowsTheEventsStoredSoFarUpToTheConfiguredLimitAndClearsThem()
 	{
-		System.Xml.XmlNode limit = bassStaticCommon.getBASSConfigDoc().SelectSingleNode("//maxSavedEvents");
+		System.Xml.XmlNode limit = ModelFolder.config.SelectSingleNode("//maxSavedEvents");
 		limit.InnerText = "3";
-		start();
-		limit.InnerText = "100";
-		for (int i = 1; i <= 5; i++)
-			send(new bassMessage(), bassMessage.procedure.warningReport, "warning " + i, new dataPath());
-		Assert.Null(events());
+		using (Program program = new Program())
+		{
+			limit.InnerText = "100";
+			for (int i = 1; i <= 5; i++)
+				program.send(bassMessage.procedure.warningReport, "warning " + i, new dataPath());
+			Assert.Null(events(program));
 
-		send(new bassMessage(), bassMessage.procedure.showEventViewer, null, new dataPath());
-		ListView list = events();
-		Assert.Equal(3, list.Items.Count);
-		Assert.Equal("warning 3", list.Items[0].SubItems[1].Text);
-		Assert.Equal("warning 5", list.Items[2].SubItems[1].Text);
+			program.mdi.Menu.MenuItems[1].MenuItems[1].PerformClick();
+			ListView list = events(program);
+			Assert.Equal(3, list.Items.Count);
+			Assert.Equal("warning 3", list.Items[0].SubItems[1].Text);
+			Assert.Equal("warning 5", list.Items[2].SubItems[1].Text);
 
-		list.FindForm().ContextMenu.MenuItems[0].PerformClick();
-		Assert.Equal(0, list.Items.Count);
-		list.FindForm().Close();
-		send(new bassMessage(), bassMessage.procedure.showEventViewer, null, new dataPath());
-		Assert.Equal(0, events().Items.Count);
+			list.FindForm().ContextMenu.MenuItems[0].PerformClick();
+			Assert.Equal(0, list.Items.Count);
+			list.FindForm().Close();
+			program.mdi.Menu.MenuItems[1].MenuItems[1].PerformClick();
+			Assert.Equal(0, events(program).Items.Count);
+		}
 	}
 
 	[Fact]
 	public void AnOperationTheDOMManagerRefusesIsReportedInTheViewer()
 	{
-		start();
-		dataPath trout = new dataPath("//bass:directory[@name='fish']/bass:fish[@name='trout.fsh']");
-		send(new bassMessage(), bassMessage.procedure.openFile, null, trout);
-		send(new bassMessage(), bassMessage.procedure.renameFile, "salmon.fsh", trout.Clone());
+		using (Program program = new Program())
+		{
+			dataPath trout = new dataPath("//bass:directory[@name='fish']/bass:fish[@name='trout.fsh']");
+			program.send(bassMessage.procedure.openFile, null, trout);
+			program.send(bassMessage.procedure.renameFile, "salmon.fsh", trout.Clone());
 
-		ListView list = events();
-		ListViewItem last = list.Items[list.Items.Count - 1];
-		Assert.Equal("errorReport", last.Text);
-		Assert.Equal("Attempt to rename an open file. Close file first.", last.SubItems[1].Text);
+			ListView list = events(program);
+			ListViewItem last = list.Items[list.Items.Count - 1];
+			Assert.Equal("errorReport", last.Text);
+			Assert.Equal("Attempt to rename an open file. Close file first.", last.SubItems[1].Text);
+		}
 	}
 }

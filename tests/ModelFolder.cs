@@ -25,8 +25,16 @@ public class ModelFolder : IDisposable
 	{
 		Root = Path.Combine(home, Guid.NewGuid().ToString("N"), "example");
 		copy(Path.Combine(Application.StartupPath, "..", "example"), Root);
-		bassStaticCommon.getBASSConfigDoc().SelectSingleNode("/bassconfig/bassRoot").InnerText = Root;
+		config.SelectSingleNode("/bassconfig/bassRoot").InnerText = Root;
 		bassStaticCommon.bassRoot = Root;
+	}
+
+	/// <summary>
+	/// The program's config, that of the test run.
+	/// </summary>
+	public static System.Xml.XmlDocument config
+	{
+		get { return bassStaticCommon.getBASSConfigDoc(); }
 	}
 
 	public string file(string relative)

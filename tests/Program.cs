@@ -50,7 +50,8 @@ public class Program : IDisposable
 
 	public TreeNode node(string name)
 	{
-		return find(view.getTree().Nodes[0], name);
+		TreeNode root = view.getTree().Nodes[0];
+		return root.Text == name ? root : find(root, name);
 	}
 
 	private static TreeNode find(TreeNode parent, string name)

@@ -12,84 +12,56 @@ using Xunit;
 /// </summary>
 public class StartTests : IDisposable
 {
-	private ModelFolder folder = new ModelFolder();
-	private Recorder recorder = new Recorder();
-	private Form mdi;
+	private Program program = new Program();
 	private string mru = Path.Combine(Application.StartupPath, "xml", "mru.xml");
 	private string mruBefore;
 
 	public StartTests()
 	{
 		mruBefore = File.ReadAllText(mru);
-		bassEntryPoint.start();
-		bassEntryPoint.controller.addObserver(recorder);
-		mdi = bassEntryPoint.controller.getMDI();
-		mdi.Show();
-		Application.DoEvents();
 	}
 
 	public void Dispose()
 	{
-		mdi.Close();
 		File.WriteAllText(mru, mruBefore);
-		folder.Dispose();
+		program.Dispose();
 	}
 
 	[Fact]
 	public void StartingJoinsTheControllerDOMManagerRunnerOpenerAndMainWindow()
 	{
-		Assert.IsType<MDIContainer>(mdi);
-		Assert.Contains(folder.Root, mdi.Text);
-		Assert.Same(mdi, bassStaticCommon.commonfeedBack);
+		Assert.IsType<MDIContainer>(program.mdi);
+		Assert.Contains(program.folder.Root, program.mdi.Text);
+		Assert.Same(program.mdi, bassStaticCommon.commonfeedBack);
 		Assert.False(bassStaticCommon.splashScreenVisible);
-		DirectoryView view = directoryView();
-		Assert.Equal(new string[] {"community", "projects", "property", "fish"}, names(view.getTree().Nodes[0]));
+		Assert.Same(program.mdi, program.view.MdiParent);
+		Assert.Equal(new string[] {"community", "projects", "property", "fish"}, program.names("BASS_Root"));
 
-		bassMessage validate = new bassMessage();
-		validate.setProcedure(bassMessage.procedure.validateProject);
-		validate.setProcedureParameter("projects\\demo\\demo.prj");
-		validate.setSourceDataPath(new dataPath());
-		bassEntryPoint.controller.accept(validate);
-		Assert.NotNull(recorder.last(bassMessage.procedure.projectValidated));
+		program.send(bassMessage.procedure.validateProject, "projects\\demo\\demo.prj", new dataPath());
+		Assert.NotNull(program.recorder.last(bassMessage.procedure.projectValidated));
 	}
 
 	[Fact]
 	public void ANewRootIsLoadedAndAFolderThatIsNoModelFolderKeepsTheOldOne()
 	{
-		string second = Path.Combine(Path.GetDirectoryName(folder.Root), "second");
-		Directory.Move(folder.Root, second);
+		string root = program.folder.Root;
+		string second = Path.Combine(Path.GetDirectoryName(root), "second");
+		Directory.Move(root, second);
 		string nothing = Path.GetTempPath();
 		File.WriteAllText(mru, "<MRU><MRUItems><VisibleText>" + nothing + "</VisibleText><HiddenTag>x</HiddenTag><Category>BASSRoot</Category></MRUItems>"
 			+ "<MRUItems><VisibleText>" + second + "</VisibleText><HiddenTag>y</HiddenTag><Category>BASSRoot</Category></MRUItems></MRU>");
-		((MDIContainer)mdi).addMenuRanges();
-		MenuItem setRoot = mdi.Menu.MenuItems[0].MenuItems[0];
+		((MDIContainer)program.mdi).addMenuRanges();
+		MenuItem setRoot = program.mdi.Menu.MenuItems[0].MenuItems[0];
 
 		setRoot.MenuItems[2].PerformClick();
-		Assert.Contains(folder.Root, mdi.Text);
-		Assert.Contains("BASS directory not found", recorder.errors()[0]);
-		Assert.Equal(folder.Root, bassStaticCommon.bassRoot);
-		Assert.Equal(folder.Root, bassStaticCommon.getBASSConfigDoc().SelectSingleNode("/bassconfig/bassRoot").InnerText);
+		Assert.Contains(root, program.mdi.Text);
+		Assert.Contains("BASS directory not found", program.recorder.errors()[0]);
+		Assert.Equal(root, bassStaticCommon.bassRoot);
+		Assert.Equal(root, ModelFolder.config.SelectSingleNode("/bassconfig/bassRoot").InnerText);
 
 		setRoot.MenuItems[3].PerformClick();
-		Assert.EndsWith(second, mdi.Text);
+		Assert.EndsWith(second, program.mdi.Text);
 		Assert.Equal(second, bassStaticCommon.bassRoot);
-		DirectoryView view = directoryView();
-		Assert.Equal(4, view.getTree().Nodes[0].Nodes.Count);
-	}
-
-	private DirectoryView directoryView()
-	{
-		foreach (Form child in mdi.MdiChildren)
-			if (child is DirectoryView && !child.IsDisposed)
-				return (DirectoryView)child;
-		return null;
-	}
-
-	private static string[] names(TreeNode parent)
-	{
-		string[] result = new string[parent.Nodes.Count];
-		for (int i = 0; i < result.Length; i++)
-			result[i] = parent.Nodes[i].Text;
-		return result;
+		Assert.Equal(4, program.names("BASS_Root").Length);
 	}
 }
