@@ -85,7 +85,9 @@ namespace BASS_FORM_LIBRARY
 		/// </summary>
 		public void showValueInLabel()
 		{
-			int line = this.txtView.GetLineFromCharIndex(this.txtView.SelectionStart);
+			// The line is counted in the text itself: Mono numbers GetLineFromCharIndex from 1.
+			string before = this.txtView.Text.Substring(0, Math.Min(this.txtView.SelectionStart, this.txtView.Text.Length));
+			int line = before.Split('\n').Length - 1;
 			string[] lines = this.txtView.Lines;
 			this.lblValue.Text = line >= 0 && line < lines.Length ? lines[line] : string.Empty;
 		}
