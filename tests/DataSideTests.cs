@@ -81,11 +81,13 @@ public class DataSideTests : IDisposable
 	[Fact]
 	public void SavingEveryFileKeepsWhatItSaid()
 	{
-		string[] files = {"fish/trout.fsh", "fish/perch.fsh", "community/lake.cmm", "property/pcb.prp",
-			"projects/demo/demo.prj", "projects/demo/pcb.chm", "projects/demo/temp.dat"};
+		string[] files = {"fish/trout.fsh", "fish/perch.fsh", "fish/pike.fsh", "community/lake.cmm", "community/river.cmm",
+			"property/pcb.prp", "projects/demo/demo.prj", "projects/demo/pcb.chm", "projects/demo/temp.dat"};
 		string[] paths = {"//bass:directory[@name='fish']/bass:fish[@name='trout.fsh']",
 			"//bass:directory[@name='fish']/bass:fish[@name='perch.fsh']",
+			"//bass:directory[@name='fish']/bass:fish[@name='pike.fsh']",
 			"//bass:directory[@name='community']/bass:community[@name='lake.cmm']",
+			"//bass:directory[@name='community']/bass:community[@name='river.cmm']",
 			"//bass:directory[@name='property']/bass:chemicalProperty[@name='pcb.prp']",
 			demo,
 			"//bass:directory[@name='projects']/bass:directory[@name='demo']/bass:chemicalExposure[@name='pcb.chm']",

@@ -42,7 +42,7 @@ public class DirectoryJobsTests : IDisposable
 		program.send(bassMessage.procedure.copyFile, null, new dataPath(fish + "/bass:fish[@name='trout.fsh']"));
 		program.send(bassMessage.procedure.pasteFile, "cod.fsh", new dataPath(fish));
 		program.click("fish", "refresh");
-		Assert.Equal(new string[] {"cod.fsh", "perch.fsh", "trout.fsh"}, sorted(program.names("fish")));
+		Assert.Equal(new string[] {"cod.fsh", "perch.fsh", "pike.fsh", "trout.fsh"}, sorted(program.names("fish")));
 		Assert.Same(program.node("fish"), program.view.getTree().SelectedNode);
 	}
 
@@ -69,7 +69,7 @@ public class DirectoryJobsTests : IDisposable
 		program.click("community", "paste");
 		Assert.True(File.Exists(program.folder.file("community/perch.fsh")));
 		Assert.False(File.Exists(program.folder.file("fish/perch.fsh")));
-		Assert.Equal(new string[] {"lake.cmm", "perch.fsh"}, sorted(program.names("community")));
+		Assert.Equal(new string[] {"lake.cmm", "perch.fsh", "river.cmm"}, sorted(program.names("community")));
 
 		program.click("lake.cmm", "copyName");
 		Assert.Equal("lake.cmm", Clipboard.GetText());
@@ -86,7 +86,7 @@ public class DirectoryJobsTests : IDisposable
 		program.send(bassMessage.procedure.deleteProjectDir, projects + "/bass:directory[@name='demo']", new dataPath(projects + "/bass:directory[@name='demo']"));
 		Assert.False(Directory.Exists(program.folder.file("projects/demo")));
 		program.click("projects", "refresh");
-		Assert.Equal(new string[] {"trout.fsh"}, program.names("fish"));
+		Assert.Equal(new string[] {"pike.fsh", "trout.fsh"}, program.names("fish"));
 		Assert.Empty(program.names("projects"));
 	}
 
@@ -115,8 +115,8 @@ public class DirectoryJobsTests : IDisposable
 	{
 		string[][] added = {
 			new string[] {"newPrj", "demo", "second.prj", "projects/demo/second.prj"},
-			new string[] {"newCmm", "community", "river.cmm", "community/river.cmm"},
-			new string[] {"newFsh", "fish", "pike.fsh", "fish/pike.fsh"},
+			new string[] {"newCmm", "community", "marsh.cmm", "community/marsh.cmm"},
+			new string[] {"newFsh", "fish", "bream.fsh", "fish/bream.fsh"},
 			new string[] {"newPrp", "property", "dde.prp", "property/dde.prp"},
 			new string[] {"newdat", "demo", "flow.dat", "projects/demo/flow.dat"},
 			new string[] {"newChm", "demo", "dde.chm", "projects/demo/dde.chm"}};

@@ -21,16 +21,12 @@ public class FileEditorTests : IDisposable
 
 	private InputFileEditor open(string name)
 	{
-		program.click(name, "edit");
-		return editorOf(name);
+		return program.open(name);
 	}
 
 	private static InputFileEditor editorOf(string name)
 	{
-		foreach (Form form in Application.OpenForms)
-			if (form is InputFileEditor && form.Text.EndsWith(name) && form.Visible)
-				return (InputFileEditor)form;
-		return null;
+		return Program.editorOf(name);
 	}
 
 	private static string[] commands(InputFileEditor editor)
@@ -42,10 +38,9 @@ public class FileEditorTests : IDisposable
 		return result;
 	}
 
-	private static void press(InputFileEditor editor, string button)
+	private static void press(Form editor, string button)
 	{
-		Control[] found = editor.Controls.Find(button, true);
-		((Button)found[0]).PerformClick();
+		Program.press(editor, button);
 	}
 
 	private string parsed(string relative)

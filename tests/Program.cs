@@ -88,6 +88,72 @@ public class Program : IDisposable
 		tree.SelectedNode.EndEdit(false);
 	}
 
+	/// <summary>
+	/// Opens the file of that name in a file editor, as Edit in the directory view does.
+	/// </summary>
+	public InputFileEditor open(string name)
+	{
+		click(name, "edit");
+		return editorOf(name);
+	}
+
+	public static InputFileEditor editorOf(string name)
+	{
+		foreach (Form form in Application.OpenForms)
+			if (form is InputFileEditor && form.Text.EndsWith(name) && form.Visible)
+				return (InputFileEditor)form;
+		return null;
+	}
+
+	/// <summary>
+	/// Clicks the button of that name, or of that text, on the form.
+	/// </summary>
+	public static void press(Form form, string button)
+	{
+		foreach (Control c in form.Controls.Find(button, true))
+		{
+			((Button)c).PerformClick();
+			return;
+		}
+		foreach (Control c in all(form))
+			if (c is Button && c.Text == button)
+			{
+				((Button)c).PerformClick();
+				return;
+			}
+	}
+
+	public static ArrayList all(Control parent)
+	{
+		ArrayList controls = new ArrayList();
+		foreach (Control c in parent.Controls)
+		{
+			controls.Add(c);
+			controls.AddRange(all(c));
+		}
+		return controls;
+	}
+
+	/// <summary>
+	/// Answers the next dialog shown modally (a message box or one of the program's dialogs).
+	/// </summary>
+	public static void answer(Action<Form> act)
+	{
+		Timer timer = new Timer();
+		timer.Interval = 100;
+		timer.Tick += delegate
+		{
+			foreach (Form form in Application.OpenForms)
+				if (form.Modal && form.Visible)
+				{
+					timer.Stop();
+					act(form);
+					return;
+				}
+		};
+		timer.Start();
+	}
+
 	public string[] names(string name)
 	{
 		TreeNode parent = node(name);

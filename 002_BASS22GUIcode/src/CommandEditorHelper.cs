@@ -26,6 +26,9 @@ namespace BASS_22_GUI_code
 
 			// handle save completed msgs
 			this.getFilter().addProcedure(bassMessage.procedure.bringWindowToFront);
+
+			// handle the reply to an association request
+			this.getFilter().addProcedure(bassMessage.procedure.commandAssociationResult);
 		}
 
 		public override void initializeEditor()
@@ -131,8 +134,7 @@ namespace BASS_22_GUI_code
 
 		public override void handleMessage(bassMessage msg)
 		{
-			// Only messages whose procedures were added to the filter arrive here;
-			// commandAssociationResult is never added in this class.
+			// Only messages whose procedures were added to the filter arrive here.
 			base.handleMessage(msg);
 
 			switch (msg.getProcedure())

@@ -182,6 +182,8 @@ namespace BASS_22_GUI_code
 
                 case bassMessage.procedure.errorReport:
 
+                case bassMessage.procedure.saveCommandFailed:
+
                 case bassMessage.procedure.projectValidated:
 
                 case bassMessage.procedure.projectNotValidated:
@@ -271,6 +273,7 @@ namespace BASS_22_GUI_code
                         if (msg.getProcedure() == bassMessage.procedure.warningReport
                             || msg.getProcedure() == bassMessage.procedure.statusReportEvent
                             || msg.getProcedure() == bassMessage.procedure.errorReport
+                            || msg.getProcedure() == bassMessage.procedure.saveCommandFailed
                             || msg.getProcedure() == bassMessage.procedure.projectValidated
                             || msg.getProcedure() == bassMessage.procedure.projectNotValidated
                             || msg.getProcedure() == bassMessage.procedure.projectValidationError)

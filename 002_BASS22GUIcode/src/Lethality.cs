@@ -122,7 +122,7 @@ namespace BASS_22_GUI_code
 				newRow["Fish"] = speciesName;
 				newRow["Units"] = species.GetAttribute("units");
 				newRow["Value"] = getChildsValue(species.FirstChild);
-				newRow["Comments"] = species.GetAttribute("comment");
+				newRow["Comments"] = species.GetAttribute("comment", dataPath.XMLNAMESPACE);
 				getDataTab().Rows.Add(newRow);
 			}
 

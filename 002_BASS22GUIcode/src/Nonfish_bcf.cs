@@ -67,7 +67,7 @@ namespace BASS_22_GUI_code
 			{
 				// Without a comment attribute this lookup throws, and the command comment is left
 				// as it was.
-				setCommandComment((xdoc.FirstChild.FirstChild.Attributes).GetNamedItem("comment").InnerText);
+				setCommandComment((xdoc.FirstChild.FirstChild.Attributes).GetNamedItem("comment", dataPath.XMLNAMESPACE).InnerText);
 			}catch(NullReferenceException nrex1)
 			{
 				//do nothing since the setCommandComment() has not been called

@@ -5,7 +5,8 @@ namespace BASS_FORM_LIBRARY
 {
 	/// <summary>
 	/// The grid of a non-fish compartment, which is given either as a biomass (forcing
-	/// function) or by its state variables.
+	/// function) or by its state variables. Neither button starts checked, so the helper's
+	/// choice always raises CheckedChanged.
 	/// </summary>
 	public class MetabGridForm : GridForm
 	{
@@ -36,7 +37,6 @@ namespace BASS_FORM_LIBRARY
 			// 
 			// radioButton1
 			// 
-			this.radioButton1.Checked = true;
 			this.radioButton1.Location = new System.Drawing.Point(16, 64);
 			this.radioButton1.Name = "radioButton1";
 			this.radioButton1.Size = new System.Drawing.Size(200, 20);

@@ -106,7 +106,6 @@ namespace BASS_Interfaces
 			returnForeignOpenFile,
 			removeForeignOpenFile,
 			launchVB6OutputAnalyzer,
-			nearestIncludeFileRequest,
 			commandAssociationResult,
 			foreignOpenFileReturned,
 			updateLabel,

@@ -66,7 +66,7 @@ namespace DOM_Manager {
 			messageFilter.addProcedure(bassMessage.procedure.saveFile);
 			messageFilter.addProcedure(bassMessage.procedure.closeFile);
 			messageFilter.addProcedure(bassMessage.procedure.DOMdataRequest);
-			messageFilter.addProcedure(bassMessage.procedure.nearestIncludeFileRequest);
+			messageFilter.addProcedure(bassMessage.procedure.commandAssociationRequest);
 			messageFilter.addProcedure(bassMessage.procedure.loadFileElements);
 			messageFilter.addProcedure(bassMessage.procedure.addElementToFile);
 			messageFilter.addProcedure(bassMessage.procedure.loadTransformedFile);
@@ -240,6 +240,7 @@ namespace DOM_Manager {
 					else navvy.insertCommandNode(incomingData);
 				}catch (XmlException ex) {
 					bassErrorMessage err=new bassErrorMessage(msg,ex);
+					err.setProcedure(bassMessage.procedure.saveCommandFailed);
 					err.setDataSafe(false);
                     controller.accept(err);
 					return;
@@ -249,6 +250,7 @@ namespace DOM_Manager {
 				if (!validateDoc(fileContent)) {
 					scratchFileNodes[msg.getSourceDataPath().GetFileHashCode()]=oldTemp;
                     bassErrorMessage errMsg=new bassErrorMessage(msg);
+					errMsg.setProcedure(bassMessage.procedure.saveCommandFailed);
 					errMsg.setProcedureParameter(
 						"Temporary file did not validate after inserting new data. Temporary file was restored."
 						+errorsGenerated);
@@ -259,6 +261,7 @@ namespace DOM_Manager {
 			}
 			else {
 				bassErrorMessage errMsg=new bassErrorMessage(msg);
+				errMsg.setProcedure(bassMessage.procedure.saveCommandFailed);
 				errMsg.setProcedureParameter("Temporary file not open to save command data.");
 				errMsg.setDataSafe(true);
                 controller.accept(errMsg);
@@ -579,7 +582,7 @@ namespace DOM_Manager {
 				return;
 			}
 			bassMessage ret = msg.Clone();
-			ret.setProcedure(bassMessage.procedure.DOMdataRequestResult);
+			ret.setProcedure(bassMessage.procedure.commandAssociationResult);
 			ret.setProcedureParameter(includeFile); 
 			controller.accept(ret);
 		}
@@ -1109,7 +1112,7 @@ namespace DOM_Manager {
 				case bassMessage.procedure.DOMdataRequest:
 					handleDOMdataRequest(msg);
 					break;
-				case bassMessage.procedure.nearestIncludeFileRequest:
+				case bassMessage.procedure.commandAssociationRequest:
 					handleNearestIncludeFile(msg);
 					break;
 				case bassMessage.procedure.loadFileElements:
