@@ -176,4 +176,165 @@ public class CommandEditorTests : IDisposable
 		Assert.Contains("/nonfish_bcf bcf(zooplankton)[-]=1200; bcf(benthos)[-]=800; bcf(periphyton)[-]=300 ! literature values",
 			save(editor, "property/pcb.prp"));
 	}
+
+	/// <summary>
+	/// Picks the names in the list of the dialog that the next click opens, and presses OK.
+	/// </summary>
+	private static void pick(params string[] names)
+	{
+		Program.answer(delegate(Form dialog)
+		{
+			ListBox list = ((AddPreyFishDialog)dialog).getPreyFishesListBox();
+			foreach (string name in names)
+				list.SelectedItems.Add(name);
+			Program.press(dialog, "butOK");
+		});
+	}
+
+	[Fact]
+	public void LethalityAddsAFishOfTheFolder()
+	{
+		_Command editor = edit("pike.fsh", "lethality");
+		Assert.Equal("12.5", row(grid(editor), "Fish", "northern_pike")["Value"]);
+		pick("rainbow_trout");
+		Program.press(editor, "Add a Fish");
+		DataRowView trout = row(grid(editor), "Fish", "rainbow_trout");
+		trout["Units"] = "ug/l";
+		trout["Value"] = "20";
+		Assert.Contains("/lethality lc50(northern_pike)[ug/l]=12.5; lc50(rainbow_trout)[ug/l]=20", save(editor, "fish/pike.fsh"));
+	}
+
+	[Fact]
+	public void MetabolismOffersTheFoldersChemicalsAsDaughters()
+	{
+		_Command editor = edit("pike.fsh", "metabolism");
+		DataGridComboBoxColumn daughters = (DataGridComboBoxColumn)((GridForm)editor).dataGrid1.TableStyles[0].GridColumnStyles["Daughter Product"];
+		Assert.True(daughters.ColumnComboBox.Items.Contains("pcb"));
+		DataRowView pike = row(grid(editor), "Fish", "northern_pike");
+		Assert.Equal("pcb", pike["Daughter Product"]);
+		pike["Value"] = "0.02";
+		pike["Daughter Product"] = "none";
+		Assert.Contains("/metabolism km(northern_pike)[1/d]=0.02 ! slow", save(editor, "fish/pike.fsh"));
+	}
+
+	[Fact]
+	public void FeedingOptionsAreRowsOfAClassAndAModelType()
+	{
+		ClassGridForm editor = (ClassGridForm)edit("pike.fsh", "feeding_options");
+		Assert.Equal("weight", editor.getClassListBox().Text);
+		Assert.Equal("g", editor.txtUnits.Text);
+		DataView options = grid(editor);
+		row(options, "Model Type", "piscivore")["Model Type"] = "benthivore";
+		DataRowView added = options.AddNew();
+		added["Min"] = "huge";
+		added["Max"] = "10000";
+		added["Model Type"] = "piscivore";
+		added.EndEdit();
+		Program.press(editor, "butOK");
+		Assert.True(editor.Visible);
+
+		added["Min"] = "5000";
+		Assert.Contains("/feeding_options model(0<w[g]<50)=planktivore; model(50<w[g]<5000)=benthivore; model(5000<w[g]<10000)=piscivore",
+			save(editor, "fish/pike.fsh"));
+	}
+
+	[Fact]
+	public void InitialConditionsAddAColumnOnceEach()
+	{
+		GridForm editor = (GridForm)edit("demo.prj", "initial_conditions");
+		string refused = null;
+		Program.answer(delegate(Form dialog)
+		{
+			((AddColumn)dialog).cboName.Text = "wt";
+			Program.answer(delegate(Form message) { refused = message.Text; Program.press(message, "OK"); });
+			Program.press(dialog, "butOK");
+		});
+		Program.press(editor, "Add Column");
+		Assert.Equal("Duplicate chemical detected.", refused);
+
+		Program.answer(delegate(Form dialog)
+		{
+			((AddColumn)dialog).cboName.Text = "age";
+			((AddColumn)dialog).txtUnits.Text = "y";
+			Program.press(dialog, "butOK");
+		});
+		Program.press(editor, "Add Column");
+		DataTable values = null;
+		foreach (Control c in editor.Controls)
+			if (c is DataGrid && c != editor.dataGrid1)
+				values = (DataTable)((DataGrid)c).DataSource;
+		Assert.Equal("15", values.Rows[1]["wt"]);
+		values.Rows[1]["age"] = "3";
+		Assert.Contains("/initial_conditions wt[g]={120,15}; pop[fish/ha]={30,200}; pcb[ug/g]={0.1,0.05}; age[y]={0,3}",
+			save(editor, "projects/demo/demo.prj"));
+	}
+
+	[Fact]
+	public void FisheryParametersEditStockingAndHarvest()
+	{
+		DualGridForm editor = (DualGridForm)edit("demo.prj", "fishery_parameters");
+		DataTable stocking = ((DataSet)editor.dataGrid1.DataSource).Tables["Stocking Values"];
+		DataTable harvest = ((DataSet)editor.dataGrid2.DataSource).Tables["Harvest Values"];
+		Assert.Equal("15", stocking.Rows[0]["endday"]);
+		stocking.Rows[0]["value"] = 600m;
+		harvest.Rows[0]["max"] = 800;
+		string[] lines = save(editor, "projects/demo/demo.prj");
+		Assert.Contains("/fishery_parameters stocking(age[y]=1,size[g]=20,season=may 1-may 15,frequency=1)[fish]=600 &", lines);
+		Assert.Contains("    harvest(300<l[mm]<800,jun 1-sep 30)[1/y]=0.2 ! angling", lines);
+	}
+
+	[Fact]
+	public void EcologicalParametersEditTheDietOfEachClass()
+	{
+		EcoParamEditor editor = (EcoParamEditor)edit("pike.fsh", "ecological_parameters");
+		Assert.EndsWith(" associated with temp.dat", editor.lblSource.Text);
+		((TabControl)editor.Controls.Find("tabControl1", true)[0]).SelectedIndex = 1;
+		editor.getClassListBox().SelectedValue = "0-50";
+		pick("rainbow_trout");
+		Program.press(editor, "butAddAFish");
+		DataGrid diet = editor.getDietDataGrid();
+		DataView prey = (DataView)diet.DataSource;
+		row(prey, "Prey Item", "rainbow_trout")["january-december"] = "0.05";
+		diet.CurrentCell = new DataGridCell(1, 1);
+		Assert.Contains("/ecological_parameters interference[-]=0.1; benthos(0<w[g]<50,january-december)=0.2; "
+			+ "rainbow_trout(0<w[g]<50,january-december)=0.05; zooplankton(0<w[g]<50,january-december)=0.8; "
+			+ "benthos(50<w[g]<5000,may-september)=0.3; yellow_perch(50<w[g]<5000,may-september)=0.7", save(editor, "fish/pike.fsh"));
+	}
+
+	[Fact]
+	public void HabitatParametersEditTheEquationsAndTheTemperaturePreference()
+	{
+		HabitatParamForm editor = (HabitatParamForm)edit("pike.fsh", "habitat_parameters");
+		DataView equations = (DataView)editor.dgHSIEquation.DataSource;
+		Assert.Equal("1-0.1*x", row(equations, "Parameter", "depth_equation")["Value"]);
+		row(equations, "Parameter", "depth_equation")["Value"] = "1-0.2*x";
+		DataTable preference = (DataTable)editor.dataGrid2.DataSource;
+		Assert.Equal(21.0, preference.Rows[0]["Gamma"]);
+		preference.Rows[0]["Gamma"] = 22.0;
+		Assert.Contains("/habitat_parameters depth[m]=4; depth_equation[-]=1-0.2*x; temp_pref(0<w[g]<5000)=22", save(editor, "fish/pike.fsh"));
+	}
+
+	[Fact]
+	public void TimeTableAddsAColumnForAFish()
+	{
+		GridForm editor = (GridForm)edit("temp.dat", "timeTableData");
+		Program.answer(delegate(Form dialog)
+		{
+			AddColumn add = (AddColumn)dialog;
+			add.cboName.SelectedItem = "biomass";
+			add.txtSelector.Text = "rainbow_trout";
+			add.txtUnits.Text = "g/m2";
+			Program.press(dialog, "butOK");
+		});
+		Program.press(editor, "Add Column");
+		DataTable rows = null;
+		foreach (Control c in editor.Controls)
+			if (c is DataGrid && c != editor.dataGrid1)
+				rows = (DataTable)((DataGrid)c).DataSource;
+		Assert.Equal(4.5, rows.Rows[0]["2"]);
+		rows.Rows[0]["3"] = 1.5;
+		string[] lines = save(editor, "projects/demo/temp.dat");
+		Assert.Equal(new string[] {"/1 month[-]", "/2 temp[c] ! surface water", "/3 biomass[g/m2] (rainbow_trout)", "/start_data", "1 4.5 1.5", "2 5 0"},
+			new string[] {lines[2], lines[3], lines[4], lines[5], lines[6], lines[7]});
+	}
 }
