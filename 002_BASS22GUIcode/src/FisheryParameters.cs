@@ -329,8 +329,10 @@ namespace BASS_22_GUI_code
                 }
 
             }
-            // Set the data grid style.
-            ((DualGridForm)getWindow()).setFisheryParamGridStyle();
+            // Set the data grid style. Mono's DataGrid offers no way into the child rows of a
+            // table that has a style of its own, so there the grids keep their default columns.
+            if (Type.GetType("Mono.Runtime") == null)
+                ((DualGridForm)getWindow()).setFisheryParamGridStyle();
 
             // Command comment
             XmlElement command = (XmlElement)getDataXML().DocumentElement.FirstChild;

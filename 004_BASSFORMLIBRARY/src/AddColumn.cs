@@ -151,7 +151,6 @@ namespace BASS_FORM_LIBRARY
 			// 
 			// butOK
 			// 
-			this.butOK.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.butOK.Location = new System.Drawing.Point(136, 168);
 			this.butOK.Name = "butOK";
 			this.butOK.TabIndex = 10;
@@ -219,10 +218,9 @@ namespace BASS_FORM_LIBRARY
 		private void butOK_Click(object sender, System.EventArgs e)
 		{
 			if (this.cboName.Text.Trim().Equals(string.Empty))
-			{
 				MessageBox.Show("The column needs a name.", this.Text);
-				this.DialogResult = DialogResult.None;
-			}
+			else
+				this.DialogResult = DialogResult.OK;
 		}
 	}
 }
