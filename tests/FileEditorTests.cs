@@ -150,4 +150,38 @@ public class FileEditorTests : IDisposable
 				editors++;
 		Assert.Equal(1, editors);
 	}
+
+	[Fact]
+	public void EditOnACommandWhoseEditorIsOpenRaisesThatEditor()
+	{
+		InputFileEditor editor = open("trout.fsh");
+		select(editor, 1);
+		press(editor, "butEdit");
+		SingleValue name = program.window<SingleValue>();
+		name.Hide();
+		press(editor, "butEdit");
+		Assert.True(name.Visible);
+		int editors = 0;
+		foreach (Form form in Application.OpenForms)
+			if (form is SingleValue && !form.IsDisposed)
+				editors++;
+		Assert.Equal(1, editors);
+	}
+
+	[Fact]
+	public void ACommandIsNotRemovedWhileAnotherEditorHoldsTheFile()
+	{
+		InputFileEditor editor = open("trout.fsh");
+		select(editor, 1);
+		press(editor, "butEdit");
+		select(editor, 2);
+		press(editor, "butRemove");
+		Assert.Contains("Cannot remove command because other editors are open.", program.recorder.errors());
+		Assert.Equal("compositional_parameters", commands(editor)[2]);
+
+		press(program.window<SingleValue>(), "butCancel");
+		select(editor, 2);
+		press(editor, "butRemove");
+		Assert.Equal("compositional_parameters-REMOVED", commands(editor)[2]);
+	}
 }
