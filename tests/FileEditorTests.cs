@@ -144,11 +144,16 @@ public class FileEditorTests : IDisposable
 		open("trout.fsh");
 		open("trout.fsh");
 		Assert.Contains("Editor is already open.", program.recorder.errors());
-		int editors = 0;
+		Assert.Equal(1, count<InputFileEditor>());
+	}
+
+	private static int count<T>() where T : Form
+	{
+		int windows = 0;
 		foreach (Form form in Application.OpenForms)
-			if (form is InputFileEditor && !form.IsDisposed)
-				editors++;
-		Assert.Equal(1, editors);
+			if (form is T && !form.IsDisposed)
+				windows++;
+		return windows;
 	}
 
 	[Fact]
@@ -161,11 +166,7 @@ public class FileEditorTests : IDisposable
 		name.Hide();
 		press(editor, "butEdit");
 		Assert.True(name.Visible);
-		int editors = 0;
-		foreach (Form form in Application.OpenForms)
-			if (form is SingleValue && !form.IsDisposed)
-				editors++;
-		Assert.Equal(1, editors);
+		Assert.Equal(1, count<SingleValue>());
 	}
 
 	[Fact]
