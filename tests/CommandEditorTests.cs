@@ -107,6 +107,8 @@ public class CommandEditorTests : IDisposable
 		Program.press(editor, "butOK");
 		Assert.True(editor.Visible);
 		Assert.NotNull(program.recorder.last(bassMessage.procedure.saveCommandFailed));
+		ListView events = (ListView)program.window<BASS_22_GUI_code.EventViewer>().Controls["events"];
+		Assert.Contains("did not validate", events.Items[events.Items.Count - 1].SubItems[1].Text);
 
 		length["Units"] = "y";
 		length["Value"] = "2";
