@@ -27,14 +27,9 @@ public class DataSideTests : IDisposable
 		folder.Dispose();
 	}
 
-	private bassMessage send(bassMessage.procedure p, string parameter, dataPath source)
+	private void send(bassMessage.procedure p, string parameter, dataPath source)
 	{
-		bassMessage msg = new bassMessage();
-		msg.setProcedure(p);
-		msg.setProcedureParameter(parameter);
-		msg.setSourceDataPath(source);
-		controller.accept(msg);
-		return msg;
+		Recorder.send(controller, p, parameter, source);
 	}
 
 	private const string demo = "//bass:directory[@name='projects']/bass:directory[@name='demo']/bass:project[@name='demo.prj']";

@@ -62,6 +62,18 @@ public class ModelFolder : IDisposable
 /// </summary>
 public class Recorder : IbassMessageReceiver
 {
+	/// <summary>
+	/// Sends a message to the controller, as the parts send theirs.
+	/// </summary>
+	public static void send(IbassMessageReceiver controller, bassMessage.procedure p, string parameter, dataPath source)
+	{
+		bassMessage msg = new bassMessage();
+		msg.setProcedure(p);
+		msg.setProcedureParameter(parameter);
+		msg.setSourceDataPath(source);
+		controller.accept(msg);
+	}
+
 	public readonly ArrayList messages = new ArrayList();
 
 	public void accept(bassMessage msg) { messages.Add(msg); }

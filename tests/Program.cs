@@ -165,11 +165,7 @@ public class Program : IDisposable
 
 	public void send(bassMessage.procedure p, string parameter, dataPath source)
 	{
-		bassMessage msg = new bassMessage();
-		msg.setProcedure(p);
-		msg.setProcedureParameter(parameter);
-		msg.setSourceDataPath(source);
-		bassEntryPoint.controller.accept(msg);
+		Recorder.send(bassEntryPoint.controller, p, parameter, source);
 	}
 
 	/// <summary>

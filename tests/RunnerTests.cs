@@ -30,11 +30,7 @@ public class RunnerTests : IDisposable
 
 	private void send(bassMessage.procedure p, string project)
 	{
-		bassMessage msg = new bassMessage();
-		msg.setProcedure(p);
-		msg.setProcedureParameter(project);
-		msg.setSourceDataPath(new dataPath(project));
-		controller.accept(msg);
+		Recorder.send(controller, p, project, new dataPath(project));
 	}
 
 	[Fact]

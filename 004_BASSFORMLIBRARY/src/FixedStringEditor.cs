@@ -8,7 +8,6 @@ namespace BASS_FORM_LIBRARY
 	/// </summary>
 	public class FixedStringEditor : _CommandWithComment
 	{
-		private System.Windows.Forms.Label lblValue;
 		private System.Windows.Forms.ComboBox cboValue;
 
 		public FixedStringEditor()
@@ -45,17 +44,8 @@ namespace BASS_FORM_LIBRARY
 		#region Windows Form Designer generated code
 		private void InitializeComponent()
 		{
-			this.lblValue = new System.Windows.Forms.Label();
 			this.cboValue = new System.Windows.Forms.ComboBox();
 			this.SuspendLayout();
-			// 
-			// lblValue
-			// 
-			this.lblValue.Location = new System.Drawing.Point(16, 44);
-			this.lblValue.Name = "lblValue";
-			this.lblValue.Size = new System.Drawing.Size(64, 16);
-			this.lblValue.TabIndex = 3;
-			this.lblValue.Text = "Value:";
 			// 
 			// cboValue
 			// 
@@ -68,7 +58,6 @@ namespace BASS_FORM_LIBRARY
 			// 
 			// FixedStringEditor
 			// 
-			this.Controls.Add(this.lblValue);
 			this.Controls.Add(this.cboValue);
 			this.Name = "FixedStringEditor";
 			this.ResumeLayout(false);

@@ -8,7 +8,6 @@ namespace BASS_FORM_LIBRARY
 	/// </summary>
 	public class SingleValue : _CommandWithComment
 	{
-		private System.Windows.Forms.Label lblValue;
 		private System.Windows.Forms.TextBox txtValue;
 
 		public SingleValue()
@@ -29,17 +28,8 @@ namespace BASS_FORM_LIBRARY
 		#region Windows Form Designer generated code
 		private void InitializeComponent()
 		{
-			this.lblValue = new System.Windows.Forms.Label();
 			this.txtValue = new System.Windows.Forms.TextBox();
 			this.SuspendLayout();
-			// 
-			// lblValue
-			// 
-			this.lblValue.Location = new System.Drawing.Point(16, 44);
-			this.lblValue.Name = "lblValue";
-			this.lblValue.Size = new System.Drawing.Size(64, 16);
-			this.lblValue.TabIndex = 3;
-			this.lblValue.Text = "Value:";
 			// 
 			// txtValue
 			// 
@@ -52,7 +42,6 @@ namespace BASS_FORM_LIBRARY
 			// 
 			// SingleValue
 			// 
-			this.Controls.Add(this.lblValue);
 			this.Controls.Add(this.txtValue);
 			this.Name = "SingleValue";
 			this.ResumeLayout(false);

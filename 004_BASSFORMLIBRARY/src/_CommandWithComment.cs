@@ -4,10 +4,12 @@ using System.Windows.Forms;
 namespace BASS_FORM_LIBRARY
 {
 	/// <summary>
-	/// A command editor with the command's comment; the editors below it hold one value.
+	/// A command editor with the command's comment; the editors below it hold one value, whose
+	/// control they put beside the Value label.
 	/// </summary>
 	public class _CommandWithComment : _Command
 	{
+		protected System.Windows.Forms.Label lblValue;
 		protected System.Windows.Forms.Label lblComment;
 		protected System.Windows.Forms.TextBox txtComment;
 
@@ -38,9 +40,18 @@ namespace BASS_FORM_LIBRARY
 		#region Windows Form Designer generated code
 		private void InitializeComponent()
 		{
+			this.lblValue = new System.Windows.Forms.Label();
 			this.lblComment = new System.Windows.Forms.Label();
 			this.txtComment = new System.Windows.Forms.TextBox();
 			this.SuspendLayout();
+			// 
+			// lblValue
+			// 
+			this.lblValue.Location = new System.Drawing.Point(16, 44);
+			this.lblValue.Name = "lblValue";
+			this.lblValue.Size = new System.Drawing.Size(64, 16);
+			this.lblValue.TabIndex = 3;
+			this.lblValue.Text = "Value:";
 			// 
 			// lblComment
 			// 
@@ -61,6 +72,7 @@ namespace BASS_FORM_LIBRARY
 			// 
 			// _CommandWithComment
 			// 
+			this.Controls.Add(this.lblValue);
 			this.Controls.Add(this.lblComment);
 			this.Controls.Add(this.txtComment);
 			this.Name = "_CommandWithComment";
