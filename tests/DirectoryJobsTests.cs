@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using BASS_FORM_LIBRARY;
@@ -90,11 +91,21 @@ public class DirectoryJobsTests : IDisposable
 		Assert.Empty(program.names("projects"));
 	}
 
+	/// <summary>
+	/// The key going down (OnKeyDown) or coming up (OnKeyUp) in the directory view's tree.
+	/// </summary>
+	private void key(string raise, Keys key)
+	{
+		typeof(Control).GetMethod(raise, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(program.view.getTree(), new object[] {new KeyEventArgs(key)});
+	}
+
 	[Fact]
 	public void RenameAFileAndAProjectFolderButNotAFileThatIsOpen()
 	{
 		program.click("perch.fsh", "rename");
 		program.type("walleye.fsh");
+		key("OnKeyUp", Keys.Enter);
+		Assert.Null(program.window<InputFileEditor>());
 		Assert.True(File.Exists(program.folder.file("fish/walleye.fsh")));
 		Assert.Contains("walleye.fsh", program.names("fish"));
 
@@ -103,7 +114,8 @@ public class DirectoryJobsTests : IDisposable
 		Assert.True(File.Exists(program.folder.file("projects/lake_run/demo.prj")));
 		Assert.Equal(new string[] {"lake_run"}, program.names("projects"));
 
-		program.click("trout.fsh", "edit");
+		program.view.getTree().SelectedNode = program.node("trout.fsh");
+		key("OnKeyDown", Keys.Enter);
 		program.click("trout.fsh", "rename");
 		program.type("salmon.fsh");
 		Assert.True(File.Exists(program.folder.file("fish/trout.fsh")));

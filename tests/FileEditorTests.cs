@@ -127,6 +127,9 @@ public class FileEditorTests : IDisposable
 		Assert.Equal("-community/lake.cmm", references.Rows[0]["File"]);
 		Assert.Equal("--benthos.dat (missing)", references.Rows[1]["File"]);
 
+		editor.getReferences().SelectedIndex = 1;
+		press(editor, "butOpenReference");
+		Assert.Equal(1, count<InputFileEditor>());
 		editor.getReferences().SelectedIndex = 0;
 		press(editor, "butOpenReference");
 		Assert.Equal(new string[] {"commentBlock", "zooplankton", "benthos"}, commands(editorOf("lake.cmm")));

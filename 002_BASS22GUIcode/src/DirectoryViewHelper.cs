@@ -131,7 +131,7 @@ namespace BASS_22_GUI_code
 
             view.getTree().AfterLabelEdit += new NodeLabelEditEventHandler(DirectoryViewHelper_AfterLabelEdit);
             view.getTree().AfterSelect += new TreeViewEventHandler(DirectoryViewHelper_AfterSelect);
-            view.getTree().KeyUp += new KeyEventHandler(DirectoryViewHelper_KeyUp);
+            view.getTree().KeyDown += new KeyEventHandler(DirectoryViewHelper_KeyDown);
             // The view is shown before the first request, so the tree is already there when the
             // data arrives.
             view.Show();
@@ -1039,9 +1039,10 @@ namespace BASS_22_GUI_code
         }
 
         /// <summary>
-        /// Handle the keystrokes open and delete.
+        /// Handle the keystrokes open and delete. They are taken when the key goes down: the Enter
+        /// that ends a name edit goes down in the edit box, and only comes up in the tree.
         /// </summary>
-        private void DirectoryViewHelper_KeyUp(object sender, System.Windows.Forms.KeyEventArgs e)
+        private void DirectoryViewHelper_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
             if (e.KeyCode.Equals(Keys.Enter))
             {

@@ -746,6 +746,9 @@ namespace BASS_22_GUI_code
             open = open.Clone();
             DataRowView view2 = (DataRowView) ((InputFileEditor)getWindow()).getReferences().SelectedItem;
             String name =  view2["ShortFile"].ToString();
+            // a missing file's entry has no file name, only the navigator's marker: nothing to open.
+            if (name.LastIndexOf(".") < 0)
+              break;
             open.getSourceDataPath().fileName = name;
             dataPath path = new dataPath(view2["Xpath"].ToString());
             path.fileName = name;
