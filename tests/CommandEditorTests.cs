@@ -127,14 +127,26 @@ public class CommandEditorTests : IDisposable
 		Assert.Contains("/summary_plots weight(w); population(a)", save(editor, "projects/demo/demo.prj"));
 	}
 
+	/// <summary>
+	/// Types the month into the month's combo box, after a click on its cell.
+	/// </summary>
+	private static void typeMonth(DataGrid months, int column, string month)
+	{
+		months.CurrentCell = new DataGridCell(0, column);
+		ComboBox combo = ((DataGridComboBoxColumn)months.TableStyles[0].GridColumnStyles[column]).ColumnComboBox;
+		Assert.True(combo.Visible);
+		combo.Text = month;
+	}
+
 	[Fact]
 	public void SpawningPeriodIsAPairOfMonths()
 	{
 		_Command editor = edit("pike.fsh", "spawning_period");
-		DataTable period = (DataTable)((DataView)((GridForm)editor).dataGrid1.DataSource).Table;
-		Assert.Equal("march", period.Rows[0]["begin month"]);
-		period.Rows[0]["end month"] = "may";
-		Assert.Contains("/spawning_period march-may ! after ice-out", save(editor, "fish/pike.fsh"));
+		DataGrid months = ((GridForm)editor).dataGrid1;
+		Assert.Equal("march", ((DataView)months.DataSource)[0]["begin month"]);
+		typeMonth(months, 0, "february");
+		typeMonth(months, 1, "may");
+		Assert.Contains("/spawning_period february-may ! after ice-out", save(editor, "fish/pike.fsh"));
 	}
 
 	[Fact]

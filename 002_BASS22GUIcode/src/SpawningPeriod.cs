@@ -38,6 +38,9 @@ namespace BASS_22_GUI_code
 		{
 			base.dataArrived ();
 
+			// The style comes before the data, so the grid edits its cells with the month combo
+			// boxes from the start.
+			((GridForm)getWindow()).setSpawningPeriodStyle();
 			((GridForm)getWindow()).dataGrid1.DataSource = getDataTab();
 
 			XmlDocument XMLData=getDataXML();
@@ -77,7 +80,6 @@ namespace BASS_22_GUI_code
 			// Set after binding so the grid offers no new-row or delete.
 			tableView.AllowNew = false;
 			tableView.AllowDelete = false;
-			((GridForm)getWindow()).setSpawningPeriodStyle();
 
 			//find the command comment
 			XmlElement srceElement = (XmlElement)getDataXML().DocumentElement.FirstChild;
