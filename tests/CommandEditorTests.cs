@@ -175,6 +175,10 @@ public class CommandEditorTests : IDisposable
 
 		editor = (MetabGridForm)edit("lake.cmm", "zooplankton");
 		Assert.True(editor.getRadioButton1().Checked);
+		editor.getRadioButton2().Checked = true;
+		Assert.Null(row(grid(editor), "Parameter", "biomass"));
+		editor.getRadioButton1().Checked = true;
+		editor.dataGrid1.Refresh();
 		row(grid(editor), "Parameter", "biomass")["Value"] = "6";
 		Assert.Contains("/zooplankton biomass[g/m2]=6 ! spring mean", save(editor, "community/lake.cmm"));
 	}

@@ -455,6 +455,10 @@ namespace BASS_FORM_LIBRARY
 			DataGridColumnStyle tempCol = ts.GridColumnStyles["temperature"];
 			if (ts.GridColumnStyles.Contains("temperature"))
 				ts.GridColumnStyles.Remove(tempCol);
+			// The grid takes a style's columns when the style is added, so it is added again
+			// without the two.
+			dataGrid1.TableStyles.Remove(ts);
+			dataGrid1.TableStyles.Add(ts);
 		}
 		//	**********************************************
 		public void setVariantCommandGridStyle(string[] comboBoxVals, bassDataTable bdt, string mappingName)
