@@ -277,12 +277,14 @@ public class CommandEditorTests : IDisposable
 			Program.press(dialog, "butOK");
 		});
 		Program.press(editor, "Add Column");
-		DataTable values = null;
+		DataGrid values = null;
 		foreach (Control c in editor.Controls)
 			if (c is DataGrid && c != editor.dataGrid1)
-				values = (DataTable)((DataGrid)c).DataSource;
-		Assert.Equal("15", values.Rows[1]["wt"]);
-		values.Rows[1]["age"] = "3";
+				values = (DataGrid)c;
+		Assert.Equal("15", ((DataTable)values.DataSource).Rows[1]["wt"]);
+		values.CurrentCell = new DataGridCell(1, 3);
+		((DataGridTextBoxColumn)values.TableStyles["RowData"].GridColumnStyles["age"]).TextBox.Text = "3";
+		values.CurrentCell = new DataGridCell(0, 0);
 		Assert.Contains("/initial_conditions wt[g]={120,15}; pop[fish/ha]={30,200}; pcb[ug/g]={0.1,0.05}; age[y]={0,3}",
 			save(editor, "projects/demo/demo.prj"));
 	}

@@ -312,6 +312,11 @@ namespace BASS_22_GUI_code
 				{
 					rowDataGrid.TableStyles["RowData"].GridColumnStyles.Add(makeTextBoxStyle(frmAddColumn.cboName.Text,
 						frmAddColumn.cboName.Text, false));
+					// The grid takes a style's columns when the style is added, so it is added
+					// again with the new one.
+					DataGridTableStyle dgtsRow = rowDataGrid.TableStyles["RowData"];
+					rowDataGrid.TableStyles.Remove(dgtsRow);
+					rowDataGrid.TableStyles.Add(dgtsRow);
 				}
 				catch(SystemException se)
 				{
