@@ -26,7 +26,8 @@ namespace BASS_IO
       else if(cleanLine.StartsWith("/"))
         if(cleanLine.IndexOf("start_data") != -1)
 	  newComp = new BassDatFileRecords();
-	else if(Char.IsDigit(cleanLine.Replace("/","").TrimStart(null),0))
+	// A bare '/' is read as a column definition, which it fails as, so it becomes a parse error.
+	else if(cleanLine.Replace("/","").Trim().Length == 0 || Char.IsDigit(cleanLine.Replace("/","").TrimStart(null),0))
 	  newComp = new BassDatFileColumn();
 	else
 	  newComp = new BassFileCommand();

@@ -45,8 +45,9 @@ namespace BASS_IO
       if(fileType.EndsWith("hsi") || fileType.EndsWith("wat"))
         xmlbuild.addAttribute("type","dat");
       else
-	xmlbuild.addAttribute("type",fileType.Substring(1));
-      string baseFileName = System.IO.Path.GetFileName(filePath).ToLower();
+	xmlbuild.addAttribute("type",fileType.TrimStart('.'));
+      // Encoded once, for the name attribute and the parse error texts.
+      string baseFileName = encodeLn(System.IO.Path.GetFileName(filePath).ToLower());
       xmlbuild.addAttribute("name",baseFileName);
 
       int order = 1;
@@ -103,15 +104,18 @@ namespace BASS_IO
 	//not a comment or new exec or include, check for multi-line commands
 	else if(expectingContinuation || doingData)
 	{
+	  // A row after a comment inside the data goes on to the data block, which the comment put in
+	  // the list; the comment follows the block.
+	  BassFileComponent target = (doingData && readingComments) ? (BassFileComponent)fileComponents[fileComponents.Count-1] : fileComponent;
 	  if(!lineContinue.Equals(string.Empty))
 	  {
 	    // The held-back comment goes after the line text, so its '!' makes it the trailing comment
 	    // of that line.
-	    fileComponent.addLine(line+lineContinue);
+	    target.addLine(line+lineContinue);
 	    lineContinue = string.Empty;
 	  }
 	  else
-	    fileComponent.addLine(line);
+	    target.addLine(line);
 	}
 	else //unparsed?
 	{
@@ -158,6 +162,9 @@ namespace BASS_IO
 	    {
 	      foreach(string param in comp.getParameters())
 	      {
+		// pcIndx assumes exactly one comment per parameter; if the counts differ, the
+		// ArgumentOutOfRangeException is written as a parseErr before the param is opened.
+		string comment = (string)comp.getParameterComments()[pcIndx++];
                 xmlbuild.beginTag("param");
 		if(isComplex(comp.getCommand(),param))
 		{
@@ -170,9 +177,6 @@ namespace BASS_IO
 		}
 		else
 		  xmlbuild.setValue(param);
-		// pcIndx assumes exactly one comment per parameter; if the counts differ, the
-		// ArgumentOutOfRangeException is written as a parseErr.
-		string comment = (string)comp.getParameterComments()[pcIndx++];
 		if(!comment.Equals(string.Empty))
                   xmlbuild.addAttribute("comment",encodeLn(comment));
 		xmlbuild.endTag();
@@ -197,13 +201,13 @@ namespace BASS_IO
 	    {
               // Expects "num name[units]" with an optional "(species)" after the units, e.g. "1
               // weight[g] (trout)" gives num 1, name "weight", units "g" and species "trout".
-              string[] parts = ((string)comp.getParameters()[0]).Split(new char[]{' '},2);
+              string[] parts = ((string)comp.getParameters()[0]).Split((char[])null,2);
 	      xmlbuild.addAttribute("num",parts[0].Trim());
 	      string name = parts[1];
-	      xmlbuild.addAttribute("name",name.Substring(0,name.IndexOf("[")));
-	      xmlbuild.addAttribute("units",name.Substring(name.IndexOf("[")+1,name.IndexOf("]")-name.IndexOf("[")-1));
+	      xmlbuild.addAttribute("name",encodeLn(name.Substring(0,name.IndexOf("["))));
+	      xmlbuild.addAttribute("units",encodeLn(name.Substring(name.IndexOf("[")+1,name.IndexOf("]")-name.IndexOf("[")-1)));
   	      if(name.IndexOf("(") > name.IndexOf("]"))
-  	        xmlbuild.addAttribute("species",name.Substring(name.IndexOf("(")+1,name.IndexOf(")")-name.IndexOf("(")-1));
+  	        xmlbuild.addAttribute("species",encodeLn(name.Substring(name.IndexOf("(")+1,name.IndexOf(")")-name.IndexOf("(")-1)));
 	    }
 	    catch(NullReferenceException nre)
 	    {
@@ -217,6 +221,12 @@ namespace BASS_IO
 	      xmlbuild.setValue("Parse error parsing column definition in file "+baseFileName);
 	      xmlbuild.endTag();
 	    }
+	    catch(IndexOutOfRangeException ioore)
+	    {
+	      xmlbuild.beginTag("parseErr");
+	      xmlbuild.setValue("Parse error parsing column definition in file "+baseFileName);
+	      xmlbuild.endTag();
+	    }
 	    break;
 	  case BassFileComponent.compType.data:
 	    xmlbuild.beginTag("dataBlock");
@@ -225,8 +235,9 @@ namespace BASS_IO
 	    {
 	      foreach(string param in comp.getParameters())
 	      {
+		string comment = (string)comp.getParameterComments()[dcIndx++];
                 xmlbuild.beginTag("dataRow");
-		xmlbuild.addAttribute("num",(dcIndx+1).ToString());
+		xmlbuild.addAttribute("num",dcIndx.ToString());
                 // Splitting on null splits on any whitespace; the empty pieces from repeated
                 // spaces are skipped so cell numbers stay consecutive.
                 string[] vals = param.Split(null);
@@ -240,7 +251,6 @@ namespace BASS_IO
 		  xmlbuild.setValue(val.Trim());
 		  xmlbuild.endTag();
 		}
-		string comment = (string)comp.getParameterComments()[dcIndx++];
 		if(!comment.Equals(string.Empty))
                   xmlbuild.addAttribute("comment",encodeLn(comment));
 		xmlbuild.endTag();
@@ -357,7 +367,7 @@ namespace BASS_IO
       if(leftside.StartsWith("log") || leftside.StartsWith("ln"))
       {
 	int tempPos = leftside.IndexOf("(");
-        builder.addAttribute("log",leftside.Substring(0,tempPos));
+        builder.addAttribute("log",encodeLn(leftside.Substring(0,tempPos)));
 	leftside = leftside.Substring(tempPos+1);
 	tempPos  = leftside.LastIndexOf(")");
 	leftside = leftside.Substring(0,tempPos);
@@ -395,7 +405,7 @@ namespace BASS_IO
           rightB = leftside.LastIndexOf("]");
           selectUnits = leftside.Substring(leftB+1,rightB-leftB-1);
         }
-	builder.addAttribute("units",selectUnits);
+	builder.addAttribute("units",encodeLn(selectUnits));
         leftside = leftside.Substring(0,leftB)+leftside.Substring(rightB+1);
       }
       }
@@ -663,14 +673,14 @@ namespace BASS_IO
 	if(head.StartsWith("age"))
 	{
 	  builder.beginTag("stockingAge");
-          builder.addAttribute("units",head.Substring(head.IndexOf("[")+1,head.IndexOf("]")-head.IndexOf("[")-1));
+          builder.addAttribute("units",encodeLn(head.Substring(head.IndexOf("[")+1,head.IndexOf("]")-head.IndexOf("[")-1)));
           builder.setValue(stocking[1]);
 	  builder.endTag();
 	}
 	else if(head.StartsWith("size"))
 	{
 	  builder.beginTag("stockingWt");
-          builder.addAttribute("units",head.Substring(head.IndexOf("[")+1,head.IndexOf("]")-head.IndexOf("[")-1));
+          builder.addAttribute("units",encodeLn(head.Substring(head.IndexOf("[")+1,head.IndexOf("]")-head.IndexOf("[")-1)));
           builder.setValue(stocking[1]);
 	  builder.endTag();
 	}
@@ -695,6 +705,11 @@ namespace BASS_IO
 	return false;
       }
       catch(NullReferenceException nre)
+      {
+	builder.endTag();
+	return false;
+      }
+      catch(IndexOutOfRangeException ioore)
       {
 	builder.endTag();
 	return false;
