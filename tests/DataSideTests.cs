@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using BASS_Controller;
 using BASS_Interfaces;
@@ -58,6 +59,17 @@ public class DataSideTests : IDisposable
 	}
 
 	[Fact]
+	public void ARootWhosePathHoldsAnAmpersandIsKeptInTheSettings()
+	{
+		string root = folder.Root + " & co";
+		Directory.Move(folder.Root, root);
+		send(bassMessage.procedure.setBASSRoot, root, new dataPath());
+		Assert.Equal(root, ModelFolder.config.DocumentElement.LastChild.InnerText);
+		Assert.Empty(recorder.errors());
+		Directory.Move(root, folder.Root);
+	}
+
+	[Fact]
 	public void OpensAFileListsItsElementsAndSavesItAsItWas()
 	{
 		string before = parsed(folder.file("fish/trout.fsh"));
@@ -95,6 +107,39 @@ public class DataSideTests : IDisposable
 			Assert.Equal(before, parsed(folder.file(files[i])));
 		}
 		Assert.Empty(recorder.errors());
+	}
+
+	private XmlDocument request(string xpath)
+	{
+		send(bassMessage.procedure.DOMdataRequest, xpath, new dataPath());
+		return recorder.last(bassMessage.procedure.DOMdataRequestResult).getMessageData();
+	}
+
+	[Fact]
+	public void IncludesEndAtACycleAndEachOpenedFileKeepsReferencesThatFindTheirIncludes()
+	{
+		File.AppendAllText(folder.file("fish/trout.fsh"), "#include 'perch.fsh'\n");
+		File.AppendAllText(folder.file("fish/perch.fsh"), "#include 'trout.fsh'\n");
+		File.Copy(folder.file("fish/pike.fsh"), folder.file("fish/2 pike.fsh"));
+		File.AppendAllText(folder.file("projects/demo/demo.prj"), "#include '2 pike.fsh'\n");
+		send(bassMessage.procedure.setBASSRoot, folder.Root, new dataPath());
+		send(bassMessage.procedure.reportFoundsIncludes, null, new dataPath(demo));
+		string found = recorder.last(bassMessage.procedure.DOMdataRequestResult).getProcedureParameter();
+		Assert.Contains("\n    ---fish/trout.fsh\n", found);
+		Assert.DoesNotContain("----fish/", found);
+		Assert.Contains("\n2 pike.fsh\n  --temp.dat\n", found);
+
+		foreach (string fish in new string[] {"trout.fsh", "perch.fsh"})
+			send(bassMessage.procedure.openFile, null, new dataPath("//bass:directory[@name='fish']/bass:fish[@name='" + fish + "']"));
+		Assert.Empty(recorder.errors());
+		XmlNodeList references = request("//bass:fish[@name='trout.fsh']/bass:references/bass:reference").DocumentElement.ChildNodes;
+		Assert.Equal(2, references.Count);
+		foreach (XmlNode reference in references)
+		{
+			XmlNodeList includes = request(reference.InnerText).DocumentElement.ChildNodes;
+			Assert.All(includes.Cast<XmlNode>(), delegate(XmlNode include) { Assert.Equal("include", include.LocalName); });
+			Assert.Contains(includes.Cast<XmlNode>(), delegate(XmlNode include) { return include.InnerText == "trout.fsh"; });
+		}
 	}
 
 	private static string[] names(XmlNode parent)

@@ -239,7 +239,7 @@ namespace BASS_Controller
                     // markup. Its FirstChild is the inner bassRoot element, which is imported and
                     // appended as the new last child.
                     XmlNode clone = doc.DocumentElement.LastChild.Clone();
-                    clone.InnerXml = "<bassRoot><bassRoot>" + msg.getProcedureParameter() + "</bassRoot></bassRoot>";
+                    clone.InnerXml = "<bassRoot><bassRoot>" + System.Security.SecurityElement.Escape(msg.getProcedureParameter()) + "</bassRoot></bassRoot>";
                     doc.DocumentElement.AppendChild(doc.ImportNode(clone.FirstChild, true));
                     doc.Save(bassMessage.BASSConfigPath);
                 }
@@ -249,7 +249,7 @@ namespace BASS_Controller
                     // When bassRoot is already last, only its contents are replaced, giving
                     // <bassRoot><bassRoot>path</bassRoot></bassRoot>, the same shape as the branch
                     // above.
-                    bassRootNode.InnerXml = "<bassRoot>" + msg.getProcedureParameter() + "</bassRoot>";
+                    bassRootNode.InnerXml = "<bassRoot>" + System.Security.SecurityElement.Escape(msg.getProcedureParameter()) + "</bassRoot>";
                     doc.Save(bassMessage.BASSConfigPath);
                 }
 

@@ -282,7 +282,7 @@ namespace BASS_Controller
             Process processRunner = new Process();
             processRunner.StartInfo = startInfo;
             processRunner.Start();
-            
+            processRunner.Close();
         }
 
 
@@ -321,6 +321,7 @@ namespace BASS_Controller
 
             // This blocks the calling thread, and so the GUI, until the model exits.
             processRunner.WaitForExit();
+            processRunner.Close();
 
 		}
 
@@ -330,14 +331,17 @@ namespace BASS_Controller
             {
                 // Create and show the graph form for the project
                 Form1 p2 = new Form1(projectFilePath);
-                // The plotting result is ignored; the form is shown either way. Any exception is
-                // swallowed and no window appears.
+                // The plotting result is ignored; the form is shown either way. An exception is
+                // reported and no window appears.
                 if (p2.doPlotting(true))
                 {
                 }
                 p2.Show();
             }
-            catch(Exception){}
+            catch(Exception ex)
+            {
+                sendErrorOrWarning(bassMessage.procedure.errorReport, ex.Message);
+            }
         }
 
 

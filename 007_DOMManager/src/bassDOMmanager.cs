@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Xsl;
@@ -642,7 +643,7 @@ namespace DOM_Manager {
 			if (!validateDOM()) {
 				// remove files that don't validate
 				XmlNodeList questionables=mainDOM.SelectNodes("//*[child::bass:status]",getNSManager());
-				foreach (XmlElement fileNode in questionables) {
+				foreach (XmlElement fileNode in questionables.Cast<XmlElement>().ToList()) {
 					// build a document from this file
 					XmlDocument fileDoc = new XmlDocument();
 					string namespaceBass = getNSManager().LookupNamespace(bassPrefix);

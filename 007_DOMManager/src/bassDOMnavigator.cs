@@ -18,6 +18,7 @@ namespace DOM_Manager
         private System.Xml.XPath.XPathNavigator navigator;
         private XmlNode singleNode;
         private XmlNodeList nodelist;
+        private ArrayList includeChain = new ArrayList();
 
         /// <summary>
         /// CONSTRUCTOR
@@ -689,29 +690,29 @@ namespace DOM_Manager
                 {
                     /* community */
                     case "cmm":
-                        curFile = path + "/bass:community[@name='" + curFile + "']";
+                        curFile = path + "/bass:community[@name=" + literal(curFile) + "]";
                         break;
 
                     /* chemicalProperty */
                     case "prp":
-                        curFile = path + "/bass:chemicalProperty[@name='" + curFile + "']";
+                        curFile = path + "/bass:chemicalProperty[@name=" + literal(curFile) + "]";
                         break;
 
                     /* chemicalExposure */
                     case "chm":
-                        curFile = projDirPath + "/bass:chemicalExposure[@name='" + curFile + "']";
+                        curFile = projDirPath + "/bass:chemicalExposure[@name=" + literal(curFile) + "]";
                         break;
 
                     /* fish */
                     case "fsh":
-                        curFile = path + "/bass:fish[@name='" + curFile + "']";
+                        curFile = path + "/bass:fish[@name=" + literal(curFile) + "]";
                         break;
 
                     /* datFile */
                     case "dat":
                     case "wat":
                     case "hsi":
-                        curFile = projDirPath + "/bass:datFile[@name='" + curFile + "']";
+                        curFile = projDirPath + "/bass:datFile[@name=" + literal(curFile) + "]";
                         break;
 
                     // An unrecognised extension returns curFile unchanged, so the caller receives
@@ -742,33 +743,33 @@ namespace DOM_Manager
                     /* community */
                     case "cmm":
                         path += "bass:directory[@name='community']";
-                        curFile = path + "/bass:community[@name='" + curFile + "']";
+                        curFile = path + "/bass:community[@name=" + literal(curFile) + "]";
                         break;
 
                     /* chemicalProperty */
                     case "prp":
                         path += "bass:directory[@name='property']";
-                        curFile = path + "/bass:chemicalProperty[@name='" + curFile + "']";
+                        curFile = path + "/bass:chemicalProperty[@name=" + literal(curFile) + "]";
                         break;
 
                     /* chemicalExposure */
                     case "chm":
                         // chemicalExposure and datFile names are always resolved under projDirPath
                         // in both branches. Only cmm, prp and fsh use the canonical directory.
-                        curFile = projDirPath + "/bass:chemicalExposure[@name='" + curFile + "']";
+                        curFile = projDirPath + "/bass:chemicalExposure[@name=" + literal(curFile) + "]";
                         break;
 
                     /* fish */
                     case "fsh":
                         path += "bass:directory[@name='fish']";
-                        curFile = path + "/bass:fish[@name='" + curFile + "']";
+                        curFile = path + "/bass:fish[@name=" + literal(curFile) + "]";
                         break;
 
                     /* datFile */
                     case "dat":
                     case "wat":
                     case "hsi":
-                        curFile = projDirPath + "/bass:datFile[@name='" + curFile + "']";
+                        curFile = projDirPath + "/bass:datFile[@name=" + literal(curFile) + "]";
                         break;
 
                     default:
@@ -787,8 +788,13 @@ namespace DOM_Manager
             // keep the original curFile
             string backup = curFile;
 
-            // find the file
-            XmlNode model = doc.SelectSingleNode(curFile, bassDOMmanager.getNSManager());
+            // find the file; a bare file name that is no XPath finds nothing here
+            XmlNode model = null;
+            try
+            {
+                model = doc.SelectSingleNode(curFile, bassDOMmanager.getNSManager());
+            }
+            catch (XPathException) { }
             // The search tries three places in turn: curFile as a literal xpath, then the project
             // location, then the canonical location.
             bool project = true;
@@ -866,9 +872,13 @@ namespace DOM_Manager
                 if (projDirPath == null || projDirPath.Equals(String.Empty)) // would make some sense.
                     projDirPath = curFile.Substring(0, curFile.LastIndexOf("/"));
 
-                // Nothing guards against cycles. An include chain that leads back to an earlier
-                // file recurses without end.
+                // A file already in the chain of includes above is listed but not searched again,
+                // so an include cycle ends.
+                if (includeChain.Contains(target))
+                    continue;
+                includeChain.Add(target);
                 recursivelyFindIncludes(target, projDirPath, hits, "  " + dashes);
+                includeChain.Remove(target);
             }
         }
 
@@ -968,15 +978,16 @@ namespace DOM_Manager
             XmlDocument fragment = new XmlDocument();
             fragment.LoadXml("<fragment xmlns=\"" + dataPath.XMLNAMESPACE + "\" xmlns:bass=\"" + dataPath.XMLNAMESPACE + "\"  ><bass:reference/></fragment>");
 
-            // get rid of all of the refs
-            removeAllReferences();
+            // get rid of the refs of this file only
+            foreach (XmlElement elem in doc.SelectNodes("//*[@name=" + literal(fileName) + "]/bass:references", bassDOMmanager.getNSManager()))
+                elem.RemoveAll();
 
             navigator = doc.CreateNavigator();
             System.Xml.XPath.XPathExpression expr;
             System.Xml.XPath.XPathNodeIterator iterator;
 
             // select the include elements naming this file.
-            expr = navigator.Compile("//bass:include[child::text()='" + fileName + "']" );
+            expr = navigator.Compile("//bass:include[child::text()=" + literal(fileName) + "]" );
 
             expr.SetContext(bassDOMmanager.getNSManager());
             iterator = navigator.Select(expr);
@@ -1020,7 +1031,7 @@ namespace DOM_Manager
             System.Xml.XPath.XPathNodeIterator iterator;
 
             // select any and all elements with a "name" attribute...
-            expr = navigator.Compile("//*[@name='" + target + "']");
+            expr = navigator.Compile("//*[@name=" + literal(target) + "]");
             expr.SetContext(bassDOMmanager.getNSManager());
             iterator = navigator.Select(expr);
 
@@ -1059,7 +1070,7 @@ namespace DOM_Manager
                 {
                     // The fallback only considers entries two levels below the bass:bass root, and
                     // it succeeds only when exactly one of them matches.
-                    expr = navigator.Compile("/bass:bass/*/*[@name='" + target + "']");
+                    expr = navigator.Compile("/bass:bass/*/*[@name=" + literal(target) + "]");
                     expr.SetContext(bassDOMmanager.getNSManager());
                     iterator = navigator.Select(expr);
 
@@ -1134,7 +1145,7 @@ namespace DOM_Manager
                 while (!thisNode.LocalName.Equals("name") && thisNode.MoveToNextAttribute());
 
                 if (thisNode.LocalName.Equals("name"))
-                    namePred = "[@name='" + thisNode.Value + "']";
+                    namePred = "[@name=" + literal(thisNode.Value) + "]";
                 else
                     namePred = "";
 
@@ -1144,6 +1155,8 @@ namespace DOM_Manager
                 lastNode = "/" + pref + thisNode.LocalName + namePred;
 
             }
+            else if (thisNode.NodeType == XPathNodeType.Element)
+                lastNode = "/" + pref + thisNode.LocalName;
 
             // break out of recursion when there are no more parents.
             if (thisNode.MoveToParent())
@@ -1156,6 +1169,12 @@ namespace DOM_Manager
         public XmlDocument getDocument()
         {
             return doc;
+        }
+
+        // An XPath string literal for a name; a name holding an apostrophe goes in double quotes.
+        private static string literal(string name)
+        {
+            return name.IndexOf("'") < 0 ? "'" + name + "'" : "\"" + name + "\"";
         }
     }
          
