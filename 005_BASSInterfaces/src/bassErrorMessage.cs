@@ -21,8 +21,8 @@ namespace BASS_Interfaces
 			if(original != null)
 			{
 				// Takes the paths by reference, not as clones, so later changes to the original's
-				// paths show in this error message too.
-				setSourceDataPath(original.getSourceDataPath());
+				// paths show in this error message too. A missing source path keeps the empty one.
+				setSourceDataPath(original.getSourceDataPath() ?? getSourceDataPath());
 				setDestinationDataPath(original.getDestinationDataPath());
 			}
 

@@ -38,9 +38,10 @@ namespace BASS_Interfaces
 				Array myArray = System.Enum.GetValues(typeof(bassMessage.procedure));
 				foreach (bassMessage.procedure val in myArray)
 				{
-					// Adding the same procedure twice stores it twice; removeProcedure removes
-					// just one copy, so the procedure still passes.
-					procedures.Add(val);
+					// A procedure already added is not stored again, so one removeProcedure takes
+					// it out.
+					if(!procedures.Contains(val))
+						procedures.Add(val);
 				}
 			}
 			else

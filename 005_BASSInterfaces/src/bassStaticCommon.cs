@@ -178,6 +178,7 @@ namespace BASS_Interfaces
 			Graphics g = myForm.CreateGraphics();
 			Font f = myForm.Font;
 			SizeF fsize = g.MeasureString(origCancel.Text,f);
+			g.Dispose();
 			origCancel.Width = ((int)fsize.Width + 10);
 			origCancel.TextAlign = ContentAlignment.MiddleCenter;
 			origCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
@@ -226,9 +227,9 @@ namespace BASS_Interfaces
 		/// <returns></returns>
 		public static string getLastModelRunDesc()
 		{
-			if (Registry.CurrentUser.OpenSubKey(const_mr) != null)
+			RegistryKey theKey = Registry.CurrentUser.OpenSubKey(const_mr);
+			if (theKey != null)
 			{
-				RegistryKey theKey = Registry.CurrentUser.OpenSubKey(const_mr);
 				// Throws if the key exists but has no description value.
 				string retSt = theKey.GetValue(const_mrd).ToString();
 				theKey.Close();
@@ -247,21 +248,20 @@ namespace BASS_Interfaces
 			string modelRunDescriptor = "Model run based on";
 			int mLength = modelRunDescriptor.Length;
 			int found = newDesc.IndexOf(modelRunDescriptor, 0);
-			if( found >= 0)
+			if( found == 0)
 				newDesc = (newDesc.Substring(mLength)).Trim();
 
 			
-			if (Registry.CurrentUser.OpenSubKey(const_mr) != null)
+			RegistryKey theKey = Registry.CurrentUser.OpenSubKey(const_mr, true);
+			if (theKey != null)
 			{
-				RegistryKey theKey = Registry.CurrentUser.OpenSubKey(const_mr, true);
 				theKey.SetValue(const_mrd, newDesc);
+				theKey.Close();
 			}
 			else
 			{
-				// CreateSubKey is followed by a second open for writing; the key from CreateSubKey
-				// is not kept.
-				Registry.CurrentUser.CreateSubKey(const_mr);
-				RegistryKey theKey = Registry.CurrentUser.OpenSubKey(const_mr, true);
+				// The key made by CreateSubKey is writable and is used for the value.
+				theKey = Registry.CurrentUser.CreateSubKey(const_mr);
 				theKey.SetValue(const_mrd, newDesc);
 				theKey.Close();
 			}

@@ -324,12 +324,11 @@ namespace BASS_Interfaces
 		}
 		public override bool Equals(object obj)
 		{
-			// Equality compares only hash codes of the XPath strings, so a hash clash makes two
-			// different paths equal.
+			// Equality compares the XPath strings.
 			if(obj == null || obj.GetType() != this.GetType())
 				return false;
 			else
-				return (((dataPath)obj).GetHashCode() == this.GetHashCode());
+				return (((dataPath)obj).getXPath() == this.getXPath());
 		}
 
 		/// <summary>
