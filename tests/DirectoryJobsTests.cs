@@ -27,6 +27,11 @@ public class DirectoryJobsTests : IDisposable
 		return ((MenuItem)program.view.getMenuItems()[key]).Enabled;
 	}
 
+	private object field(string name)
+	{
+		return typeof(DirectoryView).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(program.view);
+	}
+
 	[Fact]
 	public void BrowsingOpensAViewWhoseMenusFollowTheSelection()
 	{
@@ -39,6 +44,8 @@ public class DirectoryJobsTests : IDisposable
 		program.view.getTree().SelectedNode = program.node("fish");
 		Assert.True(enabled("newFsh"));
 		Assert.False(enabled("edit") || enabled("validate"));
+		program.view.getTree().SelectedNode = program.node("demo");
+		Assert.False(((MenuItem)field("mnuAddPrjDir2")).Enabled);
 
 		program.send(bassMessage.procedure.copyFile, null, new dataPath(fish + "/bass:fish[@name='trout.fsh']"));
 		program.send(bassMessage.procedure.pasteFile, "cod.fsh", new dataPath(fish));
@@ -181,6 +188,11 @@ public class DirectoryJobsTests : IDisposable
 	[Fact]
 	public void TheMessageAndSummaryFilesOpenInNotepad()
 	{
+		program.click("demo.prj", "run");
+		File.Delete(program.folder.file("projects/demo/demo.bss"));
+		program.view.getTree().SelectedNode = program.node("demo");
+		program.view.getTree().SelectedNode = program.node("demo.prj");
+		Assert.True(((ToolBarButton)field("tb_viewMessage")).Enabled);
 		program.click("demo.prj", "run");
 		program.click("demo.prj", "info");
 		program.click("demo.prj", "bss");

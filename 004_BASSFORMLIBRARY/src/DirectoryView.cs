@@ -928,6 +928,7 @@ namespace BASS_FORM_LIBRARY
         {
 	        // No new project folder inside a project folder; this undoes enableProjectsDirItems.
 	        this.mnuAddPrjDir.Enabled = false;
+			this.mnuAddPrjDir2.Enabled = false;
 	        this.mnuAddClone.Enabled = true;
 	        this.mnuDelete.Enabled = true;
             this.tb_delete.Enabled = true;
@@ -955,7 +956,8 @@ namespace BASS_FORM_LIBRARY
             this.tb_viewMessage.Enabled = isFilePresent( ".msg" );
 
             this.mnuCTViewBSS.Enabled = isFilePresent( ".bss" );
-            this.tb_viewMessage.Enabled = isFilePresent( ".bss" );
+            // The button's drop-down also opens the BSS file, so either file enables it.
+            this.tb_viewMessage.Enabled |= isFilePresent( ".bss" );
             
 	        projectDirectorySelected = false;
         }

@@ -587,6 +587,7 @@ namespace BASS_FORM_LIBRARY
 			AddRange zChild = new AddRange(RangeTable,this.DietTable, "add",parsedStr[0],parsedStr[1]);
 			zChild.BringToFront();
 			zChild.ShowDialog();
+			zChild.Dispose();
 			// The list is re-sorted ascending after the dialog, which may have changed RangeTable.
 			this.setClassListData(this.RangeTable,"ASC");
 		}
@@ -608,6 +609,7 @@ namespace BASS_FORM_LIBRARY
 			AddRange zChild = new AddRange(RangeTable,this.DietTable,"edit",parsedStr[0],parsedStr[1]);
 			zChild.BringToFront();
 			zChild.ShowDialog();
+			zChild.Dispose();
 			// This runs the Click handlers attached to the refresh button, which is exposed
 			// through getRefreshButton.
 			butEdit.PerformClick();
@@ -663,6 +665,7 @@ namespace BASS_FORM_LIBRARY
 				DataRow[] rows = this.DietTable.Select("MonthRange = '" + mr + "' and fkMinDashMax = '" + this.lstRanges.SelectedValue + "'");
 				DateRangeEditor dre = new DateRangeEditor(parsedrangeHeader, rows,this.DietTable,this.lstRanges.SelectedValue.ToString());
 				dre.ShowDialog();
+				dre.Dispose();
 			}
 
 			}
@@ -685,8 +688,9 @@ namespace BASS_FORM_LIBRARY
 			System.Windows.Forms.DataGrid.HitTestInfo hti = dgDietEditor.HitTest(this.pt);
 			string mr;
 			try{
-				// A failed lookup shows a message instead of going on with no column.
-				mr  = (string)monthHash[hti.Column];
+				// A failed lookup, a column missing from the table included, shows a message instead
+				// of going on with no column.
+				mr  = monthHash[hti.Column].ToString();
 			}
 			catch(Exception){
 				MessageBox.Show("Please select a column in the grid.");

@@ -326,7 +326,8 @@ namespace BASS_FORM_LIBRARY
 			vectorTableStyle.GridColumnStyles.Add(textBoxCol);
 
 			DataGridTextBoxColumn unitsCol = new DataGridTextBoxColumn();
-			unitsCol.MappingName = unitsCol.HeaderText;
+			unitsCol.MappingName = "Units";
+			unitsCol.HeaderText = unitsCol.MappingName;
 			unitsCol.NullText = string.Empty;			
 			unitsCol.Width = 120;
 			vectorTableStyle.GridColumnStyles.Add(unitsCol);
@@ -350,6 +351,7 @@ namespace BASS_FORM_LIBRARY
 			commentCol.HeaderText = commentCol.MappingName;
 			commentCol.Width = 120;
 			vectorTableStyle.GridColumnStyles.Add(commentCol);
+			dataGrid1.TableStyles.Add(vectorTableStyle);
 		}
 		//	******************************************************
 		public void setVCGSCommunityState(string[] comboBoxVals, bassDataTable bdt, string mappingName)
