@@ -75,6 +75,12 @@ public class RunnerTests : IDisposable
 			Assert.Equal(120, chart.DataGrid.RowCount);
 			Assert.Equal("yellow_perch", chart.DataGrid.getColumnLabel(1));
 		}
+		using (Feedback feedback = new Feedback())
+		using (Form1 plot = new Form1(folder.file("projects/demo/none.xml")))
+		{
+			Program.answer(delegate(Form message) { Program.press(message, "OK"); });
+			Assert.False(plot.doPlotting(true));
+		}
 	}
 
 	/// <summary>

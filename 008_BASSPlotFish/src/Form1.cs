@@ -488,9 +488,10 @@ namespace BASSPlotFish
 					bassXmlReader.ReadTransformedFile(BASSFileName);
 				}
 				prepareDropDownOptions();
-				// Selects the first variable after binding, so the combo box must hold at least
-				// one row here.
-				cboNonChemVariable.SelectedIndex = 0;
+				// Selects the first variable after binding; with no rows, as after a failed read,
+				// nothing is selected and the plot below finds no data.
+				if(cboNonChemVariable.Items.Count > 0)
+					cboNonChemVariable.SelectedIndex = 0;
                 
 			}
 			catch(XmlException)
@@ -905,6 +906,7 @@ namespace BASSPlotFish
 				Bitmap bmp = new Bitmap(axMSChart1.Width, axMSChart1.Height);
 				axMSChart1.DrawToBitmap(bmp, axMSChart1.ClientRectangle);
 				bmp.Save(saveFileDialog1.FileName, ImageFormat.Jpeg);
+				bmp.Dispose();
 			}
 			catch(Exception)
 			{

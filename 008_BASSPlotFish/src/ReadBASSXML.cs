@@ -62,12 +62,11 @@ namespace BASSPlotFish
 
         public string[] getCohortsList(int species)
         {
-            // Labels are numbered from 0 although CohortNumber in the data starts at 1; species is
-            // 1-based.
+            // Labels are numbered from 1, as CohortNumber in the data is; species is 1-based.
             string[] strArray = new string[this.maxNumCohorts[species - 1]];
             for (int i = 0; i < this.maxNumCohorts[species - 1]; i++)
             {
-                strArray[i] = "Cohort " + i;
+                strArray[i] = "Cohort " + (i + 1);
             }
             return strArray;
         }
@@ -479,9 +478,7 @@ namespace BASSPlotFish
                     reader.Close();
                 }
             }
-            // This is set even when reading failed and the exception was only logged, so
-            // getPlotData may then run on partly filled tables.
-            this.dataLoaded = true;
+            // dataLoaded stays as the reading left it: set only when the whole file was read.
         }
 
         private void processXML(XmlReader reader, string filename)
