@@ -45,13 +45,19 @@ namespace Unit_Tests
 				// Test the string output method.
 				return builder.getXml();		
 			}	
-			// A failed parse returns null, which transform then hands to LoadXml.
+			// A failed parse returns null, which testParseStage2 reports.
 			return null;
 		}
 
 		public void testParseStage2()
 		{
 			String xml = testParseStage1();
+			// A failed parse is reported, not handed to transform.
+			if(xml == null)
+			{
+				Console.WriteLine("failed!!");
+				return;
+			}
 			XmlDocument xmldom = transform(xml);
 			if(!dm.validateDoc(xmldom))
 				Console.WriteLine("failed!!");
@@ -76,12 +82,13 @@ namespace Unit_Tests
 			using (new FileStream("..\\..\\xsltOUT.xml", FileMode.Create))
 			{
 			}
-			StreamWriter xmlwrite = File.AppendText("..\\..\\xsltOUT.xml");
-			xslt.Transform(parsedXml, null, xmlwrite, null);
-			// Flush and Close must run before doc.Load reads the same file back, or the read may
-			// miss buffered output.
-			xmlwrite.Flush();
-			xmlwrite.Close();
+			// The writer is closed before doc.Load reads the same file back, or the read may miss
+			// buffered output; it is closed as well when the transform throws.
+			using (StreamWriter xmlwrite = File.AppendText("..\\..\\xsltOUT.xml"))
+			{
+				xslt.Transform(parsedXml, null, xmlwrite, null);
+				xmlwrite.Flush();
+			}
 			
 			doc.Load("..\\..\\xsltOUT.xml");
 
