@@ -147,6 +147,9 @@ public class CommandEditorTests : IDisposable
 		typeMonth(months, 0, "february");
 		typeMonth(months, 1, "may");
 		Assert.Contains("/spawning_period february-may ! after ice-out", save(editor, "fish/pike.fsh"));
+		editor = edit("pike.fsh", "spawning_period");
+		editor.setCommandComment("");
+		Assert.Contains("/spawning_period february-may", save(editor, "fish/pike.fsh"));
 	}
 
 	[Fact]
@@ -214,6 +217,7 @@ public class CommandEditorTests : IDisposable
 	{
 		_Command editor = edit("pike.fsh", "lethality");
 		Assert.Equal("12.5", row(grid(editor), "Fish", "northern_pike")["Value"]);
+		Assert.Equal("Fish", grid(editor).Table.PrimaryKey[0].ColumnName);
 		pick("rainbow_trout");
 		Program.press(editor, "Add a Fish");
 		DataRowView trout = row(grid(editor), "Fish", "rainbow_trout");
@@ -254,11 +258,22 @@ public class CommandEditorTests : IDisposable
 		added["Min"] = "5000";
 		Assert.Contains("/feeding_options model(0<w[g]<50)=planktivore; model(50<w[g]<5000)=benthivore; model(5000<w[g]<10000)=piscivore",
 			save(editor, "fish/pike.fsh"));
+
+		editor = (ClassGridForm)edit("pike.fsh", "feeding_options");
+		options = grid(editor);
+		while (options.Count > 0)
+			options[0].Delete();
+		Assert.Contains("/feeding_options", save(editor, "fish/pike.fsh"));
+		editor = (ClassGridForm)edit("pike.fsh", "feeding_options");
+		Assert.Equal(0, grid(editor).Count);
 	}
 
 	[Fact]
 	public void InitialConditionsAddAColumnOnceEach()
 	{
+		string project = program.folder.file("projects/demo/demo.prj");
+		File.WriteAllText(project, File.ReadAllText(project).Replace("pop[fish/ha]={30,200}", "pop[fish/ha]={30}").Replace("{120,15}", "{120,  15}"));
+		program.send(bassMessage.procedure.setBASSRoot, program.folder.Root, new dataPath());
 		GridForm editor = (GridForm)edit("demo.prj", "initial_conditions");
 		string refused = null;
 		Program.answer(delegate(Form dialog)
@@ -282,10 +297,11 @@ public class CommandEditorTests : IDisposable
 			if (c is DataGrid && c != editor.dataGrid1)
 				values = (DataGrid)c;
 		Assert.Equal("15", ((DataTable)values.DataSource).Rows[1]["wt"]);
+		Assert.Equal("", ((DataTable)values.DataSource).Rows[1]["pop"]);
 		values.CurrentCell = new DataGridCell(1, 3);
 		((DataGridTextBoxColumn)values.TableStyles["RowData"].GridColumnStyles["age"]).TextBox.Text = "3";
 		values.CurrentCell = new DataGridCell(0, 0);
-		Assert.Contains("/initial_conditions wt[g]={120,15}; pop[fish/ha]={30,200}; pcb[ug/g]={0.1,0.05}; age[y]={0,3}",
+		Assert.Contains("/initial_conditions wt[g]={120,15}; pop[fish/ha]={30}; pcb[ug/g]={0.1,0.05}; age[y]={0,3}",
 			save(editor, "projects/demo/demo.prj"));
 	}
 
@@ -296,11 +312,19 @@ public class CommandEditorTests : IDisposable
 		DataTable stocking = ((DataSet)editor.dataGrid1.DataSource).Tables["Stocking Values"];
 		DataTable harvest = ((DataSet)editor.dataGrid2.DataSource).Tables["Harvest Values"];
 		Assert.Equal("15", stocking.Rows[0]["endday"]);
+		Program.answer(delegate(Form message) { Program.press(message, "No"); });
+		((DataSet)editor.dataGrid1.DataSource).Tables["Stocking"].Rows[0].Delete();
+		while (editor.timer1.Enabled)
+			Application.DoEvents();
+		Assert.Equal(DataRowState.Unchanged, stocking.Rows[0].RowState);
+		((DataSet)editor.dataGrid1.DataSource).Tables["Stocking"].Rows.Add("extra", "fish");
 		stocking.Rows[0]["value"] = 600m;
+		harvest.Rows[0]["min"] = 300.5m;
 		harvest.Rows[0]["max"] = 800;
+		harvest.Rows[0]["comment"] = "angling < 1 m";
 		string[] lines = save(editor, "projects/demo/demo.prj");
 		Assert.Contains("/fishery_parameters stocking(age[y]=1,size[g]=20,season=may 1-may 15,frequency=1)[fish]=600 &", lines);
-		Assert.Contains("    harvest(300<l[mm]<800,jun 1-sep 30)[1/y]=0.2 ! angling", lines);
+		Assert.Contains("    harvest(300.5<l[mm]<800,jun 1-sep 30)[1/y]=0.2 ! angling < 1 m", lines);
 	}
 
 	[Fact]
@@ -328,10 +352,14 @@ public class CommandEditorTests : IDisposable
 		DataView equations = (DataView)editor.dgHSIEquation.DataSource;
 		Assert.Equal("1-0.1*x", row(equations, "Parameter", "depth_equation")["Value"]);
 		row(equations, "Parameter", "depth_equation")["Value"] = "1-0.2*x";
+		row(equations, "Parameter", "depth_equation")["Comments"] = "for x < 10";
 		DataTable preference = (DataTable)editor.dataGrid2.DataSource;
 		Assert.Equal(21.0, preference.Rows[0]["Gamma"]);
 		preference.Rows[0]["Gamma"] = 22.0;
-		Assert.Contains("/habitat_parameters depth[m]=4; depth_equation[-]=1-0.2*x; temp_pref(0<w[g]<5000)=22", save(editor, "fish/pike.fsh"));
+		preference.Rows[0]["Comments"] = "w < 5 kg";
+		string[] lines = save(editor, "fish/pike.fsh");
+		Assert.Contains("    depth_equation[-]=1-0.2*x; & ! for x < 10", lines);
+		Assert.Contains("    temp_pref(0<w[g]<5000)=22 ! w < 5 kg", lines);
 	}
 
 	[Fact]

@@ -63,5 +63,16 @@ public class StartTests : IDisposable
 		Assert.EndsWith(second, program.mdi.Text);
 		Assert.Equal(second, bassStaticCommon.bassRoot);
 		Assert.Equal(4, program.names("BASS_Root").Length);
+
+		string items = "";
+		for (int i = 0; i < 10; i++)
+			items += "<MRUItems><VisibleText>" + i + "</VisibleText><HiddenTag>" + i + "</HiddenTag><Category>BASSRoot</Category></MRUItems>";
+		File.WriteAllText(mru, "<MRU>" + items + "</MRU>");
+		typeof(MDIContainer).GetMethod("saveNewMRUMenuItem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+			.Invoke(program.mdi, new object[] {"new", "new", "BASSRoot"});
+		System.Xml.XmlDocument saved = new System.Xml.XmlDocument();
+		saved.Load(mru);
+		System.Xml.XmlNodeList tags = saved.SelectNodes("//HiddenTag");
+		Assert.Equal(new string[] {"1", "new"}, new string[] {tags[0].InnerText, tags[9].InnerText});
 	}
 }

@@ -117,7 +117,7 @@ namespace BASS_22_GUI_code
 		}
 		public string getAttributeOfElement(XmlNode node, string attName, bool usePrefix)
 		{
-			if (node.NodeType == XmlNodeType.Element)
+			if (node != null && node.NodeType == XmlNodeType.Element)
 			{
 				XmlElement elt = (XmlElement) node;
 				if (usePrefix)

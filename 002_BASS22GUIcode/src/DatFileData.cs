@@ -82,7 +82,7 @@ namespace BASS_22_GUI_code
 					vDoc.DocumentElement.AppendChild (newNode);
 				}
 				MemoryStream stream = new MemoryStream ();
-				XmlTextWriter wr = new XmlTextWriter (stream, System.Text.Encoding.Default);
+				XmlTextWriter wr = new XmlTextWriter (stream, System.Text.Encoding.UTF8);
 				vDoc.DocumentElement.WriteTo (wr);
 				wr.Flush();
 				// Rewind so the reader starts at the beginning of what was just written.

@@ -184,10 +184,10 @@ namespace BASS_22_GUI_code
             string name = command_alias != string.Empty ? command_alias : command_name;
             // labelXml also closes the Parameter element that each of the three strings below
             // opens.
-            string labelXml = "<bass:" + name + "Label>" + labelName + "</bass:" + name + "Label></" + name + "Parameter>";
-            string includeXml = "<" + name + "Parameter><bass:include>" + parameterValue + "</bass:include>" + labelXml;
-            string numericXml = "<" + name + "Parameter><paramValue><numericValue>" + parameterValue + "</numericValue></paramValue>" + labelXml;
-            string formulaXml = "<" + name + "Parameter><paramValue><formulaValue>" + parameterValue + "</formulaValue></paramValue>" + labelXml;
+            string labelXml = "<bass:" + name + "Label>" + System.Security.SecurityElement.Escape(labelName) + "</bass:" + name + "Label></" + name + "Parameter>";
+            string includeXml = "<" + name + "Parameter><bass:include>" + System.Security.SecurityElement.Escape(parameterValue) + "</bass:include>" + labelXml;
+            string numericXml = "<" + name + "Parameter><paramValue><numericValue>" + System.Security.SecurityElement.Escape(parameterValue) + "</numericValue></paramValue>" + labelXml;
+            string formulaXml = "<" + name + "Parameter><paramValue><formulaValue>" + System.Security.SecurityElement.Escape(parameterValue) + "</formulaValue></paramValue>" + labelXml;
 
             // Use File takes precedence, so the value is written as an include even when it is
             // numeric.

@@ -275,23 +275,23 @@ namespace BASS_22_GUI_code
         /// <param name="xnode">An xml node</param>
         protected void addNodeAndChildren(TreeNode tnode, XmlElement xnode)
         {
-            // Any name that does not end in a known suffix is treated as a directory. Its tag then
+            // Any name that does not end in a known extension is treated as a directory. Its tag then
             // gets dirTag, which later code relies on.
             string isDir = "";
             TreeNode child = new TreeNode(xnode.GetAttribute("name"));
-            if (child.Text.EndsWith("cmm"))
+            if (child.Text.EndsWith(".cmm"))
                 child.ImageIndex = child.SelectedImageIndex = 11;
-            else if (child.Text.EndsWith("chm"))
+            else if (child.Text.EndsWith(".chm"))
                 child.ImageIndex = child.SelectedImageIndex = 12;
-            else if (child.Text.EndsWith("fsh"))
+            else if (child.Text.EndsWith(".fsh"))
                 child.ImageIndex = child.SelectedImageIndex = 10;
-            else if (child.Text.EndsWith("prj"))
+            else if (child.Text.EndsWith(".prj"))
                 child.ImageIndex = child.SelectedImageIndex = 13;
-            else if (child.Text.EndsWith("prp"))
+            else if (child.Text.EndsWith(".prp"))
                 child.ImageIndex = child.SelectedImageIndex = 9;
-            else if (child.Text.EndsWith("hsi")
-                || child.Text.EndsWith("wat")
-                || child.Text.EndsWith("dat"))
+            else if (child.Text.EndsWith(".hsi")
+                || child.Text.EndsWith(".wat")
+                || child.Text.EndsWith(".dat"))
                 child.ImageIndex = child.SelectedImageIndex = 6;
             else
             {
@@ -623,8 +623,8 @@ namespace BASS_22_GUI_code
                 int copyFound = 0;
                 foreach (string node in existingNames)
                 {
-                    // Dots are escaped so they match literally in the pattern.
-                    string escapedName = name.Replace(".", @"\.");
+                    // The name is escaped so it matches literally in the pattern.
+                    string escapedName = Regex.Escape(name);
                     string copyRegex = @"copy_\d*_*of_" + escapedName;
                     RegexOptions ro = RegexOptions.IgnoreCase | RegexOptions.Singleline | RegexOptions.IgnorePatternWhitespace;
                     if(Regex.IsMatch(node,copyRegex,ro))//if some other copy has been defined.
@@ -669,9 +669,9 @@ namespace BASS_22_GUI_code
                 
             foreach (TreeNode node in parentNode.Nodes)
             {
-                // As for paste, the pattern matches copy_of_ and copy_N_of_; unlike paste, the name
-                // is not escaped.
-                string copyRegex = @"copy_\d*_*of_" + cloneFile;
+                // As for paste, the pattern matches copy_of_ and copy_N_of_ followed by the escaped
+                // name.
+                string copyRegex = @"copy_\d*_*of_" + Regex.Escape(cloneFile);
                 RegexOptions ro = RegexOptions.IgnoreCase | RegexOptions.Singleline | RegexOptions.IgnorePatternWhitespace;
                 if(Regex.IsMatch(node.Text,copyRegex,ro))//if some other copy has been defined.
                 {
@@ -1090,7 +1090,7 @@ namespace BASS_22_GUI_code
             bassMessage ovrmsg = new bassMessage();
             ovrmsg.setProcedure(BASS_Interfaces.bassMessage.procedure.launchVB6OutputAnalyzer);
             // This parameter is replaced below when the node has a tag.
-            ovrmsg.setProcedureParameter(view.getTree().SelectedNode.Tag.ToString());
+            ovrmsg.setProcedureParameter(Convert.ToString(view.getTree().SelectedNode.Tag));
             TreeNode tn = view.getTree().SelectedNode;
             if (tn.Tag != null)
             {

@@ -587,9 +587,9 @@ namespace BASS_22_GUI_code
 						// item set to -1 for this class and range.
 						if(!dr["Value"].Equals(String.Empty) & !dr["Value"].Equals(System.DBNull.Value) & !dr["Value"].Equals("-1"))
 						{
-							// Prey names and values are added to the XML without escaping; a name
-							// holding '"', '<' or '&' would make LoadXml below throw.
-							dietParamXML = dietParamXML + "<bass:dietPrey preyType=\"" + (string)dr["PreyItem"] + "\">" + (string)dr["Value"] + "</bass:dietPrey>";
+							// Prey names and values are escaped, so '"', '<' or '&' keep LoadXml below
+							// from throwing.
+							dietParamXML = dietParamXML + "<bass:dietPrey preyType=\"" + System.Security.SecurityElement.Escape((string)dr["PreyItem"]) + "\">" + System.Security.SecurityElement.Escape((string)dr["Value"]) + "</bass:dietPrey>";
 						}
 					}
 					dietParamXML = dietParamXML + "</dietParam>";
@@ -633,8 +633,8 @@ namespace BASS_22_GUI_code
 		/// </summary>
 		public void addNewPreyFish()
 		{
-			// selectedPreyArray is only filled once the dialog's selection changes; with OK and no
-			// selection change it is still null and this loop throws.
+			// selectedPreyArray is filled when the dialog's selection changes; the dialog enables OK
+			// only after that.
 			foreach (string item in selectedPreyArray)
 				if(dvTable.Select("[Prey Item] = '" + item.Replace("'","''") + "'").Length <= 0)
 				{

@@ -56,7 +56,7 @@ namespace BASS_22_GUI_code
             {
                 saveMsg = (bassMessage) savedMessages[index];
             }
-            catch (System.IndexOutOfRangeException)
+            catch (System.ArgumentOutOfRangeException)
             {
                 saveMsg = null;
             }

@@ -177,15 +177,16 @@ namespace BASS_22_GUI_code
             XmlDocument dom = this.getDataXML();
 
             //Load list box options will age length and weight selection class
-            XmlNode weightNode = dom.DocumentElement.FirstChild.FirstChild.FirstChild.NextSibling;
+            // The selection class of the first feeding parameter; null when the data holds none.
+            XmlNode weightNode = dom.DocumentElement.FirstChild.SelectSingleNode("*[1]/*[2]");
             string[] listBoxItems = { "age", "weight", "length" };
             ((ClassGridForm)getWindow()).getClassListBox().Items.AddRange(listBoxItems);
 
             //Given the list box item set, use that to change the list
             //box to correct selection.
             string listBoxSelection = this.getAttributeOfElement(weightNode, "awl", false);
-            // Kind and units are read from the first feeding parameter only, so the data must hold
-            // at least one. saveData writes the same pair on every one.
+            // Kind and units are read from the first feeding parameter only; with none, both stay
+            // empty. saveData writes the same pair on every one.
             switch (listBoxSelection)
             {
                 case "a":

@@ -459,7 +459,7 @@ namespace BASS_22_GUI_code
     {
       // The last row has nothing below it, so the index is returned unchanged and nothing is
       // marked as changed.
-      if (ndx < table.Rows.Count - 1)
+      if (ndx >= 0 && ndx < table.Rows.Count - 1)
       {
         DataRowView x = view[ndx];
         DataRowView y = view[ndx + 1];
@@ -653,8 +653,9 @@ namespace BASS_22_GUI_code
                   tempStrings = properRefs;
 
 
-                  // Columns are added each time this branch runs, so the table must not already
-                  // have them. The filter removal at the end keeps this to one run per request.
+                  // The table is emptied of its columns and rows first, so a later reply (after
+                  // New Reference re-arms the filter) builds it again.
+                  incsDataTable.Reset();
                   DataColumn column = new DataColumn("File");
                   incsDataTable.Columns.Add(column);
                   column = new DataColumn("Xpath");

@@ -77,10 +77,9 @@ namespace BASS_22_GUI_code
             // text that does not parse as a number throws when the row is filled.
             this.dtVectorVals.Columns["weight"].DataType = typeof(decimal);
             this.dtVectorVals.Columns["value"].DataType = typeof(decimal);
-            // Harvest min and max are int, so a length such as 12.5 read from XML cannot be stored
-            // in this column.
-            this.dtHarvestVals.Columns["min"].DataType = typeof(int);
-            this.dtHarvestVals.Columns["max"].DataType = typeof(int);
+            // Harvest min and max are decimal, so a length such as 12.5 is kept.
+            this.dtHarvestVals.Columns["min"].DataType = typeof(decimal);
+            this.dtHarvestVals.Columns["max"].DataType = typeof(decimal);
 
             // Create stocking primary key
             DataColumn[] myID = new DataColumn[1];
@@ -329,6 +328,9 @@ namespace BASS_22_GUI_code
                 }
 
             }
+            // The loaded rows count as unchanged, so a declined delete can bring them back.
+            this.dsVector.AcceptChanges();
+            this.dsHarvest.AcceptChanges();
             // Set the data grid style. Mono's DataGrid offers no way into the child rows of a
             // table that has a style of its own, so there the grids keep their default columns.
             if (Type.GetType("Mono.Runtime") == null)
@@ -363,7 +365,7 @@ namespace BASS_22_GUI_code
             string comment = getCommandComment();
             // An empty comment removes the attribute rather than writing an empty one.
             if (comment != string.Empty) setAttributeOfElement(fisheryParameterClone, "comment", comment, "", true);
-            else fisheryParameterClone.Attributes.RemoveNamedItem("comment");
+            else bassStaticCommon.removeCommentAttribute(fisheryParameterClone);
 
             // Get fisheryparameter child node.
             XmlNode parent = xd.DocumentElement.FirstChild;
@@ -373,11 +375,11 @@ namespace BASS_22_GUI_code
             // walk gui tables values and send in new nodes.
             object[] setUnit = null;
             object[] harvestUnit = null;
-            // setUnit and harvestUnit stay null unless exactly one parent row exists, and index 1
-            // (Units) is read from them for every child row.
-            if (dtVector.Rows.Count == 1)
+            // setUnit and harvestUnit come from the first parent row, and index 1 (Units) is read
+            // from them for every child row.
+            if (dtVector.Rows.Count >= 1)
                 setUnit = this.dtVector.Rows[0].ItemArray;
-            if (this.dtHarvest.Rows.Count == 1)
+            if (this.dtHarvest.Rows.Count >= 1)
                 harvestUnit = this.dtHarvest.Rows[0].ItemArray;
             foreach (DataRow dr in this.dtVectorVals.Rows)
             {
@@ -432,17 +434,20 @@ namespace BASS_22_GUI_code
         private void timer1_Tick(Object o, EventArgs e)
         {
             ((GridForm)getWindow()).timer1.Enabled = false;
-            // Runs after a declined delete: RejectChanges brings back the deleted parent row, and
-            // Expand(-1) reopens every row in the grid.
-            this.dtVector.RejectChanges();
-            ((GridForm)getWindow()).dataGrid1.Expand(-1);
+            // Runs after a declined delete: RejectChanges brings back the deleted parent row and its
+            // child rows, and Expand(-1) reopens every row in the grid; as in DualGridForm, a grid
+            // that cannot expand them (Mono's throws) is left as it is.
+            foreach (DataTable table in this.dsVector.Tables)
+                foreach (DataRow row in table.Select(null, null, DataViewRowState.Deleted)) row.RejectChanges();
+            try {((GridForm)getWindow()).dataGrid1.Expand(-1);} catch (Exception) {}
         }
 
         private void timer2_Tick(Object o, EventArgs e)
         {
             ((DualGridForm)getWindow()).timer2.Enabled = false;
-            this.dtHarvest.RejectChanges();
-            ((DualGridForm)getWindow()).dataGrid2.Expand(-1);
+            foreach (DataTable table in this.dsHarvest.Tables)
+                foreach (DataRow row in table.Select(null, null, DataViewRowState.Deleted)) row.RejectChanges();
+            try {((DualGridForm)getWindow()).dataGrid2.Expand(-1);} catch (Exception) {}
         }
 
 
@@ -498,15 +503,14 @@ namespace BASS_22_GUI_code
         XmlNode nn = np.DocumentElement;
         // set up the nodes inner xml
         string inner = string.Empty;
-        // Values are joined into the markup without escaping, so a quote or angle bracket in a
-        // value or comment makes InnerXml throw.
-        inner = "<harvestParameter units=\"" + units + "\" bass:comment=\"" + comment + "\">";
+        // Values are escaped as they are joined into the markup.
+        inner = "<harvestParameter units=\"" + System.Security.SecurityElement.Escape(units) + "\" bass:comment=\"" + System.Security.SecurityElement.Escape(comment) + "\">";
 
-        inner += "<bass:selectionClass awl=\"l\" units=\"" + length_units + "\">";
-        inner += "<bass:selectionClassMin>" + min + "</bass:selectionClassMin>";
-        inner += "<bass:selectionClassMax>" + max + "</bass:selectionClassMax></bass:selectionClass>";
-        inner += "<bass:harvestSeason>" + harvestSeason + "</bass:harvestSeason>";
-        inner += "<bass:stringValue>" + numValue + "</bass:stringValue>";
+        inner += "<bass:selectionClass awl=\"l\" units=\"" + System.Security.SecurityElement.Escape(length_units) + "\">";
+        inner += "<bass:selectionClassMin>" + System.Security.SecurityElement.Escape(min) + "</bass:selectionClassMin>";
+        inner += "<bass:selectionClassMax>" + System.Security.SecurityElement.Escape(max) + "</bass:selectionClassMax></bass:selectionClass>";
+        inner += "<bass:harvestSeason>" + System.Security.SecurityElement.Escape(harvestSeason) + "</bass:harvestSeason>";
+        inner += "<bass:stringValue>" + System.Security.SecurityElement.Escape(numValue) + "</bass:stringValue>";
         inner += "</harvestParameter>";
 
         // set the nodes inner xml
@@ -532,14 +536,14 @@ namespace BASS_22_GUI_code
             string inner = string.Empty;
             // Same namespace and escaping rules as the harvest builder; the child order here is
             // the order dataArrived reads back.
-            inner = "<stockingParameter units=\"" + units + "\" bass:comment=\"" + comment + "\">";
+            inner = "<stockingParameter units=\"" + System.Security.SecurityElement.Escape(units) + "\" bass:comment=\"" + System.Security.SecurityElement.Escape(comment) + "\">";
 
-            inner += "<bass:stockingAge units=\"" + aunits + "\">" + age + "</bass:stockingAge>";
-            inner += "<bass:stockingWt units=\"" + wunits + "\">" + wt + "</bass:stockingWt>";
-            inner += "<bass:stockingSeason>" + season + "</bass:stockingSeason>";
-            inner += "<bass:fisherySchedule>" + schedule + "</bass:fisherySchedule>";
+            inner += "<bass:stockingAge units=\"" + System.Security.SecurityElement.Escape(aunits) + "\">" + System.Security.SecurityElement.Escape(age) + "</bass:stockingAge>";
+            inner += "<bass:stockingWt units=\"" + System.Security.SecurityElement.Escape(wunits) + "\">" + System.Security.SecurityElement.Escape(wt) + "</bass:stockingWt>";
+            inner += "<bass:stockingSeason>" + System.Security.SecurityElement.Escape(season) + "</bass:stockingSeason>";
+            inner += "<bass:fisherySchedule>" + System.Security.SecurityElement.Escape(schedule) + "</bass:fisherySchedule>";
             
-            inner += "<bass:numericValue>" + numValue + "</bass:numericValue>";
+            inner += "<bass:numericValue>" + System.Security.SecurityElement.Escape(numValue) + "</bass:numericValue>";
 
             inner += "</stockingParameter>";
 

@@ -198,12 +198,10 @@ namespace BASS_22_GUI_code
                 if (!d["Value"].ToString().Equals(string.Empty))
                 {
                     string h = (string)hsiTemplate.Clone();
-                    h = h.Replace("{0}", d["Units"].ToString());
-                    h = h.Replace("{1}", d["Value"].ToString());
-                    h = h.Replace("{2}", d["Parameter"].ToString());
-                    // Only double quotes are escaped, for the attribute; other markup characters
-                    // in comments or values make InnerXml throw.
-                    string comment = d["Comments"].ToString().Replace("\"","&quot;");
+                    h = h.Replace("{0}", System.Security.SecurityElement.Escape(d["Units"].ToString()));
+                    h = h.Replace("{1}", System.Security.SecurityElement.Escape(d["Value"].ToString()));
+                    h = h.Replace("{2}", System.Security.SecurityElement.Escape(d["Parameter"].ToString()));
+                    string comment = System.Security.SecurityElement.Escape(d["Comments"].ToString());
                     h = h.Replace( "{3}", comment.Trim());
                     importClone.InnerXml = h;
                     iter.AppendChild(xd.ImportNode(importClone.FirstChild, true));
@@ -222,14 +220,12 @@ namespace BASS_22_GUI_code
             foreach (DataRow d in dtTempPref.Rows)
             {
                 string tempString = (string)tempTemplate.Clone();
-                tempString = tempString.Replace("{0}", d["Units"].ToString());
-                tempString = tempString.Replace("{1}", d["Class"].ToString());
-                tempString = tempString.Replace("{2}", d["Alpha"].ToString());
-                tempString = tempString.Replace("{3}", d["Beta"].ToString());
-                tempString = tempString.Replace("{4}", d["Gamma"].ToString());
-                // Comments are escaped here but units, class and number fields are inserted
-                // unchanged.
-                tempString = tempString.Replace("{5}", d["Comments"].ToString().Replace("\"","&quot;"));
+                tempString = tempString.Replace("{0}", System.Security.SecurityElement.Escape(d["Units"].ToString()));
+                tempString = tempString.Replace("{1}", System.Security.SecurityElement.Escape(d["Class"].ToString()));
+                tempString = tempString.Replace("{2}", System.Security.SecurityElement.Escape(d["Alpha"].ToString()));
+                tempString = tempString.Replace("{3}", System.Security.SecurityElement.Escape(d["Beta"].ToString()));
+                tempString = tempString.Replace("{4}", System.Security.SecurityElement.Escape(d["Gamma"].ToString()));
+                tempString = tempString.Replace("{5}", System.Security.SecurityElement.Escape(d["Comments"].ToString()));
                 // Move it into the template.
                 importClone.InnerXml = tempString;
                 // Move it into the main xml document

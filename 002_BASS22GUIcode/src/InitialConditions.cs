@@ -120,11 +120,12 @@ namespace BASS_22_GUI_code
 				int dim1 = nlParams.Count;
 				XmlNode xNode = nlParams[0];
 				char[] delim = {' '};
-				// The first list sets the row count for every list. A longer list has its extra
-				// values dropped, and a shorter one throws an index error. Splitting on single
-				// spaces means a double space gives an empty value.
-				string[] temp_value_array = xNode.InnerText.Trim().Split(delim);
+				// The longest list sets the row count; a shorter list leaves its last rows empty.
+				// Runs of spaces count as one separator.
+				string[] temp_value_array = xNode.InnerText.Trim().Split(delim, StringSplitOptions.RemoveEmptyEntries);
 				int dim2 = temp_value_array.Length;
+				foreach (XmlNode list in nlParams)
+					dim2 = Math.Max(dim2, list.InnerText.Trim().Split(delim, StringSplitOptions.RemoveEmptyEntries).Length);
 				//create a 2D array
 				Array nodeListArray = Array.CreateInstance(typeof(string), dim2, dim1);
 				//fill the array
@@ -133,11 +134,11 @@ namespace BASS_22_GUI_code
 					nlistNum++)
 				{
 					xNode = nlParams[nlistNum];
-					temp_value_array = xNode.InnerText.Trim().Split(delim);
+					temp_value_array = xNode.InnerText.Trim().Split(delim, StringSplitOptions.RemoveEmptyEntries);
 					for(int x = nodeListArray.GetLowerBound(0);
 						x <= nodeListArray.GetUpperBound(0);
 						x++)
-						nodeListArray.SetValue(temp_value_array[x], x, nlistNum);
+						nodeListArray.SetValue(x < temp_value_array.Length ? temp_value_array[x] : string.Empty, x, nlistNum);
 					
 				}
 				for(int currentRowNum = nodeListArray.GetLowerBound(0);
@@ -448,11 +449,11 @@ DialogResult dr = MessageBox.Show("Removing a column(s) removes the column and i
 			XmlNamespaceManager nsmgr = new XmlNamespaceManager(xdoc.NameTable);
 			nsmgr.AddNamespace("bass", dataPath.XMLNAMESPACE);
 			XmlNodeList chemNames = xdoc.SelectNodes("//bass:chemical", nsmgr);
-			// These fixed names are offered along with the chemicals. StringDictionary.Add throws
-			// if the same key is added twice, so a second call here fails on "age".
-			exposures.Add("age", "");
-			exposures.Add("wt", "");
-			exposures.Add("pop", "");
+			// These fixed names are offered along with the chemicals; the indexer keeps a second
+			// call here from adding them twice.
+			exposures["age"] = "";
+			exposures["wt"] = "";
+			exposures["pop"] = "";
 			if(chemNames.Count>0)
 			{
 				foreach(XmlNode xn in chemNames)
@@ -554,7 +555,7 @@ DialogResult dr = MessageBox.Show("Removing a column(s) removes the column and i
 					SecurityElement.Escape(Name) + "\" units=\"" +
 					SecurityElement.Escape(Units) + "\"><numberList>"; 
 				foreach(object o in Numbers)
-					xmlText = xmlText + o + " ";
+					xmlText = xmlText + SecurityElement.Escape(Convert.ToString(o)) + " ";
 				//remove the last space
 				xmlText = xmlText.TrimEnd();
 				xmlText += "</numberList></initialConditionsParam>";
@@ -565,7 +566,7 @@ DialogResult dr = MessageBox.Show("Removing a column(s) removes the column and i
 					SecurityElement.Escape(Units) + "\" bass:comment=\"" +
 					SecurityElement.Escape(Comments) + "\"><numberList>"; 
 				foreach(object o in Numbers)
-					xmlText = xmlText + o + " ";
+					xmlText = xmlText + SecurityElement.Escape(Convert.ToString(o)) + " ";
 				//remove the last space
 				xmlText = xmlText.TrimEnd();
 				xmlText += "</numberList></initialConditionsParam>";

@@ -34,7 +34,6 @@ namespace BASS_22_GUI_code
 		{
 			base.initializeEditor();
 			bassDataTable dataTab = new bassDataTable();
-			dataTab.PrimaryKey = new DataColumn[] { dataTab.Columns["Fish"] };
 			dataTab.TableName = "LethalityTable";
 			setDataTab(dataTab);
 
@@ -51,6 +50,7 @@ namespace BASS_22_GUI_code
 
 			//populate the table
 			addColumns();
+			getDataTab().PrimaryKey = new DataColumn[] { getDataTab().Columns["Fish"] };
 			fish = getRowValues("Fish");
 		}
 

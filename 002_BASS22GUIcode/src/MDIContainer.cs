@@ -350,6 +350,9 @@ namespace BASS_22_GUI_code
 				if(!bassRootError)
 				{
 					this.Text = this.original_text + " " + getBassRootString();
+					// The path is both the visible text and the hidden tag. The tag is the
+					// duplicate key.
+					saveNewMRUMenuItem(fileString, fileString, "BASSRoot");
 				}
 				else
 				{
@@ -358,9 +361,6 @@ namespace BASS_22_GUI_code
 
 				// Cleared so the next root change starts without a stale error.
 				this.bassRootError = false;
-				// The path is both the visible text and the hidden tag. The tag is the duplicate
-				// key.
-				saveNewMRUMenuItem(fileString, fileString, "BASSRoot");
 				this.addMenuRanges();
 			}
 		}
@@ -376,10 +376,10 @@ namespace BASS_22_GUI_code
 			DataSet mruset = new DataSet();
 			mruset.ReadXmlSchema(Application.StartupPath + @"\xml\mru.xsd");
 			mruset.ReadXml(Application.StartupPath+  @"\xml\mru.xml");
-			// At ten rows the row at index 9 is deleted. The deletion only reaches disk when a new
-			// row is also written.
+			// At ten rows the oldest row, the first, is deleted. The deletion only reaches disk when
+			// a new row is also written.
 			if(mruset.Tables["MRUItems"].Rows.Count == 10)
-				mruset.Tables["MRUItems"].Rows[9].Delete();
+				mruset.Tables["MRUItems"].Rows[0].Delete();
 			bool shouldAddNew = true;
 			DataRow dr;
 			foreach(DataRow r in mruset.Tables["MRUItems"].Rows)

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Data;
+using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using BASS_Interfaces;
@@ -164,10 +165,10 @@ namespace BASS_22_GUI_code
 
 			DataView fixedParamView = ((GridForm)window).getDataTableFromGrid();
 			//remove all printed plots
-			foreach(XmlNode printed_plot in controlXML.SelectNodes("//bass:plot",dataPath.getNamespaceManager())){
+			foreach(XmlNode printed_plot in controlXML.SelectNodes("//bass:plot",dataPath.getNamespaceManager()).Cast<XmlNode>().ToList()){
                 printed_plot.ParentNode.RemoveChild(printed_plot);
             }
-			foreach(XmlNode printed_fragment in controlXML.SelectNodes("//bass:fragment",dataPath.getNamespaceManager())){
+			foreach(XmlNode printed_fragment in controlXML.SelectNodes("//bass:fragment",dataPath.getNamespaceManager()).Cast<XmlNode>().ToList()){
                 if(printed_fragment != controlXML.DocumentElement)
 					printed_fragment.ParentNode.RemoveChild(printed_fragment);
             }

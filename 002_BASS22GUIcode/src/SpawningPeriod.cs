@@ -101,7 +101,7 @@ namespace BASS_22_GUI_code
 			if(comment != string.Empty)
 				setAttributeOfElement(printedData,"comment",comment,"",true);
 			else
-				printedData.Attributes.RemoveNamedItem("comment");
+				bassStaticCommon.removeCommentAttribute(printedData);
 			// All children are cleared, then exactly one selectionTime is appended.
 			while(XMLData.DocumentElement.FirstChild.HasChildNodes)
 				XMLData.DocumentElement.FirstChild.RemoveChild(XMLData.DocumentElement.FirstChild.FirstChild);

@@ -234,9 +234,10 @@ namespace BASS_22_GUI_code
 
 		private void SplashScreen_Load(object sender, System.EventArgs e)
 		{
-			// Loads the picture from the startup folder. A missing file throws during Load.
+			// Loads the picture from the startup folder; the copy keeps it once the file is closed.
+			// A missing file throws during Load.
 			System.IO.FileStream fileStream = new System.IO.FileStream(Application.StartupPath + @"\lmbass_sm_rt.jpg",System.IO.FileMode.Open);
-			Image imger = Image.FromStream(fileStream);
+			Image imger = new Bitmap(Image.FromStream(fileStream));
 			pictureBox1.Image =imger;
 			fileStream.Flush ();
 			fileStream.Close();

@@ -100,6 +100,8 @@ namespace BASS_22_GUI_code
 			if (doc != null)
 			{
 				grid = ((GridForm)this.getWindow()).dataGrid1;
+				// The column headers of an earlier load are dropped before this one adds its own.
+				this.colsHash.Clear();
 				// This relation is removed before the "Column" type is changed, so the type change
 				// below is not blocked by it.
 				datfiledata.getDataSet().Relations.Remove("Series data");
@@ -118,7 +120,7 @@ namespace BASS_22_GUI_code
 					grid.DataSource = dv;
 					grid.Refresh();
 				}
-				((DataView)(this.grid.DataSource)).Table.ColumnChanged += new DataColumnChangeEventHandler(updateColumnName);
+				dv.Table.ColumnChanged += new DataColumnChangeEventHandler(updateColumnName);
 
 				Size size = grid.Size;
 				// The upper grid takes half its former height. The lower grid is placed 15 pixels
@@ -210,6 +212,8 @@ namespace BASS_22_GUI_code
 
 		public bool isChemical(XmlDocument xdoc)
 		{
+			if (xdoc == null)
+				return false;
 			XmlNamespaceManager nsmgr = new XmlNamespaceManager(xdoc.NameTable);
 			nsmgr.AddNamespace("bass", dataPath.XMLNAMESPACE);
 			XmlNodeList list = xdoc.SelectNodes("//bass:chemical",nsmgr);
@@ -397,7 +401,7 @@ namespace BASS_22_GUI_code
 				((DataView)grid.DataSource).AllowNew = false;
 
 				//Add new column to this table
-				DataColumn dtcol = new DataColumn(newCol.ToString());
+				DataColumn dtcol = new DataColumn(newCol.ToString(), typeof(double));
 				// Existing data rows receive 0 in the new column instead of null.
 				dtcol.DefaultValue = 0.0000;
 				((DataTable)this.lowerGrid.DataSource).Columns.Add(dtcol);
@@ -496,6 +500,7 @@ namespace BASS_22_GUI_code
 			// is shared by all lower-grid columns.
 			if (size.Width > this.cellWidth)
 				this.cellWidth = (int)size.Width + 5;
+			g.Dispose();
 		}
 
 		private void updateColumnName(object sender, DataColumnChangeEventArgs e)
