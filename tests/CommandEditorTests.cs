@@ -318,6 +318,7 @@ public class CommandEditorTests : IDisposable
 			Application.DoEvents();
 		Assert.Equal(DataRowState.Unchanged, stocking.Rows[0].RowState);
 		((DataSet)editor.dataGrid1.DataSource).Tables["Stocking"].Rows.Add("extra", "fish");
+		Assert.Equal(1, ((DataSet)editor.dataGrid1.DataSource).Tables["Stocking"].Rows.Count);
 		stocking.Rows[0]["value"] = 600m;
 		harvest.Rows[0]["min"] = 300.5m;
 		harvest.Rows[0]["max"] = 800;

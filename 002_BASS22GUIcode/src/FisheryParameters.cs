@@ -142,10 +142,10 @@ namespace BASS_22_GUI_code
             ((DualGridForm)getWindow()).dataGrid2.DataMember = "Harvest";
 
             // prevent addition of new rows like calling accept changes
-            dsVector.Tables["Stocking"].RowChanging += new DataRowChangeEventHandler(this.stopnewRecord);
-            // Committed changes to the parent rows are undone here, so the grid cannot leave an
-            // extra parent row.
-            dsHarvest.Tables["Harvest"].RowChanging += new DataRowChangeEventHandler(this.stopnewRecord);
+            dsVector.Tables["Stocking"].RowChanged += new DataRowChangeEventHandler(this.stopnewRecord);
+            // Parent rows added in the grid are undone here, so the grid cannot leave an extra
+            // parent row.
+            dsHarvest.Tables["Harvest"].RowChanged += new DataRowChangeEventHandler(this.stopnewRecord);
 
             // set up event to check deletions in parent row
             dtVector.RowDeleted += new DataRowChangeEventHandler(confirmDelete);
@@ -174,9 +174,9 @@ namespace BASS_22_GUI_code
         /// <param name="a"></param>
         private void stopnewRecord(Object o, DataRowChangeEventArgs a)
         {
-            // Only ChangeCurrentAndOriginal, the action AcceptChanges raises, is rolled back;
-            // ordinary edits and adds pass through.
-            if (a.Action.Equals( DataRowAction.ChangeCurrentAndOriginal ))
+            // Only an added row is rolled back, which takes it out of the table; ordinary edits pass
+            // through.
+            if (a.Action.Equals( DataRowAction.Add ))
                 a.Row.RejectChanges();
 
         }
