@@ -335,6 +335,14 @@ public class CommandEditorTests : IDisposable
 		Assert.EndsWith(" associated with temp.dat", editor.lblSource.Text);
 		((TabControl)editor.Controls.Find("tabControl1", true)[0]).SelectedIndex = 1;
 		editor.getClassListBox().SelectedValue = "0-50";
+		typeof(EcoParamEditor).GetField("pt", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+			.SetValue(editor, new System.Drawing.Point(60, 30));
+		editor.getRefreshButton().PerformClick();
+		editor.getDietDataGrid().CurrentCell = new DataGridCell(1, 1);
+		string asked = null;
+		Program.answer(delegate(Form message) { asked = message.Text; Program.press(message, "OK"); Program.press(message, "Yes"); });
+		Program.press(editor, "butRemMonthRange");
+		Assert.NotNull(asked);
 		pick("rainbow_trout");
 		Program.press(editor, "butAddAFish");
 		DataGrid diet = editor.getDietDataGrid();
