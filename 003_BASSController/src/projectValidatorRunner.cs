@@ -159,6 +159,7 @@ namespace BASS_Controller
 
 						// The editor is started without waiting; the handler returns at once.
 						Process processRunner = Process.Start(startInfo);
+						if (processRunner != null) processRunner.Close();
 					}
 					// A missing program throws Win32Exception, a missing file FileNotFoundException.
 					catch (SystemException)
