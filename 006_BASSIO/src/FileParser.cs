@@ -152,7 +152,7 @@ namespace BASS_IO
 	    break;
           case BassFileComponent.compType.include:
             xmlbuild.beginTag("include");
-            xmlbuild.setValue((string)comp.getParameters()[0]);
+            xmlbuild.setValue(encodeLn((string)comp.getParameters()[0]));
 	    break;
 	  case BassFileComponent.compType.command:
 	    // The command name becomes the element name directly, so it must be a valid XML name.
@@ -171,12 +171,12 @@ namespace BASS_IO
 		  if(!parseComplexParam(comp,xmlbuild,param))
 		  {
                     xmlbuild.beginTag("parseErr");
-		    xmlbuild.setValue(param);
+		    xmlbuild.setValue(encodeLn(param));
 		    xmlbuild.endTag();
 		  }
 		}
 		else
-		  xmlbuild.setValue(param);
+		  xmlbuild.setValue(encodeLn(param));
 		if(!comment.Equals(string.Empty))
                   xmlbuild.addAttribute("comment",encodeLn(comment));
 		xmlbuild.endTag();
