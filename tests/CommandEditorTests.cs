@@ -162,8 +162,10 @@ public class CommandEditorTests : IDisposable
 		Assert.Equal("0.01*w", row(values, "Parameter", "respiration")["Value"]);
 		row(values, "Parameter", "cmax")["Value"] = "0.4";
 		row(values, "Parameter", "k")["Comments"] = "from kow";
+		row(values, "Parameter", "respiration")["Value"] = "0.01*w<1";
 		Assert.Contains("/physiological_parameters cmax(2)[-]=0.4 &", save(editor, "fish/trout.fsh"));
 		Assert.Contains("    log(k[l/kg])=3.2; & ! from kow", File.ReadAllLines(program.folder.file("fish/trout.fsh")));
+		Assert.Contains("    respiration[1/d]=0.01*w<1", File.ReadAllLines(program.folder.file("fish/trout.fsh")));
 	}
 
 	[Fact]
