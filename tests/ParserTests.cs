@@ -54,12 +54,13 @@ public class ParserTests
 	public void LinesTheParserCannotReadBecomeParseErrorsOfAFileThatStillLoads()
 	{
 		string path = Path.Combine(Path.GetTempPath(), "o'brien & sons");
-		File.WriteAllText(path, "/\n/1\tweight[g]\n/2weight[g]\n/header fish < 1 year\n"
+		File.WriteAllText(path, "/\n/1\tweight[g]\n/2weight[g]\n/header fish < 1 year\n/physiological_parameters respiration[1/d]=0.01*w<1\n"
 			+ "/fishery_parameters stocking(age[y],size[g]=20,season=may 1-may 15,frequency=1)[fish]=600\n");
 		XmlDocument doc = parsePath(path);
 		Assert.Equal("o'brien & sons", ((XmlElement)doc.DocumentElement).GetAttribute("name"));
 		Assert.Equal("weight", ((XmlElement)doc.SelectSingleNode("/file/dataColumnDef[@num='1']")).GetAttribute("name"));
 		Assert.Equal(3, doc.SelectNodes("//parseErr").Count);
 		Assert.Equal("fish < 1 year", doc.SelectSingleNode("/file/header/param").InnerText);
+		Assert.Equal("0.01*w<1", doc.SelectSingleNode("//formula").InnerText);
 	}
 }

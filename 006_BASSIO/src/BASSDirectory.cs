@@ -115,7 +115,7 @@ namespace BASS_IO
       bassXml.beginTag("bass:bass");
       bassXml.addAttribute("xmlns",dataPath.XMLNAMESPACE);
       bassXml.addAttribute("xmlns:bass",dataPath.XMLNAMESPACE);
-      bassXml.addAttribute("name",FileParser.encodeLn(directoryInfo.FullName));
+      bassXml.addAttribute("name",directoryInfo.FullName);
 
       DirectoryInfo[] subDirs = directoryInfo.GetDirectories();
       foreach(DirectoryInfo subDirInfo in subDirs)
@@ -125,7 +125,7 @@ namespace BASS_IO
 	if(bassDirNames.ContainsKey(subDirInfo.Name))
         {
 	bassXml.beginTag("bass:directory");
-	bassXml.addAttribute("name",FileParser.encodeLn(subDirInfo.Name));
+	bassXml.addAttribute("name",subDirInfo.Name);
 	parseSubDirectoryAndFiles(bassXml,subDirInfo);
 	bassXml.endTag();
 	}
@@ -148,7 +148,7 @@ namespace BASS_IO
       foreach(DirectoryInfo subDirInfo in subDirs)
       {
         xmlbuild.beginTag("bass:directory");
-        xmlbuild.addAttribute("name",FileParser.encodeLn(subDirInfo.Name));
+        xmlbuild.addAttribute("name",subDirInfo.Name);
         parseSubDirectoryAndFiles(xmlbuild,subDirInfo);
         xmlbuild.endTag();
       }

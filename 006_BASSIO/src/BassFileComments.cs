@@ -23,10 +23,6 @@ namespace BASS_IO
       foreach(string nextLine in lines)
       {
         string comm = nextLine.Substring(nextLine.IndexOf("!")+1);
-	// '&' is escaped first so that the '&' in the &lt; and &gt; entities are not escaped a second
-	// time.
-	comm = comm.Replace("&","&amp;");
-        comm      = comm.Replace("<","&lt;").Replace(">","&gt;");
         parameterComments.Add(comm);
       }
       parsed = true;

@@ -46,8 +46,7 @@ namespace BASS_IO
         xmlbuild.addAttribute("type","dat");
       else
 	xmlbuild.addAttribute("type",fileType.TrimStart('.'));
-      // Encoded once, for the name attribute and the parse error texts.
-      string baseFileName = encodeLn(System.IO.Path.GetFileName(filePath).ToLower());
+      string baseFileName = System.IO.Path.GetFileName(filePath).ToLower();
       xmlbuild.addAttribute("name",baseFileName);
 
       int order = 1;
@@ -121,7 +120,7 @@ namespace BASS_IO
 	{
 	  //add it as an error component
 	  xmlbuild.beginTag("parseErr");
-	  xmlbuild.setValue(encodeLn(line));
+	  xmlbuild.setValue(line);
 	  xmlbuild.endTag();
 	}
 
@@ -152,7 +151,7 @@ namespace BASS_IO
 	    break;
           case BassFileComponent.compType.include:
             xmlbuild.beginTag("include");
-            xmlbuild.setValue(encodeLn((string)comp.getParameters()[0]));
+            xmlbuild.setValue((string)comp.getParameters()[0]);
 	    break;
 	  case BassFileComponent.compType.command:
 	    // The command name becomes the element name directly, so it must be a valid XML name.
@@ -171,14 +170,14 @@ namespace BASS_IO
 		  if(!parseComplexParam(comp,xmlbuild,param))
 		  {
                     xmlbuild.beginTag("parseErr");
-		    xmlbuild.setValue(encodeLn(param));
+		    xmlbuild.setValue(param);
 		    xmlbuild.endTag();
 		  }
 		}
 		else
-		  xmlbuild.setValue(encodeLn(param));
+		  xmlbuild.setValue(param);
 		if(!comment.Equals(string.Empty))
-                  xmlbuild.addAttribute("comment",encodeLn(comment));
+                  xmlbuild.addAttribute("comment",comment);
 		xmlbuild.endTag();
 	      }
 	    }
@@ -202,12 +201,12 @@ namespace BASS_IO
               // Expects "num name[units]" with an optional "(species)" after the units, e.g. "1
               // weight[g] (trout)" gives num 1, name "weight", units "g" and species "trout".
               string[] parts = ((string)comp.getParameters()[0]).Split((char[])null,2);
-	      xmlbuild.addAttribute("num",encodeLn(parts[0].Trim()));
+	      xmlbuild.addAttribute("num",parts[0].Trim());
 	      string name = parts[1];
-	      xmlbuild.addAttribute("name",encodeLn(name.Substring(0,name.IndexOf("["))));
-	      xmlbuild.addAttribute("units",encodeLn(name.Substring(name.IndexOf("[")+1,name.IndexOf("]")-name.IndexOf("[")-1)));
+	      xmlbuild.addAttribute("name",name.Substring(0,name.IndexOf("[")));
+	      xmlbuild.addAttribute("units",name.Substring(name.IndexOf("[")+1,name.IndexOf("]")-name.IndexOf("[")-1));
   	      if(name.IndexOf("(") > name.IndexOf("]"))
-  	        xmlbuild.addAttribute("species",encodeLn(name.Substring(name.IndexOf("(")+1,name.IndexOf(")")-name.IndexOf("(")-1)));
+  	        xmlbuild.addAttribute("species",name.Substring(name.IndexOf("(")+1,name.IndexOf(")")-name.IndexOf("(")-1));
 	    }
 	    catch(NullReferenceException nre)
 	    {
@@ -252,7 +251,7 @@ namespace BASS_IO
 		  xmlbuild.endTag();
 		}
 		if(!comment.Equals(string.Empty))
-                  xmlbuild.addAttribute("comment",encodeLn(comment));
+                  xmlbuild.addAttribute("comment",comment);
 		xmlbuild.endTag();
 	      }
 	    }
@@ -276,7 +275,7 @@ namespace BASS_IO
 	}//end switch
 	string cmdComment = comp.getCommandComment();
 	if(!cmdComment.Equals(string.Empty))
-          xmlbuild.addAttribute("comment",encodeLn(cmdComment));
+          xmlbuild.addAttribute("comment",cmdComment);
         xmlbuild.addAttribute("order",comp.getOrder().ToString());
 	xmlbuild.endTag();
       }
@@ -367,7 +366,7 @@ namespace BASS_IO
       if(leftside.StartsWith("log") || leftside.StartsWith("ln"))
       {
 	int tempPos = leftside.IndexOf("(");
-        builder.addAttribute("log",encodeLn(leftside.Substring(0,tempPos)));
+        builder.addAttribute("log",leftside.Substring(0,tempPos));
 	leftside = leftside.Substring(tempPos+1);
 	tempPos  = leftside.LastIndexOf(")");
 	leftside = leftside.Substring(0,tempPos);
@@ -405,7 +404,7 @@ namespace BASS_IO
           rightB = leftside.LastIndexOf("]");
           selectUnits = leftside.Substring(leftB+1,rightB-leftB-1);
         }
-	builder.addAttribute("units",encodeLn(selectUnits));
+	builder.addAttribute("units",selectUnits);
         leftside = leftside.Substring(0,leftB)+leftside.Substring(rightB+1);
       }
       }
@@ -582,7 +581,7 @@ namespace BASS_IO
 	  else
 	  {
 	    builder.beginTag("parseErr");
-	    builder.setValue(encodeLn(insideParens));
+	    builder.setValue(insideParens);
 	    builder.endTag();
 	    return false;
 	  }
@@ -599,7 +598,7 @@ namespace BASS_IO
 	  catch(FormatException fe)
 	  {
 	    builder.beginTag("parseErr");
-	    builder.setValue(encodeLn(insideParens));
+	    builder.setValue(insideParens);
 	    builder.endTag();
 	    return false;
 	  }
@@ -673,14 +672,14 @@ namespace BASS_IO
 	if(head.StartsWith("age"))
 	{
 	  builder.beginTag("stockingAge");
-          builder.addAttribute("units",encodeLn(head.Substring(head.IndexOf("[")+1,head.IndexOf("]")-head.IndexOf("[")-1)));
+          builder.addAttribute("units",head.Substring(head.IndexOf("[")+1,head.IndexOf("]")-head.IndexOf("[")-1));
           builder.setValue(stocking[1]);
 	  builder.endTag();
 	}
 	else if(head.StartsWith("size"))
 	{
 	  builder.beginTag("stockingWt");
-          builder.addAttribute("units",encodeLn(head.Substring(head.IndexOf("[")+1,head.IndexOf("]")-head.IndexOf("[")-1)));
+          builder.addAttribute("units",head.Substring(head.IndexOf("[")+1,head.IndexOf("]")-head.IndexOf("[")-1));
           builder.setValue(stocking[1]);
 	  builder.endTag();
 	}

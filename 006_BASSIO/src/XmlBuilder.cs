@@ -65,13 +65,16 @@ namespace BASS_IO
 				emptyElem = false;
 			}
 		}
+		/// <summary>
+		/// The value is text and is encoded here; appendToValue takes markup as it is.
+		/// </summary>
 		public void setValue(string elemValue)
 		{
 			if(link != null)
 				link.setValue(elemValue);
 			else
 			{
-				content = elemValue;
+				content = FileParser.encodeLn(elemValue);
 				emptyElem = false;
 			}
 		}
@@ -101,7 +104,8 @@ namespace BASS_IO
 					attributes = new Hashtable();
 					emptyElem = false;
 				}
-				attributes.Add(attName, attVal);
+				// The value is text and is encoded here, so a quote, '&' or '<' keeps the markup whole.
+				attributes.Add(attName, FileParser.encodeLn(attVal));
 			}
 		}
 		public string getXml()
