@@ -35,8 +35,7 @@ namespace BASS_Interfaces
 			// procedures.
 			if(proc == bassMessage.procedure._all)
 			{			
-				Array myArray = System.Enum.GetValues(typeof(bassMessage.procedure));
-				foreach (bassMessage.procedure val in myArray)
+				foreach (bassMessage.procedure val in System.Enum.GetValues(typeof(bassMessage.procedure)))
 				{
 					// A procedure already added is not stored again, so one removeProcedure takes
 					// it out.
@@ -102,7 +101,7 @@ namespace BASS_Interfaces
 		}
 		public int getFileCode()
 		{
-			return (int)0;
+			return (int)fileCodes.invalidCode;
 		}
 		public void CancelClicked()
 		{

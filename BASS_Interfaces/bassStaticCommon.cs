@@ -46,13 +46,11 @@ namespace BASS_Interfaces
 
 		public static string getBASSConfigDocPath()
 		{
-			string returnMe = string.Empty;
-			string target = string.Empty;
 			// Each user gets a writable copy under local application data, seeded from the copy
 			// shipped beside the executable.
-			target = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\BASS";
+			string target = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\BASS";
 			string targetLocal = target +"\\bassconfig.xml";
-			returnMe = Application.StartupPath + "\\xml\\bassconfig.xml";
+			string returnMe = Application.StartupPath + "\\xml\\bassconfig.xml";
 			if (File.Exists(targetLocal))
 			{
 				return targetLocal;
@@ -172,32 +170,32 @@ namespace BASS_Interfaces
 		/// <returns></returns>
 		public static Button addSingleButtonToForm(string buttonText, Form myForm)
 		{
-			Button origCancel = new Button();
-			origCancel.Text = buttonText;
-			origCancel.Name = "butAddAProperty";
+			Button newButton = new Button();
+			newButton.Text = buttonText;
+			newButton.Name = "butAddAProperty";
 			Graphics g = myForm.CreateGraphics();
 			Font f = myForm.Font;
-			SizeF fsize = g.MeasureString(origCancel.Text,f);
+			SizeF fsize = g.MeasureString(newButton.Text,f);
 			g.Dispose();
-			origCancel.Width = ((int)fsize.Width + 10);
-			origCancel.TextAlign = ContentAlignment.MiddleCenter;
-			origCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-			Control cBut = null;
+			newButton.Width = ((int)fsize.Width + 10);
+			newButton.TextAlign = ContentAlignment.MiddleCenter;
+			newButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+			Control okButton = null;
 			foreach(Control c in myForm.Controls)
 			{
 				if(c.Name.Equals("butOK"))
 				{
-					cBut = c;
+					okButton = c;
 					break;
 				}
 			}
 			// Throws if the form has no control named "butOK". The button is only placed, not
 			// added to myForm.Controls; the caller must add it.
-			origCancel.Location = cBut.Location;
+			newButton.Location = okButton.Location;
 			// Places the new button 25 pixels to the left of butOK.
-			origCancel.Left = origCancel.Location.X -(origCancel.Width + 25);
-			origCancel.Visible = true;
-			return origCancel;
+			newButton.Left = newButton.Location.X -(newButton.Width + 25);
+			newButton.Visible = true;
+			return newButton;
 		}
 
 		public static XmlNode removeCommentAttribute(XmlNode xn)

@@ -32,7 +32,7 @@ namespace BASS_Interfaces
 			{
 				// Stores the prefix with its trailing colon, e.g. "bass" becomes "bass:", so it
 				// can be joined straight to element names.
-				if(value == string.Empty || value == "")
+				if(value == string.Empty)
 					_prefix = "";
 				else if(!value.EndsWith(":"))
 					_prefix = value + ":";
@@ -71,7 +71,7 @@ namespace BASS_Interfaces
 			set{ _bassDir = value; }
 		}
 
-		private ICollection directories;
+		private ArrayList directories;
 		public dataPath()
 		{
 			init();
@@ -115,7 +115,7 @@ namespace BASS_Interfaces
 		/// <param name="xpathString">The XPath reference string pointing to a specific XML element (which may have numerous children)</param>
 		public void setXPath(string xpathString)
 		{
-			if(xpathString == string.Empty || xpathString == "")
+			if(xpathString == string.Empty)
 				return;
 			
 			// Cleared so extractPrefix runs on the first non-empty segment and reads the prefix
@@ -246,8 +246,7 @@ namespace BASS_Interfaces
 		/// <returns></returns>
 		public string getXPath()
 		{
-			string retStr = getXPathToFile() + getCommandPart();
-			return retStr;
+			return getXPathToFile() + getCommandPart();
 
 		}
 
@@ -267,7 +266,7 @@ namespace BASS_Interfaces
 				dirXPath = "/" + prefix + "bass[@name='" + bassDir + "']/";
 
 			for(int i = 0; i < directories.Count; i++)
-				dirXPath += "" + prefix + "directory[@name='" + ((ArrayList)directories)[i] + "']/";
+				dirXPath += "" + prefix + "directory[@name='" + directories[i] + "']/";
 
 			// The enum name is the element name, so with unknown the path asks for an "unknown"
 			// element.
@@ -284,8 +283,7 @@ namespace BASS_Interfaces
 		/// <returns>XPath from the command</returns>
 		public string getXPathFromFile()
 		{
-			string retStr = "/" + getCommandPart();
-			return retStr;
+			return "/" + getCommandPart();
 		}
 
 		/// <summary>
@@ -303,7 +301,7 @@ namespace BASS_Interfaces
 		/// <param name="dirName">dirName is a directory name, e.g. "flow"</param>
 		public void addDirectory(string dirName)
 		{
-			((ArrayList)directories).Add(dirName);
+			directories.Add(dirName);
 		}
 
 		/// <summary>
@@ -350,7 +348,7 @@ namespace BASS_Interfaces
 			// the copy shares no directory list with this path.
 			dataPath retDP = new dataPath();
 			for(int i = 0; i < this.directories.Count; i++)
-				retDP.addDirectory((string)((ArrayList)this.directories)[i]);
+				retDP.addDirectory((string)this.directories[i]);
 			retDP._bassCommand = this._bassCommand;
 			retDP._bassDir = this._bassDir;
 			retDP._fileKind = this._fileKind;
