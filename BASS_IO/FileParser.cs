@@ -200,7 +200,7 @@ namespace BASS_IO
 	    {
               // Expects "num name[units]" with an optional "(species)" after the units, e.g. "1
               // weight[g] (trout)" gives num 1, name "weight", units "g" and species "trout".
-              string[] parts = ((string)comp.getParameters()[0]).Split((char[])null,2);
+              string[] parts = ((string)comp.getParameters()[0]).Split(null,2);
 	      xmlbuild.addAttribute("num",parts[0].Trim());
 	      string name = parts[1];
 	      xmlbuild.addAttribute("name",name.Substring(0,name.IndexOf("[")));

@@ -7,7 +7,8 @@ using System.Xml.Xsl;
 namespace BASS_IO
 {
 	/// <summary>
-	/// Converts older-format XML to the newer format with a stylesheet loaded once and cached.
+	/// Turns the parser's stage 1 XML into the stage 2 document with stage2Parser.xslt, which is
+	/// loaded once and cached.
 	/// </summary>
 	public class Stage1ToStage2Transform
 	{
