@@ -26,7 +26,7 @@ namespace DOM_Manager
     protected bassClipboard()
     {
       this.isfile = false;
-      this.AppendChild((XmlNode) this.CreateElement(dataPath.XMLPREFIX, "fragment", dataPath.XMLNAMESPACE));
+      this.AppendChild(this.CreateElement(dataPath.XMLPREFIX, "fragment", dataPath.XMLNAMESPACE));
     }
 
     public XmlNode Contents
@@ -36,7 +36,7 @@ namespace DOM_Manager
         if (this.DocumentElement.HasChildNodes)
           return this.DocumentElement.FirstChild.CloneNode(true);
         else
-          return (XmlNode) null;
+          return null;
       }
       set
       {

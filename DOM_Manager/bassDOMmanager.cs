@@ -930,7 +930,7 @@ namespace DOM_Manager {
 			dataPath fileData=msg.getSourceDataPath();
 			bassDOMnavigator navvy=new bassDOMnavigator(mainDOM);
 			if (navvy.nodeExists(fileData.getXPathToFile())) {
-				XmlNode returnedNode = navvy.copyFile(fileData.getXPathToFile());
+				navvy.copyFile(fileData.getXPathToFile());
 			}
         }
 
@@ -1090,7 +1090,7 @@ namespace DOM_Manager {
         public void CancelClicked() {}
 		public void accept(bassMessage msg) { messageFilter.accept(msg); }
 		public bool isMDI() {return false; }
-		public int getFileCode() { return(0); }
+		public int getFileCode() { return (int)fileCodes.invalidCode; }
 		//! Handle a bass message request
 		public void handleMessage(bassMessage msg) {
 			// errorsGenerated is cleared for each message, so error texts only carry validation

@@ -49,7 +49,7 @@ namespace DOM_Manager
             XmlNode target = null;
 
             // no xpath?
-            if (xpathString == String.Empty || xpathString == "")
+            if (xpathString == String.Empty)
                 return false;
 
             // do the search
@@ -347,7 +347,7 @@ namespace DOM_Manager
             // The replacement is the first child of the given fragment document, and that document
             // must have a fragment root.
             XmlNode replacementNode = doc.ImportNode(node.DocumentElement.FirstChild, true);
-            XmlNode old = parent.ReplaceChild(replacementNode, oldNode);
+            parent.ReplaceChild(replacementNode, oldNode);
             return true;
         }
 
@@ -465,7 +465,7 @@ namespace DOM_Manager
             XmlNode parent = oldNode.ParentNode;
 
             XmlNode replacementNode = doc.ImportNode(node.DocumentElement.FirstChild, true);
-            XmlNode old = parent.ReplaceChild(replacementNode, oldNode);
+            parent.ReplaceChild(replacementNode, oldNode);
             return true;
         }
 
@@ -599,11 +599,9 @@ namespace DOM_Manager
 
             // that's how you know who the last file was :)
             int cutoff = target.fileOrder;
-            XmlNode model = null;
-
             // This tries the plain xpath first and falls back to the file-relative form when the
             // plain one finds nothing.
-            model = doc.SelectSingleNode(target.getXPath(), bassDOMmanager.getNSManager());
+            XmlNode model = doc.SelectSingleNode(target.getXPath(), bassDOMmanager.getNSManager());
             if (model == null)
                 model = doc.SelectSingleNode(target.getXPathFromFile(), bassDOMmanager.getNSManager());
 
