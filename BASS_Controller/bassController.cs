@@ -503,7 +503,7 @@ namespace BASS_Controller
 			}		
 		}
 		
-		#region IbassMessageReciver Members
+		#region IbassMessageReceiver Members
 
 
 		//******************************************************************

@@ -148,9 +148,7 @@ namespace BASS_Controller
 					try
 					{
 						// Call Windows notepad.exe to open the message file.
-						ProcessStartInfo startInfo;
-						
-						startInfo = new ProcessStartInfo();
+						ProcessStartInfo startInfo = new ProcessStartInfo();
 						
 						startInfo.FileName = "notepad.exe";
 						startInfo.Arguments = "\"" + filePath + "\"";
@@ -226,7 +224,7 @@ namespace BASS_Controller
 						// A project counts as valid only when there are no errors and the end
 						// marker was seen. Otherwise the "did not finish" text is sent even when
 						// the file did finish but contained errors.
-						if (errorList.Count == 0 && doneFlag != false)
+						if (errorList.Count == 0 && doneFlag)
 						{
 							// Send project valid message
 							sendMessage(bassMessage.procedure.projectValidated, "PROJECT VALIDATED",
@@ -270,9 +268,8 @@ namespace BASS_Controller
 
         private void launchVB6OutputAnalyzer(String xmlFilePath)
         {
-            ProcessStartInfo startInfo;
             // Create a new process to run the output analyzer
-            startInfo = new ProcessStartInfo();
+            ProcessStartInfo startInfo = new ProcessStartInfo();
             // The analyzer runs from the BASS root and is expected next to the application
             // executable. The window is hidden and nothing waits for it.
             startInfo.WorkingDirectory = bassStaticCommon.bassRoot;
@@ -295,9 +292,8 @@ namespace BASS_Controller
         /// <param name="messageFileName">Message file deleted before the run</param>
 		private void runModel(String option, String projectFilePath, String messageFileName)
 		{
-            ProcessStartInfo startInfo;
 			// Create a new process to run the BASS model
-            startInfo = new ProcessStartInfo();
+            ProcessStartInfo startInfo = new ProcessStartInfo();
 			startInfo.WorkingDirectory = bassStaticCommon.bassRoot;
             // The model lies in the model folder; Mono does not look for it in WorkingDirectory.
             startInfo.FileName = Path.Combine(bassStaticCommon.bassRoot, bassStaticCommon.getModelExeName());
@@ -331,13 +327,11 @@ namespace BASS_Controller
             try
             {
                 // Create and show the graph form for the project
-                Form1 p2 = new Form1(projectFilePath);
+                Form1 plot = new Form1(projectFilePath);
                 // The plotting result is ignored; the form is shown either way. An exception is
                 // reported and no window appears.
-                if (p2.doPlotting(true))
-                {
-                }
-                p2.Show();
+                plot.doPlotting(true);
+                plot.Show();
             }
             catch(Exception ex)
             {
@@ -355,7 +349,7 @@ namespace BASS_Controller
 			msg.setProcedure(p);
 			msg.setProcedureParameter(proc_param);
 			
-			((IbassMessageReceiver)controller).accept(msg);
+			controller.accept(msg);
 		}
 
 		private void sendErrorOrWarning( bassMessage.procedure p, string proc_param)
@@ -367,7 +361,7 @@ namespace BASS_Controller
 			msg.setSourceDataPath(srcDataPath);
 			msg.setProcedure(p);
 			msg.setProcedureParameter(proc_param);
-			((IbassMessageReceiver)controller).accept(msg);
+			controller.accept(msg);
 		}
 		//******************************************************************
 		// getObserverDataPath()
