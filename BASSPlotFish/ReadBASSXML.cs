@@ -63,12 +63,12 @@ namespace BASSPlotFish
         public string[] getCohortsList(int species)
         {
             // Labels are numbered from 1, as CohortNumber in the data is; species is 1-based.
-            string[] strArray = new string[this.maxNumCohorts[species - 1]];
+            string[] labels = new string[this.maxNumCohorts[species - 1]];
             for (int i = 0; i < this.maxNumCohorts[species - 1]; i++)
             {
-                strArray[i] = "Cohort " + (i + 1);
+                labels[i] = "Cohort " + (i + 1);
             }
-            return strArray;
+            return labels;
         }
 
         public string[] getPlotDataLabels()
@@ -80,10 +80,10 @@ namespace BASSPlotFish
         {
             // The name is matched as a substring, so the first Units row whose UnitName contains v
             // wins; with no match an empty string comes back rather than null.
-            DataRow[] rowArray = this.allData.Tables["Units"].Select("UnitName like '%" + escapeLikeValue(v) + "%'");
-            if (rowArray.Length > 0)
+            DataRow[] unitRows = this.allData.Tables["Units"].Select("UnitName like '%" + escapeLikeValue(v) + "%'");
+            if (unitRows.Length > 0)
             {
-                return rowArray[0]["UnitValue"].ToString();
+                return unitRows[0]["UnitValue"].ToString();
             }
             return string.Empty;
         }
@@ -142,13 +142,13 @@ namespace BASSPlotFish
                 {
                     // Time and CohortNumber are 1-based in the tables and are shifted to 0-based
                     // array indexes here.
-                    int num = (int)row["Time"];
-                    int num2 = (int)row["CohortNumber"];
+                    int day = (int)row["Time"];
+                    int cohort = (int)row["CohortNumber"];
                     try
                     {
                         // A day or cohort outside the array bounds is dropped silently instead of
                         // aborting the whole series.
-                        retval[num - 1, num2 - 1] = (double)row[column];
+                        retval[day - 1, cohort - 1] = (double)row[column];
                     }
                     catch (IndexOutOfRangeException)
                     {
@@ -242,7 +242,7 @@ namespace BASSPlotFish
         {
             int cohorts = this.maxNumCohorts[spid - 1];
             double[,] retval = new double[this.totalNumDays, cohorts];
-            DataRow[] rows = this.allData.Tables["ChemTime"].Select(string.Concat(new object[] { "SPID=", spid, " AND ChemID=", chem }), "Time");
+            DataRow[] rows = this.allData.Tables["ChemTime"].Select("SPID=" + spid + " AND ChemID=" + chem, "Time");
             if (rows.Length < retval.Length)
             {
                 for (int i = 0; i < this.totalNumDays; i++)
@@ -267,14 +267,14 @@ namespace BASSPlotFish
                 {
                     // One Compute call per day and species scans the table each time, so cost
                     // grows with days times species.
-                    object obj2 = this.allData.Tables["Time"].Compute(expression, "Time = " + i + " AND SPID = " + j);
+                    object value = this.allData.Tables["Time"].Compute(expression, "Time = " + i + " AND SPID = " + j);
                     try
                     {
                         // Compute returns DBNull when no rows match a day and species; both that
                         // and NaN are plotted as zero.
-                        if (((obj2 != DBNull.Value) && !object.Equals(obj2, double.NaN)))
+                        if (value != DBNull.Value && !object.Equals(value, double.NaN))
                         {
-                            retval[i - 1, j - 1] = (double)obj2;
+                            retval[i - 1, j - 1] = (double)value;
                         }
                         else
                         {
@@ -297,10 +297,10 @@ namespace BASSPlotFish
             double[,] retval = new double[this.totalNumDays, this.totalNumSpecies];
             for (int i = 1; i <= this.totalNumSpecies; i++)
             {
-                double[,] numArray2 = this.extractWAveragedChemData(column, chem, i);
+                double[,] speciesData = this.extractWAveragedChemData(column, chem, i);
                 for (int j = 0; j < this.totalNumDays; j++)
                 {
-                    retval[j, i - 1] = numArray2[j, 0];
+                    retval[j, i - 1] = speciesData[j, 0];
                 }
             }
             return retval;
@@ -308,35 +308,35 @@ namespace BASSPlotFish
 
         protected double[,] extractWAveragedChemData(string column, int chem, int spid)
         {
-            int num3;
+            int day;
             double[,] retval = new double[this.totalNumDays, 1];
             int cohorts = this.maxNumCohorts[spid - 1];
-            double[,] numArray2 = this.extractChemData(column, chem, spid);
-            double[,] numArray3 = this.extractCohortData("population", spid);
+            double[,] concentrations = this.extractChemData(column, chem, spid);
+            double[,] populations = this.extractCohortData("population", spid);
             // SUM(population) over all rows for the species on a day is the weight denominator; it
             // covers every cohort present in the Time table.
-            double[,] numArray4 = this.extractAveragedData("SUM(population)", spid);
-            for (num3 = 0; num3 < this.totalNumDays; num3++)
+            double[,] totalPopulation = this.extractAveragedData("SUM(population)", spid);
+            for (day = 0; day < this.totalNumDays; day++)
             {
-                retval[num3, 0] = 0.0;
+                retval[day, 0] = 0.0;
             }
             try
             {
-                for (num3 = 0; num3 < this.totalNumDays; num3++)
+                for (day = 0; day < this.totalNumDays; day++)
                 {
-                    double num4 = 0.0;
+                    double weightedSum = 0.0;
                     for (int i = 0; i < cohorts; i++)
                     {
                         // Population-weighted mean over cohorts: with concentrations 2 and 4 and
                         // populations 10 and 30, the sum is 2*10 + 4*30 = 140, and dividing by the
                         // total population 40 gives 3.5.
-                        num4 += numArray2[num3, i] * numArray3[num3, i];
+                        weightedSum += concentrations[day, i] * populations[day, i];
                     }
                     // Days with zero or missing total population keep 0.0, so double division
                     // never yields infinity or NaN here.
-                    if (numArray4[num3, 0] > 0.0)
+                    if (totalPopulation[day, 0] > 0.0)
                     {
-                        retval[num3, 0] = num4 / numArray4[num3, 0];
+                        retval[day, 0] = weightedSum / totalPopulation[day, 0];
                     }
                 }
             }
@@ -357,12 +357,12 @@ namespace BASSPlotFish
             double[,] retval = new double[this.totalNumDays, 1];
             for (int i = 1; i <= this.totalNumDays; i++)
             {
-                object obj2 = this.allData.Tables["Time"].Compute(expression, "Time = " + i + " AND SPID = " + spid);
+                object value = this.allData.Tables["Time"].Compute(expression, "Time = " + i + " AND SPID = " + spid);
                 try
                 {
-                    if (((obj2 != DBNull.Value) && !object.Equals(obj2, double.NaN)))
+                    if (value != DBNull.Value && !object.Equals(value, double.NaN))
                     {
-                        retval[i - 1, 0] = (double)obj2;
+                        retval[i - 1, 0] = (double)value;
                     }
                     else
                     {
@@ -410,30 +410,30 @@ namespace BASSPlotFish
             }
             // Species and chemicals are read in ascending ID order, so array index i holds the
             // entity with ID i+1 only if IDs run 1..n without gaps.
-            DataRow[] rowArray = this.allData.Tables["Species"].Select("ID>0", "ID");
-            this.totalNumSpecies = rowArray.Length;
+            DataRow[] speciesRows = this.allData.Tables["Species"].Select("ID>0", "ID");
+            this.totalNumSpecies = speciesRows.Length;
             this.fishnames = new string[this.totalNumSpecies];
             this.maxNumCohorts = new int[this.totalNumSpecies];
             int index = 0;
-            foreach (DataRow row in rowArray)
+            foreach (DataRow row in speciesRows)
             {
                 this.fishnames[index++] = row["Name"] as string;
             }
-            DataRow[] rowArray2 = this.allData.Tables["Chemical"].Select("ID>0", "ID");
-            this.chemnames = new string[rowArray2.Length];
-            int num2 = 0;
-            foreach (DataRow row2 in rowArray2)
+            DataRow[] chemicalRows = this.allData.Tables["Chemical"].Select("ID>0", "ID");
+            this.chemnames = new string[chemicalRows.Length];
+            index = 0;
+            foreach (DataRow row in chemicalRows)
             {
-                this.chemnames[num2++] = row2["Name"] as string;
+                this.chemnames[index++] = row["Name"] as string;
             }
             for (int i = 1; i <= this.fishnames.Length; i++)
             {
                 // The highest CohortNumber per species sizes the cohort dimension of every
                 // per-species array; species without rows get 0.
-                object obj2 = this.allData.Tables["Time"].Compute("Max(CohortNumber)", "SPID = " + i);
-                if (obj2 != DBNull.Value)
+                object maxCohort = this.allData.Tables["Time"].Compute("Max(CohortNumber)", "SPID = " + i);
+                if (maxCohort != DBNull.Value)
                 {
-                    this.maxNumCohorts[i - 1] = (int)obj2;
+                    this.maxNumCohorts[i - 1] = (int)maxCohort;
                 }
                 else
                 {
@@ -442,10 +442,10 @@ namespace BASSPlotFish
             }
             // totalNumDays is the largest Time value, and day arrays are sized to it; an empty
             // Time table leaves it unchanged.
-            object o = this.allData.Tables["Time"].Compute("Max(Time)", "");
-            if (o != DBNull.Value)
+            object lastDay = this.allData.Tables["Time"].Compute("Max(Time)", "");
+            if (lastDay != DBNull.Value)
             {
-                this.totalNumDays = (int)o;
+                this.totalNumDays = (int)lastDay;
             }
             // Only a successful load sets this; each error path above returns earlier and leaves
             // it false.
@@ -467,9 +467,9 @@ namespace BASSPlotFish
             {
                 Console.WriteLine(exception.Message);
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
-                Console.WriteLine(exception2.Message);
+                Console.WriteLine(exception.Message);
             }
             finally
             {
@@ -499,7 +499,7 @@ namespace BASSPlotFish
             // catches.
             string tformed_filename = filename.Substring(0, filename.LastIndexOf(".")) + "_transformed.xml";
             XslTransform transform = new XslTransform();
-            bassStaticCommon.commonfeedBack.sendParsingFeedback("Loading transormation instructions...");
+            bassStaticCommon.commonfeedBack.sendParsingFeedback("Loading transformation instructions...");
             try
             {
                 transform.Load(Application.StartupPath + @"\xml\bassOut2DS.xslt");
@@ -511,9 +511,9 @@ namespace BASSPlotFish
                     transform.Transform(xpathDoc, null, stream, new XmlUrlResolver());
                 }
             }
-            catch (XmlException exception2)
+            catch (XmlException exception)
             {
-                MessageBox.Show("Problem with transformation logic. Error: " + exception2.Message);
+                MessageBox.Show("Problem with transformation logic. Error: " + exception.Message);
                 return;
             }
             catch (FileNotFoundException)

@@ -327,7 +327,7 @@ namespace BASS_Controller
             try
             {
                 // Create and show the graph form for the project
-                Form1 plot = new Form1(projectFilePath);
+                PlotForm plot = new PlotForm(projectFilePath);
                 // The plotting result is ignored; the form is shown either way. An exception is
                 // reported and no window appears.
                 plot.doPlotting(true);

@@ -17,7 +17,7 @@ namespace Unit_Tests
 			// The plot window reports its progress to the main window; a splash screen, which
 			// takes the feedback, stands in for it.
 			bassStaticCommon.publicMDI = new SplashScreen();
-			BASSPlotFish.Form1 plot = new BASSPlotFish.Form1(outputFile);
+			BASSPlotFish.PlotForm plot = new BASSPlotFish.PlotForm(outputFile);
 			plot.doPlotting(true);
 			Application.Run(plot);
 		}

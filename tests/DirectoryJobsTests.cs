@@ -214,7 +214,7 @@ public class DirectoryJobsTests : IDisposable
 		Program.stop(analyzers);
 		Assert.Single(analyzers);
 		Assert.Contains("demo\\demo.xml", analyzers[0]);
-		Form1 plot = program.window<Form1>();
+		PlotForm plot = program.window<PlotForm>();
 		Assert.Equal(2, ((AxMSChart20Lib.AxMSChart)plot.Controls["axMSChart1"]).Plot.SeriesCollection.Count());
 	}
 }

@@ -67,7 +67,7 @@ public class RunnerTests : IDisposable
 		Assert.Contains("rainbow_trout", File.ReadAllText(folder.file("projects/demo/demo.bss")));
 
 		using (Feedback feedback = new Feedback())
-		using (Form1 plot = new Form1(folder.file("projects/demo/demo.xml")))
+		using (PlotForm plot = new PlotForm(folder.file("projects/demo/demo.xml")))
 		{
 			Assert.True(plot.doPlotting(true));
 			AxMSChart20Lib.AxMSChart chart = (AxMSChart20Lib.AxMSChart)plot.Controls["axMSChart1"];
@@ -76,7 +76,7 @@ public class RunnerTests : IDisposable
 			Assert.Equal("yellow_perch", chart.DataGrid.getColumnLabel(1));
 		}
 		using (Feedback feedback = new Feedback())
-		using (Form1 plot = new Form1(folder.file("projects/demo/none.xml")))
+		using (PlotForm plot = new PlotForm(folder.file("projects/demo/none.xml")))
 		{
 			Program.answer(delegate(Form message) { Program.press(message, "OK"); });
 			Assert.False(plot.doPlotting(true));

@@ -13,26 +13,26 @@ using System.Xml;
 namespace BASSPlotFish
 {
 	/// <summary>
-	/// Summary description for Form1.
+	/// The plot window: charts a model output's variables by species, cohort and chemical.
 	/// </summary>
-	public class Form1 : System.Windows.Forms.Form
+	public class PlotForm : System.Windows.Forms.Form
 	{
 		private AxMSChart20Lib.AxMSChart axMSChart1;
 		private System.Windows.Forms.Label label1;
-		private System.Windows.Forms.Button button1;
+		private System.Windows.Forms.Button butPlot;
 		string BASSFileName;	// Name of output file passed to this assembly.
 		ReadBASSXML bassXmlReader;
 		private System.Windows.Forms.Label label6;
 		private System.Windows.Forms.ComboBox cboPlotBySpec;
 		double[,] chartData;
 		private System.Windows.Forms.MainMenu mainMenu1;
-		private System.Windows.Forms.MenuItem menuItem1;
-		private System.Windows.Forms.MenuItem menuItem2;
-		private System.Windows.Forms.MenuItem menuItem3;
-		private System.Windows.Forms.MenuItem menuItem4;
-		private System.Windows.Forms.MenuItem menuItem6;
+		private System.Windows.Forms.MenuItem mnuGraph;
+		private System.Windows.Forms.MenuItem mnuProperties;
+		private System.Windows.Forms.MenuItem mnuPrint;
+		private System.Windows.Forms.MenuItem mnuExit;
+		private System.Windows.Forms.MenuItem mnuSeparator;
 		private System.Windows.Forms.FolderBrowserDialog folderBrowserDialog1;
-		private System.Windows.Forms.MenuItem menuItem5;
+		private System.Windows.Forms.MenuItem mnuSaveAs;
 		private System.Windows.Forms.SaveFileDialog saveFileDialog1;
 		private System.Windows.Forms.PrintDialog printDialog1;
 		private System.Drawing.Bitmap bmp;
@@ -76,7 +76,7 @@ namespace BASSPlotFish
 		/// </summary>
 		private System.ComponentModel.Container components = null;
 
-		public Form1()
+		public PlotForm()
 		{
 			//
 			// Required for Windows Form Designer support
@@ -89,7 +89,7 @@ namespace BASSPlotFish
 		/// Chains to the default constructor so InitializeComponent runs before the file name is
 		/// stored.
 		/// </summary>
-		public Form1(string outputFile):this()
+		public PlotForm(string outputFile):this()
 		{
 			try
 			{
@@ -99,11 +99,11 @@ namespace BASSPlotFish
 			}
 			catch(NullReferenceException)
 			{
-				MessageBox.Show("Assingment was null in constructor of Form1 in BASSPlotFish.");
+				MessageBox.Show("Assignment was null in constructor of PlotForm in BASSPlotFish.");
 			}
 			catch(Exception)
 			{
-				MessageBox.Show("Error occurred during constructor of Form1 in BASSPlotFish.");
+				MessageBox.Show("Error occurred during constructor of PlotForm in BASSPlotFish.");
 			}
 		}
 
@@ -138,21 +138,21 @@ namespace BASSPlotFish
 		/// </summary>
 		private void InitializeComponent()
 		{
-			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(Form1));
+			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(PlotForm));
 			this.axMSChart1 = new AxMSChart20Lib.AxMSChart();
 			this.label1 = new System.Windows.Forms.Label();
-			this.button1 = new System.Windows.Forms.Button();
+			this.butPlot = new System.Windows.Forms.Button();
 			this.cboNonChemVariable = new System.Windows.Forms.ComboBox();
 			this.cboPlotBySpec = new System.Windows.Forms.ComboBox();
 			this.label6 = new System.Windows.Forms.Label();
 			this.mainMenu1 = new System.Windows.Forms.MainMenu();
-			this.menuItem1 = new System.Windows.Forms.MenuItem();
-			this.menuItem2 = new System.Windows.Forms.MenuItem();
+			this.mnuGraph = new System.Windows.Forms.MenuItem();
+			this.mnuProperties = new System.Windows.Forms.MenuItem();
 			this.mnuQuickSave = new System.Windows.Forms.MenuItem();
-			this.menuItem5 = new System.Windows.Forms.MenuItem();
-			this.menuItem3 = new System.Windows.Forms.MenuItem();
-			this.menuItem6 = new System.Windows.Forms.MenuItem();
-			this.menuItem4 = new System.Windows.Forms.MenuItem();
+			this.mnuSaveAs = new System.Windows.Forms.MenuItem();
+			this.mnuPrint = new System.Windows.Forms.MenuItem();
+			this.mnuSeparator = new System.Windows.Forms.MenuItem();
+			this.mnuExit = new System.Windows.Forms.MenuItem();
 			this.folderBrowserDialog1 = new System.Windows.Forms.FolderBrowserDialog();
 			this.saveFileDialog1 = new System.Windows.Forms.SaveFileDialog();
 			this.printDialog1 = new System.Windows.Forms.PrintDialog();
@@ -200,15 +200,15 @@ namespace BASSPlotFish
 			this.label1.Text = "Variable to Plot";
 			this.label1.Click += new System.EventHandler(this.label1_Click);
 			// 
-			// button1
+			// butPlot
 			// 
-			this.button1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-			this.button1.Location = new System.Drawing.Point(464, 28);
-			this.button1.Name = "button1";
-			this.button1.Size = new System.Drawing.Size(66, 24);
-			this.button1.TabIndex = 3;
-			this.button1.Text = "Plot";
-			this.button1.Click += new System.EventHandler(this.button1_Click);
+			this.butPlot.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+			this.butPlot.Location = new System.Drawing.Point(464, 28);
+			this.butPlot.Name = "butPlot";
+			this.butPlot.Size = new System.Drawing.Size(66, 24);
+			this.butPlot.TabIndex = 3;
+			this.butPlot.Text = "Plot";
+			this.butPlot.Click += new System.EventHandler(this.butPlot_Click);
 			// 
 			// cboNonChemVariable
 			// 
@@ -219,7 +219,7 @@ namespace BASSPlotFish
 			this.cboNonChemVariable.Size = new System.Drawing.Size(240, 21);
 			this.cboNonChemVariable.TabIndex = 12;
 			this.cboNonChemVariable.SelectedValueChanged += new System.EventHandler(this.cboNonChemVariable_SelectedValueChanged);
-			this.cboNonChemVariable.SelectedIndexChanged += new System.EventHandler(this.listBox1_SelectedIndexChanged);
+			this.cboNonChemVariable.SelectedIndexChanged += new System.EventHandler(this.cboNonChemVariable_SelectedIndexChanged);
 			// 
 			// cboPlotBySpec
 			// 
@@ -243,26 +243,26 @@ namespace BASSPlotFish
 			// mainMenu1
 			// 
 			this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																					  this.menuItem1});
+																					  this.mnuGraph});
 			// 
-			// menuItem1
+			// mnuGraph
 			// 
-			this.menuItem1.Index = 0;
-			this.menuItem1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																					  this.menuItem2,
+			this.mnuGraph.Index = 0;
+			this.mnuGraph.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					  this.mnuProperties,
 																					  this.mnuQuickSave,
-																					  this.menuItem5,
-																					  this.menuItem3,
-																					  this.menuItem6,
-																					  this.menuItem4});
-			this.menuItem1.Text = "Graph";
-			this.menuItem1.Popup += new System.EventHandler(this.menuItem1_Popup);
+																					  this.mnuSaveAs,
+																					  this.mnuPrint,
+																					  this.mnuSeparator,
+																					  this.mnuExit});
+			this.mnuGraph.Text = "Graph";
+			this.mnuGraph.Popup += new System.EventHandler(this.mnuGraph_Popup);
 			// 
-			// menuItem2
+			// mnuProperties
 			// 
-			this.menuItem2.Index = 0;
-			this.menuItem2.Text = "Properties";
-			this.menuItem2.Click += new System.EventHandler(this.menuItem2_Click);
+			this.mnuProperties.Index = 0;
+			this.mnuProperties.Text = "Properties";
+			this.mnuProperties.Click += new System.EventHandler(this.mnuProperties_Click);
 			// 
 			// mnuQuickSave
 			// 
@@ -270,28 +270,28 @@ namespace BASSPlotFish
 			this.mnuQuickSave.Text = "QuickSave";
 			this.mnuQuickSave.Click += new System.EventHandler(this.mnuQuickSave_Click);
 			// 
-			// menuItem5
+			// mnuSaveAs
 			// 
-			this.menuItem5.Index = 2;
-			this.menuItem5.Text = "Save As ...";
-			this.menuItem5.Click += new System.EventHandler(this.menuItem5_Click);
+			this.mnuSaveAs.Index = 2;
+			this.mnuSaveAs.Text = "Save As ...";
+			this.mnuSaveAs.Click += new System.EventHandler(this.mnuSaveAs_Click);
 			// 
-			// menuItem3
+			// mnuPrint
 			// 
-			this.menuItem3.Index = 3;
-			this.menuItem3.Text = "Print";
-			this.menuItem3.Click += new System.EventHandler(this.menuItem3_Click);
+			this.mnuPrint.Index = 3;
+			this.mnuPrint.Text = "Print";
+			this.mnuPrint.Click += new System.EventHandler(this.mnuPrint_Click);
 			// 
-			// menuItem6
+			// mnuSeparator
 			// 
-			this.menuItem6.Index = 4;
-			this.menuItem6.Text = "-";
+			this.mnuSeparator.Index = 4;
+			this.mnuSeparator.Text = "-";
 			// 
-			// menuItem4
+			// mnuExit
 			// 
-			this.menuItem4.Index = 5;
-			this.menuItem4.Text = "Exit";
-			this.menuItem4.Click += new System.EventHandler(this.menuItem4_Click);
+			this.mnuExit.Index = 5;
+			this.mnuExit.Text = "Exit";
+			this.mnuExit.Click += new System.EventHandler(this.mnuExit_Click);
 			// 
 			// saveFileDialog1
 			// 
@@ -392,7 +392,7 @@ namespace BASSPlotFish
 			// pnlNonChem
 			// 
 			this.pnlNonChem.Controls.Add(this.label6);
-			this.pnlNonChem.Controls.Add(this.button1);
+			this.pnlNonChem.Controls.Add(this.butPlot);
 			this.pnlNonChem.Controls.Add(this.label1);
 			this.pnlNonChem.Controls.Add(this.cboNonChemVariable);
 			this.pnlNonChem.Controls.Add(this.cboPlotBySpec);
@@ -448,7 +448,7 @@ namespace BASSPlotFish
 			// 
 			this.sbAboutPlot.Width = 550;
 			// 
-			// Form1
+			// PlotForm
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(584, 505);
@@ -457,10 +457,10 @@ namespace BASSPlotFish
 			this.Controls.Add(this.axMSChart1);
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.Menu = this.mainMenu1;
-			this.Name = "Form1";
+			this.Name = "PlotForm";
 			this.Text = "BASS Fish";
-			this.Resize += new System.EventHandler(this.Form1_Resize);
-			this.Load += new System.EventHandler(this.Form1_Load);
+			this.Resize += new System.EventHandler(this.PlotForm_Resize);
+			this.Load += new System.EventHandler(this.PlotForm_Load);
 			((System.ComponentModel.ISupportInitialize)(this.axMSChart1)).EndInit();
 			this.groupBox1.ResumeLayout(false);
 			this.pnlChem.ResumeLayout(false);
@@ -692,12 +692,10 @@ namespace BASSPlotFish
 			// This method will be responsible for regenerating the chart from this button on the form.
 			try
 			{
-				int speciesID=0;
 				int chemID=0;
-				string variableExpression = string.Empty;
 
-				speciesID = (int)cboChemSpecies.SelectedIndex;
-				variableExpression = ((DataRowView)cboChemVariable.SelectedItem).Row["Expression"].ToString();
+				int speciesID = cboChemSpecies.SelectedIndex;
+				string variableExpression = ((DataRowView)cboChemVariable.SelectedItem).Row["Expression"].ToString();
 
 				// EXCEPTION HANDLING INFO ONLY.
 				spIDEXCEPTION = speciesID;
@@ -783,19 +781,17 @@ namespace BASSPlotFish
 			}
 		}
 
-		private void button1_Click(object sender, System.EventArgs e)
+		private void butPlot_Click(object sender, System.EventArgs e)
 		{
 			int chemID=0;  // Chemical does not apply.
 
 			// Lets pending UI messages run before the data is requested.
 			Application.DoEvents();
 			
-			int speciesID = 0;
-			string variableLookup = "";
-			speciesID = (int)cboPlotBySpec.SelectedIndex;
+			int speciesID = cboPlotBySpec.SelectedIndex;
 			// A new species filter can leave the variable list with no selection.
 			if(cboNonChemVariable.SelectedIndex < 0) cboNonChemVariable.SelectedIndex = 0;
-			variableLookup = ((DataRowView)cboNonChemVariable.SelectedItem).Row["Expression"].ToString();
+			string variableLookup = ((DataRowView)cboNonChemVariable.SelectedItem).Row["Expression"].ToString();
 
 			
 			axMSChart1.Plot.get_Axis(MSChart20Lib.VtChAxisId.VtChAxisIdY, 2).AxisTitle.Text = makeYLabelForChart(variableLookup, cboNonChemVariable.Text);
@@ -879,17 +875,17 @@ namespace BASSPlotFish
 		
 		}
 
-		private void listBox1_SelectedIndexChanged(object sender, System.EventArgs e)
+		private void cboNonChemVariable_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 		}
 		#region Form Menu
-		private void menuItem2_Click(object sender, System.EventArgs e)
+		private void mnuProperties_Click(object sender, System.EventArgs e)
 		{
 			BPFProperties bp	 = new BPFProperties(BASSFileName);
 			bp.ShowDialog();
 		}
 
-		private void menuItem5_Click(object sender, System.EventArgs e)
+		private void mnuSaveAs_Click(object sender, System.EventArgs e)
 		{
 			if(saveFileDialog1.ShowDialog() != DialogResult.OK)
 			{
@@ -923,7 +919,7 @@ namespace BASSPlotFish
 
 		}
 
-		private void menuItem3_Click(object sender, System.EventArgs e)
+		private void mnuPrint_Click(object sender, System.EventArgs e)
 		{
 			PrintDocument pdoc = new PrintDocument();
 
@@ -975,17 +971,17 @@ namespace BASSPlotFish
 			
 			// The image is scaled by the width ratio alone, so the aspect ratio is kept. A 400x200
 			// bitmap on an 800-wide printable area becomes 800x400.
-			float Width_Ratio = (float)rectf.Width/(float)bmpX;
+			float Width_Ratio = rectf.Width/bmpX;
 			
 			e.Graphics.DrawImage(bmp, 0, 0, bmpX*Width_Ratio, bmpY*Width_Ratio);
 		}
-		private void menuItem4_Click(object sender, System.EventArgs e)
+		private void mnuExit_Click(object sender, System.EventArgs e)
 		{
 			Close();
 		}
 		#endregion
 
-		private void Form1_Load(object sender, System.EventArgs e)
+		private void PlotForm_Load(object sender, System.EventArgs e)
 		{
 			// Starts disabled; the variable selection handler enables it when the variable is not
 			// activity.
@@ -1029,7 +1025,7 @@ namespace BASSPlotFish
 					if(null != cboVariable.SelectedValue)
 					{
 						DataRowView drv = (DataRowView)cboVariable.SelectedItem;
-						aggregateOverCohorts = Convert.ToBoolean(drv["Agg"])==true ? true : false;
+						aggregateOverCohorts = Convert.ToBoolean(drv["Agg"]);
 					}
 					else
 					{
@@ -1038,9 +1034,8 @@ namespace BASSPlotFish
 					dvVariable.RowFilter = string.Empty;
 				}
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
-				string x = ex.Message;
 			}
 		}
 
@@ -1083,14 +1078,13 @@ namespace BASSPlotFish
 				aggregateOverCohorts = Convert.ToBoolean(drv.Row["Agg"].ToString()); // Get the agg field.
 				sbAboutPlot.Text = drv.Row["GraphDesc"].ToString();  // should be an expression at this point.
 			}
-			catch(Exception e)
+			catch(Exception)
 			{
-                e.ToString();
 			}
 
 		}
 
-		private void Form1_Resize(object sender, System.EventArgs e)
+		private void PlotForm_Resize(object sender, System.EventArgs e)
 		{
 			// Keeps the single status panel as wide as the bar after each resize.
 			sbAboutPlot.Width = statusBar1.Width;  // Make it size properly to the form.
@@ -1102,7 +1096,7 @@ namespace BASSPlotFish
 			saveTempChartForTrial();
 		}
 
-		private void menuItem1_Popup(object sender, System.EventArgs e)
+		private void mnuGraph_Popup(object sender, System.EventArgs e)
 		{
 			// Enable or disable the choices available based on what form we insvoked this one from.
 			bool moveBackToDesktopApp = false;
