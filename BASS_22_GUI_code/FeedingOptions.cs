@@ -244,7 +244,7 @@ namespace BASS_22_GUI_code
             DataView view = new DataView(dTab);
             view.Table.Select();
             view.AllowNew = true;
-            ((ClassGridForm)getWindow()).setDataViewGridBiding(view);
+            ((ClassGridForm)getWindow()).setDataViewGridBinding(view);
         }
     }
 }

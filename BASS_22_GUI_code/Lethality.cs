@@ -105,7 +105,7 @@ namespace BASS_22_GUI_code
 			// it is the key.
 			dv.AllowNew = false;
 			dv.Table.Columns["Fish"].ReadOnly = true;
-			((GridForm) getWindow()).setDataViewGridBiding(dv);
+			((GridForm) getWindow()).setDataViewGridBinding(dv);
 		}
 
 		protected virtual void populateTable(bassDataTable table, XmlDocument data)

@@ -107,7 +107,7 @@ namespace BASS_22_GUI_code
 			col1.HeaderText = col1.MappingName; 
 			col1.NullText = string.Empty;
 			dtgs.GridColumnStyles.Add(col1);
-			((GridForm) window).setDataViewGridBiding(dv);
+			((GridForm) window).setDataViewGridBinding(dv);
 			((GridForm) window).dataGrid1.TableStyles.Add(dtgs);
 			
 		}

@@ -111,7 +111,7 @@ namespace BASS_22_GUI_code
 			rBaseDataTableView.AllowNew = false;
 			rBaseDataTableView.AllowDelete = false;
 			rBaseDataTableView.Table.Columns["Plot"].ReadOnly = true;
-			((GridForm)window).setDataViewGridBiding (rBaseDataTableView);
+			((GridForm)window).setDataViewGridBinding (rBaseDataTableView);
 		}
 
 		//takes a value and returns it's analog in the other scale

@@ -232,12 +232,12 @@ namespace BASS_22_GUI_code
             // get connected again
             try
             {
-                ((GridForm)getWindow()).setDataViewGridBiding(dv);
+                ((GridForm)getWindow()).setDataViewGridBinding(dv);
             }
             catch (SystemException)
             {
                 // art_in_Filter
-                ((EcoParamEditor)getWindow()).setDataViewGridBiding(dv);
+                ((EcoParamEditor)getWindow()).setDataViewGridBinding(dv);
             }
         }
 

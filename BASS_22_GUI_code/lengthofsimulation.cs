@@ -70,7 +70,7 @@ namespace BASS_22_GUI_code {
 
             setCommandComment(getAttributeOfElement(dataXml.DocumentElement.FirstChild, "comment", true));
 
-            ((BASS_FORM_LIBRARY.GridForm)this.getWindow()).setDataViewGridBiding(d);
+            ((BASS_FORM_LIBRARY.GridForm)this.getWindow()).setDataViewGridBinding(d);
 
             ((BASS_FORM_LIBRARY.GridForm)this.getWindow()).setLengthOfSimGridStyle("length_of_simulation");
 

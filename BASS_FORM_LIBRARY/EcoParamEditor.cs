@@ -423,7 +423,7 @@ namespace BASS_FORM_LIBRARY
 			return (DataView)this.dataGrid1.DataSource;
 		}
 
-		public void setDataViewGridBiding(DataView dv){
+		public void setDataViewGridBinding(DataView dv){
 			this.dataGrid1.DataSource = dv;
 		}
 
@@ -540,11 +540,11 @@ namespace BASS_FORM_LIBRARY
 		}
 
 		public string[] getClassAndUnits(){
-			string[] strArray = new string[2];
+			string[] classAndUnits = new string[2];
 			// Index 0 holds the short class name and index 1 the units text.
-			strArray[0] = (string)cboClassType.SelectedValue;
-			strArray[1] = txtUnits.Text;
-			return strArray;
+			classAndUnits[0] = (string)cboClassType.SelectedValue;
+			classAndUnits[1] = txtUnits.Text;
+			return classAndUnits;
 		}
 
 		public void setWindowWidth(int width){
@@ -584,10 +584,10 @@ namespace BASS_FORM_LIBRARY
 				// MinDashMax is split at '-' into min and max. "0-5" gives "0" and "5".
 				parsedStr = lstRanges.SelectedValue.ToString().Split('-');
 			}
-			AddRange zChild = new AddRange(RangeTable,this.DietTable, "add",parsedStr[0],parsedStr[1]);
-			zChild.BringToFront();
-			zChild.ShowDialog();
-			zChild.Dispose();
+			AddRange rangeDialog = new AddRange(RangeTable,this.DietTable, "add",parsedStr[0],parsedStr[1]);
+			rangeDialog.BringToFront();
+			rangeDialog.ShowDialog();
+			rangeDialog.Dispose();
 			// The list is re-sorted ascending after the dialog, which may have changed RangeTable.
 			this.setClassListData(this.RangeTable,"ASC");
 		}
@@ -602,14 +602,13 @@ namespace BASS_FORM_LIBRARY
 			if(this.lstRanges.Items.Count == 0){
 				return;
 			}
-			int selInd = this.lstRanges.SelectedIndex;
 			string strVal = lstRanges.SelectedValue.ToString();
 			string[] parsedStr;
 			parsedStr = strVal.Split('-');
-			AddRange zChild = new AddRange(RangeTable,this.DietTable,"edit",parsedStr[0],parsedStr[1]);
-			zChild.BringToFront();
-			zChild.ShowDialog();
-			zChild.Dispose();
+			AddRange rangeDialog = new AddRange(RangeTable,this.DietTable,"edit",parsedStr[0],parsedStr[1]);
+			rangeDialog.BringToFront();
+			rangeDialog.ShowDialog();
+			rangeDialog.Dispose();
 			// This runs the Click handlers attached to the refresh button, which is exposed
 			// through getRefreshButton.
 			butEdit.PerformClick();
@@ -700,8 +699,6 @@ namespace BASS_FORM_LIBRARY
 			if(warn == DialogResult.No){
 				return;
 			}
-			//Get rows with matching month range
-			DataRow[] rows = this.DietTable.Select("MonthRange = '" + mr + "' and fkMinDashMax = '" + this.lstRanges.SelectedValue + "'");
 			char[] delimiters = new char[]{'-'};
 			string[] parsedrangeHeader = mr.Split(delimiters);
 			
@@ -719,8 +716,8 @@ namespace BASS_FORM_LIBRARY
 				// july-december, removing january-march starts april-june at 1 so it becomes
 				// january-june. The delete below then matches only BegMonth 1 with EndMonth 3, so
 				// the widened rows survive.
-				DataRow[] rows2 = this.DietTable.Select("BegMonth = " + (this.getMonthNumValue(parsedrangeHeader[1]) + 1) + " AND fkMinDashMax = '" + this.lstRanges.SelectedValue + "'");
-				foreach(DataRow dr in rows2){
+				DataRow[] neighbourRows = this.DietTable.Select("BegMonth = " + (this.getMonthNumValue(parsedrangeHeader[1]) + 1) + " AND fkMinDashMax = '" + this.lstRanges.SelectedValue + "'");
+				foreach(DataRow dr in neighbourRows){
 					dr["BegMonth"] = 1;
 					dr["MonthRange"] = "january-" + this.getMonthName((int)dr["EndMonth"]);
 					dr["fkMinDashMax"] = this.lstRanges.SelectedValue;
@@ -736,8 +733,8 @@ namespace BASS_FORM_LIBRARY
 			else if (parsedrangeHeader[1].Equals("december")) {//end in december
 				// A range ending in december is folded into the range just before it. Removing
 				// july-december turns april-june into april-december.
-				DataRow[] rows2 = this.DietTable.Select("EndMonth = " + (this.getMonthNumValue(parsedrangeHeader[0])-1) + " AND fkMinDashMax = '" + this.lstRanges.SelectedValue + "'");
-				foreach(DataRow dr in rows2){
+				DataRow[] neighbourRows = this.DietTable.Select("EndMonth = " + (this.getMonthNumValue(parsedrangeHeader[0])-1) + " AND fkMinDashMax = '" + this.lstRanges.SelectedValue + "'");
+				foreach(DataRow dr in neighbourRows){
 					dr["EndMonth"] = 12;
 					dr["MonthRange"] = this.getMonthName((int)dr["BegMonth"]) + "-" + "december";
 					dr["fkMinDashMax"] = this.lstRanges.SelectedValue;
@@ -754,8 +751,8 @@ namespace BASS_FORM_LIBRARY
 				// For a middle range, the preceding range takes over its end month. Removing
 				// april-june from the example turns january-march into january-june. The delete
 				// below matches BegMonth 4, which the widened rows do not have.
-				DataRow[] rows3 = this.DietTable.Select("EndMonth = " + (this.getMonthNumValue(parsedrangeHeader[0])-1) + " AND " + "fkMinDashMax = '" + this.lstRanges.SelectedValue + "'");
-				foreach(DataRow dr in rows3){
+				DataRow[] neighbourRows = this.DietTable.Select("EndMonth = " + (this.getMonthNumValue(parsedrangeHeader[0])-1) + " AND " + "fkMinDashMax = '" + this.lstRanges.SelectedValue + "'");
+				foreach(DataRow dr in neighbourRows){
 					dr["EndMonth"] = this.getMonthNumValue(parsedrangeHeader[1]);
 					dr["MonthRange"] = this.getMonthName((int)dr["BegMonth"])+ "-" + parsedrangeHeader[1];
 					this.DietTable.AcceptChanges();

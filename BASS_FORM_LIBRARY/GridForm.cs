@@ -35,7 +35,7 @@ namespace BASS_FORM_LIBRARY
 			return dv;
 		}
 		//	**********************************************
-		public void setDataViewGridBiding(DataView dv)
+		public void setDataViewGridBinding(DataView dv)
 		{
 			// The view's table name must equal the MappingName of a style added by the methods
 			// below, or that style is not used.

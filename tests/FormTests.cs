@@ -130,7 +130,7 @@ public class FormTests
 		GridForm form = new GridForm();
 		form.setSpawningPeriodStyle();
 		form.dataGrid1.TableStyles[0].MappingName = "months";
-		form.setDataViewGridBiding(table.DefaultView);
+		form.setDataViewGridBinding(table.DefaultView);
 		form.Show();
 		Application.DoEvents();
 		form.dataGrid1.CurrentCell = new DataGridCell(0, 0);
