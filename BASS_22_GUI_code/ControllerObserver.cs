@@ -28,7 +28,7 @@ namespace BASS_22_GUI_code
 		}
 		public virtual int getFileCode()
 		{
-			return 0;
+			return (int)fileCodes.invalidCode;
 		}
 		public virtual void handleMessage(bassMessage msg)
 		{

@@ -340,7 +340,7 @@ namespace BASS_22_GUI_code
             bassMessage NewWinMsg = OpenMsg.Clone();
             // The second message gets its own copy of the path, so the two messages do not share
             // one dataPath.
-            NewWinMsg.setSourceDataPath((dataPath)toOpen.Clone());
+            NewWinMsg.setSourceDataPath(toOpen.Clone());
             NewWinMsg.setProcedure(bassMessage.procedure.loadFileElements);
             sendMessage(NewWinMsg);
         }
@@ -381,7 +381,7 @@ namespace BASS_22_GUI_code
         {
             // Unsubscribes before the fields are nulled, so no further message reaches a closed
             // view.
-            getController().removeObserver((IbassMessageReceiver)this);
+            getController().removeObserver(this);
             saveTreeState();            
             view = null;
             xslt = null;
@@ -1027,7 +1027,7 @@ namespace BASS_22_GUI_code
 
         public override int getFileCode()
         {
-            return 1;
+            return (int)fileCodes.projectCode;
         }
 
         /// <summary>

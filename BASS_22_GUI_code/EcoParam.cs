@@ -46,7 +46,7 @@ namespace BASS_22_GUI_code
 			: base(commandname)
 		{
 			((EcoParamEditor)getWindow()).setObjectCallbackHandle(this);	
-			((Form)getWindow()).Show();
+			getWindow().Show();
 		}
 
 		protected override _SuperEditorForm makeForm()
@@ -117,11 +117,11 @@ namespace BASS_22_GUI_code
 			performAssociation = true;
 			sendMessage(bm);
 
-			((ListControl)((EcoParamEditor)getWindow()).getClassListBox()).SelectedValueChanged += new System.EventHandler(this.changeDietTable);
-			((Control)((EcoParamEditor)getWindow()).getRefreshButton()).Click += new System.EventHandler(this.changeDietTable);
-			((Control)((EcoParamEditor)getWindow()).getRemoveAWLbutton()).Click += new System.EventHandler(removeAWLclass);
-			((Control)((EcoParamEditor)getWindow()).getAddPreyFishButton()).Click += new System.EventHandler(this.popAddPreyFishDialog);
-			((Control)((EcoParamEditor)getWindow()).getRemovePreyButton()).Click += new System.EventHandler(this.popRemovePreyFishDialog);
+			((EcoParamEditor)getWindow()).getClassListBox().SelectedValueChanged += new System.EventHandler(this.changeDietTable);
+			((EcoParamEditor)getWindow()).getRefreshButton().Click += new System.EventHandler(this.changeDietTable);
+			((EcoParamEditor)getWindow()).getRemoveAWLbutton().Click += new System.EventHandler(removeAWLclass);
+			((EcoParamEditor)getWindow()).getAddPreyFishButton().Click += new System.EventHandler(this.popAddPreyFishDialog);
+			((EcoParamEditor)getWindow()).getRemovePreyButton().Click += new System.EventHandler(this.popRemovePreyFishDialog);
 					}
 
 		private void removeAWLclass(object sender, System.EventArgs e)
@@ -130,7 +130,7 @@ namespace BASS_22_GUI_code
 			DialogResult response = MessageBox.Show("Removing an age, weight, or length class will remove all its data irretrivably.  Do you wish to continue?", "Remove class?", MessageBoxButtons.YesNo);
 			if(response == DialogResult.No) return;
 
-			string minAWL = (string)((ListControl)((EcoParamEditor)getWindow()).getClassListBox()).SelectedValue;
+			string minAWL = (string)((EcoParamEditor)getWindow()).getClassListBox().SelectedValue;
 			if(minAWL == null) return;
 			
 			classRangeData = (bassDataTable)((EcoParamEditor)getWindow()).getClassRangeTable();
@@ -162,7 +162,7 @@ namespace BASS_22_GUI_code
 		private void updateDietTable(object sender, System.EventArgs e)
 		{
 			// Get the active classname.
-			string classname = (string)((ListControl)((EcoParamEditor)getWindow()).getClassListBox()).SelectedValue;
+			string classname = (string)((EcoParamEditor)getWindow()).getClassListBox().SelectedValue;
 
 			Hashtable monthHash = new Hashtable();
 
@@ -256,12 +256,12 @@ namespace BASS_22_GUI_code
 			else
 			{
 				//check not just new class , prevents exceptions.
-				if(((ListControl)((EcoParamEditor)getWindow()).getClassListBox()).SelectedIndex == -1) return;
+				if(((EcoParamEditor)getWindow()).getClassListBox().SelectedIndex == -1) return;
 				// While the list is being rebound, SelectedValue can be the row view instead of
 				// the key string; the cast below would fail then.
-				if(((ListControl)((EcoParamEditor)getWindow()).getClassListBox()).SelectedValue.ToString().Equals("System.Data.DataRowView")) return;
+				if(((EcoParamEditor)getWindow()).getClassListBox().SelectedValue.ToString().Equals("System.Data.DataRowView")) return;
 			
-				string classname = (string)((ListControl)((EcoParamEditor)getWindow()).getClassListBox()).SelectedValue;
+				string classname = (string)((EcoParamEditor)getWindow()).getClassListBox().SelectedValue;
 
 				//reset everything
 				while(tempTable.Columns.Count > 1)
@@ -535,7 +535,6 @@ namespace BASS_22_GUI_code
 			cleanUpNullValues();
 
 			string dietParamXMLholder = "<fragment xmlns=\"" + dataPath.XMLNAMESPACE + "\" xmlns:bass=\"" + dataPath.XMLNAMESPACE + "\">";
-			string dietParamXMLholder2 = "";
 			string dietParamXML = "";
 			string[] classandunits = ((EcoParamEditor)getWindow()).getClassAndUnits();
 			
@@ -599,7 +598,7 @@ namespace BASS_22_GUI_code
 				
 			}
 			
-			dietParamXML = dietParamXMLholder + dietParamXMLholder2 + "</fragment>";
+			dietParamXML = dietParamXMLholder + "</fragment>";
 			XmlDocument dietDoc = new XmlDocument();
 			// The joined string is parsed as a fragment whose default namespace is the bass
 			// namespace, so the unprefixed elements also resolve under the bass prefix used by
@@ -648,7 +647,7 @@ namespace BASS_22_GUI_code
 			string[] clrng = new string[classdr.Length];
 			for(int c=0;c<classdr.Length;c++)
 			{
-				DataRow rcl = (DataRow)classdr[c];
+				DataRow rcl = classdr[c];
 				clrng[c] = rcl["MinDashMax"].ToString().Trim();
 			}
 			
@@ -727,10 +726,7 @@ namespace BASS_22_GUI_code
 
 		public bool isNonFishSelected(DataGrid dg)
 		{
-			ArrayList selItems = new ArrayList();
-
-
-			CurrencyManager cm = (CurrencyManager)((Control)((EcoParamEditor)getWindow())).BindingContext[dg.DataSource, dg.DataMember];
+			CurrencyManager cm = (CurrencyManager)((EcoParamEditor)getWindow()).BindingContext[dg.DataSource, dg.DataMember];
 			DataView dv = (DataView)cm.List;
 			for (int i=0; i<dv.Count; i++)
 			{
@@ -746,7 +742,7 @@ namespace BASS_22_GUI_code
 		{
 			ArrayList selItems = new ArrayList ();
 
-			CurrencyManager cm = (CurrencyManager)((Control)((EcoParamEditor)getWindow())).BindingContext[dg.DataSource, dg.DataMember];
+			CurrencyManager cm = (CurrencyManager)((EcoParamEditor)getWindow()).BindingContext[dg.DataSource, dg.DataMember];
 			DataView dv = (DataView)cm.List;
 			for (int i=0; i<dv.Count; i++)
 			{

@@ -31,7 +31,6 @@ namespace BASS_22_GUI_code
         override public void initializeEditor()
         {
             base.initializeEditor();
-            bassDataTable dataTable = this.getDataTab();
 
             //Widens the window to hold the larger txt feedOpt box
             ((ClassGridForm)getWindow()).Width = Convert.ToInt32(((ClassGridForm)getWindow()).Width * 1.15); // 1.15 to accommodate wider txtbox
@@ -205,8 +204,7 @@ namespace BASS_22_GUI_code
             ((ClassGridForm)getWindow()).txtUnits.Text = txtUnits;
 
 
-            bassDataTable dTab = new bassDataTable();
-            dTab = this.getDataTab();
+            bassDataTable dTab = this.getDataTab();
             //fill up the data table
             foreach (XmlNode feedingNode in dom.DocumentElement.FirstChild.ChildNodes)
             {

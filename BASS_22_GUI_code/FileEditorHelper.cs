@@ -64,10 +64,10 @@ namespace BASS_22_GUI_code
 
       String kind = getCurrentMsg().getSourceDataPath().fileKind.ToString();
       String title = kind + " file: " + getCurrentMsg().getSourceDataPath().fileName;
-      ((System.Windows.Forms.Form)getWindow()).Text = title;
-      ((System.Windows.Forms.Form)getWindow()).Closing += 
+      getWindow().Text = title;
+      getWindow().Closing += 
              new System.ComponentModel.CancelEventHandler(this.FileEditorHelper_Closing);
-      ((System.Windows.Forms.Form)getWindow()).Show();
+      getWindow().Show();
 
       // Create XML doc for command names schema
       XmlDocument schemaData = new XmlDocument();
@@ -472,10 +472,8 @@ namespace BASS_22_GUI_code
         DataRow bb = y.Row;
         bb["neworder"] = b["order"];
         
-        String one = (String)b["Element"];
-        String test = (String)bb["Element"];
         sortTable();
-        return (int)ndx + 1;
+        return ndx + 1;
       }
       return ndx;
     }
@@ -486,7 +484,7 @@ namespace BASS_22_GUI_code
       if (ndx > 0)
       {
         DataRowView y = view[ndx];
-        DataRowView x = view[(int)ndx - 1];
+        DataRowView x = view[ndx - 1];
 
         DataRow b = y.Row;
         // Mirror of moveDown: this row takes order-1 and the row above takes this row's old order.
@@ -795,9 +793,8 @@ namespace BASS_22_GUI_code
           if (msg2 != null)
           {
             msg2 = msg2.Clone();
-            bassMessage update = new bassMessage();
             // send message to update XML tree to get proper order.
-            update = msg2.Clone();
+            bassMessage update = msg2.Clone();
 
             /* the label value text box contains the command and option and the file name, extract the file
              * name indicated by the ! or !! command, and then figure out if this

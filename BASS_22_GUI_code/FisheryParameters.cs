@@ -162,11 +162,6 @@ namespace BASS_22_GUI_code
 
 
 
-        private void NoAllowNew1(Object o, NavigateEventArgs e)
-        {
-            
-        }
-
         /// <summary>
         /// Runs only if the grid is in insert new row mode.
         /// </summary>

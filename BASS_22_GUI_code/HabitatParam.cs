@@ -33,7 +33,7 @@ namespace BASS_22_GUI_code
             try
             {
                 base.initializeEditor();
-                DataView dv = new DataView((DataTable)this.getDataTab());
+                DataView dv = new DataView(this.getDataTab());
                 // The formula grid view allows neither new nor deleted rows, so the row set always
                 // matches the command data.
                 dv.AllowNew = false;

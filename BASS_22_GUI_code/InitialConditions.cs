@@ -38,7 +38,7 @@ namespace BASS_22_GUI_code
 		
 		public InitialConditions() 
 		{
-			((GridForm)window).setObjectCallbackHandle((ICommandEditorHelper) this);
+			((GridForm)window).setObjectCallbackHandle(this);
 			setWindow(window);
 			window.Show();
 			
@@ -63,7 +63,6 @@ namespace BASS_22_GUI_code
 		protected override void dataArrived()
 		{
 
-			bassDataTable bdt = getDataTab();
 			XmlDocument xdoc = getDataXML();
 			setCommandComment(bassStaticCommon.getCommentStringFromNode(getDataXML().DocumentElement.FirstChild));
 			
@@ -89,7 +88,6 @@ namespace BASS_22_GUI_code
 				if(xn.Attributes.GetNamedItem("name")==null)
 				{
 					bassMessage bass = new bassMessage();
-					bassMessage msg = getCurrentMsg();
 					bass.setProcedureParameter("Column name not found in initial conditions data.");
 					bass.setProcedure(bassMessage.procedure.errorReport);
 					sendMessage(bass);

@@ -272,7 +272,7 @@ namespace BASS_22_GUI_code
 			addFishDialog.Text = "Add a Fish";
 
 			addFishDialog.getPreyFishesListBox().SelectedIndexChanged += new EventHandler(Lethality_SelectedIndexChanged);
-			((Form)addFishDialog).ShowDialog();
+			addFishDialog.ShowDialog();
 
 			if (addFishDialog.DialogResult.Equals(System.Windows.Forms.DialogResult.OK))
 			{

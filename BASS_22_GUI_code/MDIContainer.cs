@@ -205,7 +205,7 @@ namespace BASS_22_GUI_code
 
 		public int getFileCode()
 		{
-			return 0;
+			return (int)fileCodes.invalidCode;
 		}
 
 		public void accept(bassMessage msg)
@@ -335,10 +335,8 @@ namespace BASS_22_GUI_code
 				this.statusBar1.Visible = true;
 				this.Controls.Add(this.statusBar1);
 				bassMessage msg = new bassMessage();
-				msg = new bassMessage();
 				msg.setProcedure(bassMessage.procedure.setBASSRoot);
-				string fileString = string.Empty;
-				fileString = folderBrowserDialog1.SelectedPath;
+				string fileString = folderBrowserDialog1.SelectedPath;
 
                 msg.setProcedureParameter(fileString);
                 dataPath dp = new dataPath(String.Empty);
@@ -551,7 +549,6 @@ namespace BASS_22_GUI_code
 				this.statusBar1.Visible = true;
 				this.Controls.Add(this.statusBar1);
 				bassMessage msg = new bassMessage();
-				msg = new bassMessage();
 				msg.setProcedure(bassMessage.procedure.setBASSRoot);
 				msg.setProcedureParameter(menuString);
 				dataPath dp = new dataPath(String.Empty);

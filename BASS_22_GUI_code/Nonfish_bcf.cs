@@ -14,7 +14,7 @@ namespace BASS_22_GUI_code
 		private _SuperEditorForm window = new GridForm();
 		public Nonfish_bcf() 
 		{
-			((GridForm)window).setObjectCallbackHandle((ICommandEditorHelper) this);
+			((GridForm)window).setObjectCallbackHandle(this);
 			setWindow(window);
 			window.Show();
 			

@@ -22,7 +22,7 @@ namespace BASS_22_GUI_code
 		{        
 			((GridForm)window).setObjectCallbackHandle(this);
 			setWindow(window);
-			((Control)window).Show();
+			window.Show();
 		}		
 
 		//I'll be using this multiple times, but if it works

@@ -19,7 +19,7 @@ namespace BASS_22_GUI_code
             BASS_FORM_LIBRARY._SuperEditorForm window = makeForm();
             window.setObjectCallbackHandle(this);
             setWindow(window);
-            ((Control)window).Show();
+            window.Show();
         }
 
         //overwrite this to make a different chlid form

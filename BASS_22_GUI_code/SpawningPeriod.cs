@@ -17,7 +17,7 @@ namespace BASS_22_GUI_code
 			_SuperEditorForm window = new GridForm();
 			((GridForm)window).setObjectCallbackHandle(this);
 			this.setWindow(window);
-			((Control)window).Show();
+			window.Show();
 							
 		}		
 

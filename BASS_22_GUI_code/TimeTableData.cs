@@ -412,7 +412,7 @@ namespace BASS_22_GUI_code
 				//add column style to lowerGrid
 				try
 				{
-					((DataGridTableStyle)this.lowerGrid.TableStyles["RowData"]).GridColumnStyles.Add(this.makeTextBoxStyle(newCol.ToString(), pnlAdd.cboName.Text, false));
+					this.lowerGrid.TableStyles["RowData"].GridColumnStyles.Add(this.makeTextBoxStyle(newCol.ToString(), pnlAdd.cboName.Text, false));
 				}
 				catch(SystemException) 
 				{

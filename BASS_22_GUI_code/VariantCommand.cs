@@ -29,8 +29,8 @@ namespace BASS_22_GUI_code
 
             try
             {
-                ( (_Command) (GridForm) getWindow()).setObjectCallbackHandle( (ICommandEditorHelper)this);
-                ((Control)getWindow()).Show();
+                ((GridForm) getWindow()).setObjectCallbackHandle(this);
+                getWindow().Show();
             }
             catch (SystemException)
             {
@@ -87,7 +87,7 @@ namespace BASS_22_GUI_code
             try
             {
                 // get the alias for this command
-                var a = (XmlAttribute)((XmlNode)getConfigData()).SelectSingleNode("/bassconfig/command_editors/command[@name='" + getDataXPath().prefix + _commandName + "']").Attributes.GetNamedItem("labeled");
+                var a = (XmlAttribute)getConfigData().SelectSingleNode("/bassconfig/command_editors/command[@name='" + getDataXPath().prefix + _commandName + "']").Attributes.GetNamedItem("labeled");
                 _commandAlias = a.Value;
             }
             catch (NullReferenceException)

@@ -82,7 +82,7 @@ namespace BASS_22_GUI_code
 						editor = new Metabolism();
 						break;
 					case "length_of_simulation":
-						editor = new lengthofsimulation();
+						editor = new LengthOfSimulation();
 						break;
 					case "feeding_options":
 						editor = new FeedingOptions();
@@ -153,7 +153,7 @@ namespace BASS_22_GUI_code
 			{
 				// The container is not kept here; it is expected to register itself through the
 				// controller.
-				MDIContainer containr = new MDIContainer(this.controllerHandle);
+				new MDIContainer(this.controllerHandle);
 			}
 			else if (msg.getProcedure() == bassMessage.procedure.openDirView)
 			{

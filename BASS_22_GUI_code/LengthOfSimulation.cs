@@ -9,15 +9,15 @@ using BASS_Interfaces;
 
 
 /*
-*	Form:  lengthofsimulation
+*	Form:  LengthOfSimulation
 *	
 *	Inherits from:  Nonfish_bcf
 */
 
 namespace BASS_22_GUI_code {
-    public class lengthofsimulation: Nonfish_bcf {
+    public class LengthOfSimulation: Nonfish_bcf {
 
-        public lengthofsimulation(): base() {
+        public LengthOfSimulation(): base() {
             return;
         }
 
@@ -76,7 +76,7 @@ namespace BASS_22_GUI_code {
 
             // A deleted row is restored on the next timer tick rather than inside the deletion
             // event.
-            this.getDataTab().RowDeleted += new DataRowChangeEventHandler(lengthofsimulation_RowDeleted);
+            this.getDataTab().RowDeleted += new DataRowChangeEventHandler(LengthOfSimulation_RowDeleted);
             ((BASS_FORM_LIBRARY.GridForm)this.getWindow()).timer1.Tick += new EventHandler(timer1_Tick);
 
             return;
@@ -142,7 +142,7 @@ namespace BASS_22_GUI_code {
             return temp;
         }
 
-        private void lengthofsimulation_RowDeleted(object sender, DataRowChangeEventArgs e) {
+        private void LengthOfSimulation_RowDeleted(object sender, DataRowChangeEventArgs e) {
             ((BASS_FORM_LIBRARY.GridForm)this.getWindow()).timer1.Enabled = true;
         }
 
