@@ -718,14 +718,14 @@ namespace BASS_FORM_LIBRARY
 				// the widened rows survive.
 				DataRow[] neighbourRows = this.DietTable.Select("BegMonth = " + (this.getMonthNumValue(parsedrangeHeader[1]) + 1) + " AND fkMinDashMax = '" + this.lstRanges.SelectedValue + "'");
 				foreach(DataRow dr in neighbourRows){
-					dr["BegMonth"] = 1;
+					dr["BegMonth"] = (int)months.january;
 					dr["MonthRange"] = "january-" + this.getMonthName((int)dr["EndMonth"]);
 					dr["fkMinDashMax"] = this.lstRanges.SelectedValue;
 					dr["Value"] = dr["Value"];
 					this.DietTable.AcceptChanges();
 				}
 				
-				foreach(DataRow dr2 in this.DietTable.Select("BegMonth = 1 AND EndMonth = " + this.getMonthNumValue(parsedrangeHeader[1]) + "  AND fkMinDashMax='" + lstRanges.SelectedValue + "'")){
+				foreach(DataRow dr2 in this.DietTable.Select("BegMonth = " + (int)months.january + " AND EndMonth = " + this.getMonthNumValue(parsedrangeHeader[1]) + "  AND fkMinDashMax='" + lstRanges.SelectedValue + "'")){
 					this.DietTable.Rows.Remove(dr2);				
 				}
 				this.DietTable.AcceptChanges();
@@ -735,14 +735,14 @@ namespace BASS_FORM_LIBRARY
 				// july-december turns april-june into april-december.
 				DataRow[] neighbourRows = this.DietTable.Select("EndMonth = " + (this.getMonthNumValue(parsedrangeHeader[0])-1) + " AND fkMinDashMax = '" + this.lstRanges.SelectedValue + "'");
 				foreach(DataRow dr in neighbourRows){
-					dr["EndMonth"] = 12;
+					dr["EndMonth"] = (int)months.december;
 					dr["MonthRange"] = this.getMonthName((int)dr["BegMonth"]) + "-" + "december";
 					dr["fkMinDashMax"] = this.lstRanges.SelectedValue;
 					dr["Value"] = dr["Value"];
 					this.DietTable.AcceptChanges();
 				}
 
-				foreach(DataRow dr2 in this.DietTable.Select("EndMonth = 12 AND BegMonth = " + this.getMonthNumValue(parsedrangeHeader[0]) + "  AND fkMinDashMax='" + lstRanges.SelectedValue + "'")){
+				foreach(DataRow dr2 in this.DietTable.Select("EndMonth = " + (int)months.december + " AND BegMonth = " + this.getMonthNumValue(parsedrangeHeader[0]) + "  AND fkMinDashMax='" + lstRanges.SelectedValue + "'")){
 					this.DietTable.Rows.Remove(dr2);				
 				}
 				this.DietTable.AcceptChanges();
