@@ -16,7 +16,6 @@ namespace Unit_Tests
 	/// </summary>
 	public class TestIO
 	{
-		private static TestIO me;
 		private DOM_Manager.bassDOMmanager dm;
 
 		public TestIO()
@@ -97,7 +96,7 @@ namespace Unit_Tests
 
 		public static void Main(string[] args)
 		{
-			me = new TestIO();
+			new TestIO();
 		}
 	}
 }

@@ -32,7 +32,7 @@ namespace Unit_Tests
 		[STAThread]
 		public static void Main()
 		{
-			Test_Plot_Launcher bplt = new Test_Plot_Launcher();
+			new Test_Plot_Launcher();
 
 		}
 		

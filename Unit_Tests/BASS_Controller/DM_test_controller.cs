@@ -13,9 +13,6 @@ namespace BASS_Controller
 	/// </summary>
 	public class DM_test_controller : bassController
 	{
-		private DOM_Manager.bassDOMmanager dm;
-		private static DM_test_controller me;
-
 		public DM_test_controller()
 		{
 			String dirpath = "C:\\Program Files\\BASS22";
@@ -43,7 +40,7 @@ namespace BASS_Controller
 		
 		public static void Main(string[] args)
 		{
-			me = new DM_test_controller();
+			new DM_test_controller();
 		}
 	}
 }
