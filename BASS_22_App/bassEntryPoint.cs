@@ -9,7 +9,7 @@ namespace BASS_22_App
     public class bassEntryPoint
     {
         /// <summary>
-        /// Null until assigned; all callers share this single static reference.
+        /// The controller that every part sends its messages through; start makes it.
         /// </summary>
         static public IControllerObservable controller;
 

@@ -212,9 +212,9 @@ namespace BASS_22_GUI_code
     {
       ListBox temp = ((InputFileEditor)getWindow()).getReferences();
       temp.Items.Clear();
-      foreach (String ref4 in includes)
+      foreach (String include in includes)
       {
-        temp.Items.Add(CleanRef(ref4));
+        temp.Items.Add(CleanRef(include));
       }
     }
     /// <summary>
@@ -232,13 +232,13 @@ namespace BASS_22_GUI_code
       int index = xpath.IndexOf("'");
       if (index != -1)
       {
-        String ref4 = String.Empty;
+        String name = String.Empty;
         int endIndex = xpath.IndexOf("'", index + 1);
         if (endIndex > index)
-          ref4 = "\\" + xpath.Substring(index + 1, endIndex - index - 1);
+          name = "\\" + xpath.Substring(index + 1, endIndex - index - 1);
 
         // If the closing quote is missing, endIndex is -1 and the Substring starts at 2.
-        return ref4 + this.CleanRef(xpath.Substring(endIndex + 3));
+        return name + this.CleanRef(xpath.Substring(endIndex + 3));
       }
       else
         return "\\" + xpath;

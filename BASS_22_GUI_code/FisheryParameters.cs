@@ -385,7 +385,7 @@ namespace BASS_22_GUI_code
                                        Convert.ToString(dr["endmonth"])+ " " +
                                        Convert.ToString(dr["endday"]);
 
-                XmlNode hope = this.createStockingParameter(
+                XmlNode stockingParameter = this.createStockingParameter(
                                                         Convert.ToString(setUnit[1]),            //  created unit node.
                                                         Convert.ToString(dr["age"]), 
                                                         Convert.ToString(dr["aunits"]),
@@ -396,7 +396,7 @@ namespace BASS_22_GUI_code
                                                         Convert.ToString(dr["value"]),
                                                         Convert.ToString(dr["comment"]));
                 // import node and append it to the new doc.
-                xd.DocumentElement.FirstChild.AppendChild(xd.ImportNode(hope, true));
+                xd.DocumentElement.FirstChild.AppendChild(xd.ImportNode(stockingParameter, true));
 
             }
 
@@ -407,7 +407,7 @@ namespace BASS_22_GUI_code
                                        Convert.ToString(dr["endmonth"]) + " " +
                                        Convert.ToString(dr["endday"]);
 
-                XmlNode hope = this.createHarvestParameter(
+                XmlNode harvestParameter = this.createHarvestParameter(
                                         Convert.ToString(harvestUnit[1]),                        
                                         Convert.ToString(dr["min"]),
                                         Convert.ToString(dr["max"]),
@@ -415,7 +415,7 @@ namespace BASS_22_GUI_code
                                         season,
                                         Convert.ToString(dr["value"]),
                                         Convert.ToString(dr["comment"]));
-                xd.DocumentElement.FirstChild.AppendChild(xd.ImportNode(hope, true));
+                xd.DocumentElement.FirstChild.AppendChild(xd.ImportNode(harvestParameter, true));
             }
 
             return xd;

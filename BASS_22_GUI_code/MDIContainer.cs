@@ -19,9 +19,9 @@ namespace BASS_22_GUI_code
 	public class MDIContainer : System.Windows.Forms.Form, IbassMessageReceiver, iBASSFeedback
 	{
 		private System.Windows.Forms.MainMenu mainMenu1;
-		private System.Windows.Forms.MenuItem menuItem1;
-        private System.Windows.Forms.MenuItem menuItem7;
-		private System.Windows.Forms.MenuItem menuItem11;
+		private System.Windows.Forms.MenuItem mnuFile;
+        private System.Windows.Forms.MenuItem mnuHelp;
+		private System.Windows.Forms.MenuItem mnuFileSeparator;
 		private System.Windows.Forms.MenuItem mnuExit;
 		/// <summary>
 		/// Controller that receives every message this window sends. Only the constructor that
@@ -31,7 +31,7 @@ namespace BASS_22_GUI_code
 		private System.Windows.Forms.MenuItem mnuSetBassRoot;
 		private System.Windows.Forms.FolderBrowserDialog folderBrowserDialog1;
 		private System.Windows.Forms.MenuItem menuDirView;
-		private System.Windows.Forms.MenuItem menuItem3;
+		private System.Windows.Forms.MenuItem mnuView;
         private System.Windows.Forms.MenuItem mnuEventViewer;
         bool feedbackFromGraph = false;
         StatusBar statusBar1 = new StatusBar();
@@ -52,8 +52,8 @@ namespace BASS_22_GUI_code
 		/// reset right after accept, so it only counts if the report arrives before accept returns.
 		/// </summary>
 		private bool bassRootError = false;
-        private MenuItem menuItem4;
-		private MenuItem menuItem2;
+        private MenuItem mnuWindow;
+		private MenuItem mnuAbout;
 
 		public MDIContainer()
 		{
@@ -99,46 +99,46 @@ namespace BASS_22_GUI_code
 		{
             System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(MDIContainer));
 			this.mainMenu1 = new System.Windows.Forms.MainMenu();
-			this.menuItem1 = new System.Windows.Forms.MenuItem();
+			this.mnuFile = new System.Windows.Forms.MenuItem();
             this.mnuSetBassRoot = new System.Windows.Forms.MenuItem();
-			this.menuItem11 = new System.Windows.Forms.MenuItem();
+			this.mnuFileSeparator = new System.Windows.Forms.MenuItem();
 			this.mnuExit = new System.Windows.Forms.MenuItem();
-			this.menuItem3 = new System.Windows.Forms.MenuItem();
+			this.mnuView = new System.Windows.Forms.MenuItem();
 			this.menuDirView = new System.Windows.Forms.MenuItem();
             this.mnuEventViewer = new System.Windows.Forms.MenuItem();
-            this.menuItem4 = new System.Windows.Forms.MenuItem();
-			this.menuItem7 = new System.Windows.Forms.MenuItem();
-            this.menuItem2 = new System.Windows.Forms.MenuItem();
+            this.mnuWindow = new System.Windows.Forms.MenuItem();
+			this.mnuHelp = new System.Windows.Forms.MenuItem();
+            this.mnuAbout = new System.Windows.Forms.MenuItem();
             this.folderBrowserDialog1 = new System.Windows.Forms.FolderBrowserDialog();
 			this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-            this.menuItem1,
-            this.menuItem3,
-            this.menuItem4,
-            this.menuItem7});
-			this.menuItem1.Index = 0;
-            this.menuItem1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+            this.mnuFile,
+            this.mnuView,
+            this.mnuWindow,
+            this.mnuHelp});
+			this.mnuFile.Index = 0;
+            this.mnuFile.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
             this.mnuSetBassRoot,
-            this.menuItem11,
+            this.mnuFileSeparator,
             this.mnuExit});
-			this.menuItem1.Text = "File";
+			this.mnuFile.Text = "File";
 			// 
 			// mnuSetBassRoot
 			// 
             this.mnuSetBassRoot.Index = 0;
             this.mnuSetBassRoot.Text = "&Set BASS Root";
-			this.menuItem11.Index = 1;
-			this.menuItem11.Text = "-";
+			this.mnuFileSeparator.Index = 1;
+			this.mnuFileSeparator.Text = "-";
 			this.mnuExit.Index = 2;
 			this.mnuExit.Text = "Exit";
 			this.mnuExit.Click += new System.EventHandler(this.mnuExit_Click);
 			// 
-			// menuItem3
+			// mnuView
 			// 
-			this.menuItem3.Index = 1;
-            this.menuItem3.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.mnuView.Index = 1;
+            this.mnuView.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
             this.menuDirView,
             this.mnuEventViewer});
-			this.menuItem3.Text = "View";
+			this.mnuView.Text = "View";
 			// 
 			// menuDirView
 			// 
@@ -152,21 +152,21 @@ namespace BASS_22_GUI_code
             this.mnuEventViewer.Text = "Event Viewer";
             this.mnuEventViewer.Click += new System.EventHandler(this.mnuEventViewer_Click);
             // 
-            // menuItem4
+            // mnuWindow
             // 
-            this.menuItem4.Index = 2;
-            this.menuItem4.MdiList = true;
-            this.menuItem4.Text = "Window";
+            this.mnuWindow.Index = 2;
+            this.mnuWindow.MdiList = true;
+            this.mnuWindow.Text = "Window";
 			// 
-			// menuItem7
+			// mnuHelp
 			// 
-			this.menuItem7.Index = 3;
-            this.menuItem7.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-            this.menuItem2});
-			this.menuItem7.Text = "Help";
-			this.menuItem2.Index = 0;
-			this.menuItem2.Text = "About BASS GUI";
-			this.menuItem2.Click += new System.EventHandler(this.showAbout);
+			this.mnuHelp.Index = 3;
+            this.mnuHelp.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+            this.mnuAbout});
+			this.mnuHelp.Text = "Help";
+			this.mnuAbout.Index = 0;
+			this.mnuAbout.Text = "About BASS GUI";
+			this.mnuAbout.Click += new System.EventHandler(this.showAbout);
             // 
             // MDIContainer
             // 
@@ -426,9 +426,9 @@ namespace BASS_22_GUI_code
 		private void menuDirView_Click(object sender, System.EventArgs e)
 		{
 			bassMessage msg = new bassMessage();
-			dataPath blah = new dataPath();
-			blah.fileKind = dataPath.kindOfFile.root;
-			msg.setSourceDataPath(blah);
+			dataPath rootPath = new dataPath();
+			rootPath.fileKind = dataPath.kindOfFile.root;
+			msg.setSourceDataPath(rootPath);
 			msg.setProcedure(bassMessage.procedure.openDirView);
 			myIcon.accept(msg);
 		}

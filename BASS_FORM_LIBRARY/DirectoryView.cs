@@ -60,7 +60,7 @@ namespace BASS_FORM_LIBRARY
 		
 		private System.Windows.Forms.MenuItem mnuBuildProject;
 		private System.Windows.Forms.MenuItem mnuRunProject;
-		private System.Windows.Forms.MenuItem menuItem1;
+		private System.Windows.Forms.MenuItem mnuSeparator1;
 
 		private System.Windows.Forms.MenuItem mnuCopy;
 		private System.Windows.Forms.MenuItem mnuPaste;
@@ -84,15 +84,15 @@ namespace BASS_FORM_LIBRARY
 		
 		//context menu for run button
 		private System.Windows.Forms.ContextMenu runMenu;
-		private System.Windows.Forms.MenuItem menuItem4;
+		private System.Windows.Forms.MenuItem mnuSeparator4;
 		private System.Windows.Forms.MenuItem mnuRunProjectButton;
 		private System.Windows.Forms.MenuItem mnuRunProjectOptions;
 		
 		
-		private System.Windows.Forms.MenuItem menuItem2;
+		private System.Windows.Forms.MenuItem mnuSeparator2;
 		private System.Windows.Forms.MenuItem mnuEdit;
 		private System.Windows.Forms.ToolBarButton sep0;
-		private System.Windows.Forms.MenuItem menuItem3;
+		private System.Windows.Forms.MenuItem mnuSeparator3;
 		private System.Windows.Forms.MenuItem mnuAddSubmenu;
 		private System.Windows.Forms.MenuItem mnuAddPrjDir2;
 		private System.Windows.Forms.MenuItem mnuAddPrjFile2;
@@ -229,7 +229,7 @@ namespace BASS_FORM_LIBRARY
 			this.mnuCTViewBSS = new System.Windows.Forms.MenuItem();
 			this.mnuOutputAnalyzer = new System.Windows.Forms.MenuItem();
 			this.mnuClone = new System.Windows.Forms.MenuItem();
-			this.menuItem1 = new System.Windows.Forms.MenuItem();
+			this.mnuSeparator1 = new System.Windows.Forms.MenuItem();
 			this.mnuEdit = new System.Windows.Forms.MenuItem();
 			this.mnuCut = new System.Windows.Forms.MenuItem();
 			this.mnuCopy = new System.Windows.Forms.MenuItem();
@@ -238,7 +238,7 @@ namespace BASS_FORM_LIBRARY
 			this.mnuDelete = new System.Windows.Forms.MenuItem();
 			this.mnuRename = new System.Windows.Forms.MenuItem();
 			this.mnuRefresh = new System.Windows.Forms.MenuItem();
-			this.menuItem3 = new System.Windows.Forms.MenuItem();
+			this.mnuSeparator3 = new System.Windows.Forms.MenuItem();
 			this.mnuAddSubmenu = new System.Windows.Forms.MenuItem();
 			this.mnuAddPrjDir2 = new System.Windows.Forms.MenuItem();
 			this.mnuAddPrjFile2 = new System.Windows.Forms.MenuItem();
@@ -266,7 +266,7 @@ namespace BASS_FORM_LIBRARY
 			this.tb_add = new System.Windows.Forms.ToolBarButton();
 			this.addNewMenu = new System.Windows.Forms.ContextMenu();
 			this.mnuAddClone = new System.Windows.Forms.MenuItem();
-			this.menuItem2 = new System.Windows.Forms.MenuItem();
+			this.mnuSeparator2 = new System.Windows.Forms.MenuItem();
 			this.mnuAddPrjDir = new System.Windows.Forms.MenuItem();
 			this.mnuAddPrjFile = new System.Windows.Forms.MenuItem();
 			this.mnuAddCmmFile = new System.Windows.Forms.MenuItem();
@@ -279,7 +279,7 @@ namespace BASS_FORM_LIBRARY
 			this.tb_run = new System.Windows.Forms.ToolBarButton();
 			this.runMenu = new System.Windows.Forms.ContextMenu();
 			this.mnuRunProjectButton = new System.Windows.Forms.MenuItem();
-			this.menuItem4 = new System.Windows.Forms.MenuItem();
+			this.mnuSeparator4 = new System.Windows.Forms.MenuItem();
 			this.mnuRunProjectOptions = new System.Windows.Forms.MenuItem();
 			this.tb_viewMessage = new System.Windows.Forms.ToolBarButton();
 			this.viewMessageMenu = new System.Windows.Forms.ContextMenu();
@@ -315,7 +315,7 @@ namespace BASS_FORM_LIBRARY
                                                                                           this.mnuCTViewBSS,
                                                                                           this.mnuOutputAnalyzer,
                                                                                           this.mnuClone,
-                                                                                          this.menuItem1,
+                                                                                          this.mnuSeparator1,
                                                                                           this.mnuEdit,
                                                                                           this.mnuCut,
                                                                                           this.mnuCopy,
@@ -324,7 +324,7 @@ namespace BASS_FORM_LIBRARY
                                                                                           this.mnuDelete,
                                                                                           this.mnuRename,
                                                                                           this.mnuRefresh,
-                                                                                          this.menuItem3,
+                                                                                          this.mnuSeparator3,
                                                                                           this.mnuAddSubmenu});
 			// 
 			// mnuBuildProject
@@ -365,11 +365,11 @@ namespace BASS_FORM_LIBRARY
 			this.mnuClone.Index = 5;
 			this.mnuClone.Text = "Duplicate Project";
 			// 
-			// menuItem1
+			// mnuSeparator1
 			// 
-			this.menuItem1.Enabled = false;
-			this.menuItem1.Index = 6;
-			this.menuItem1.Text = "-";
+			this.mnuSeparator1.Enabled = false;
+			this.mnuSeparator1.Index = 6;
+			this.mnuSeparator1.Text = "-";
 			// 
 			// mnuEdit
 			// 
@@ -426,10 +426,10 @@ namespace BASS_FORM_LIBRARY
 			this.mnuRefresh.Visible = false;
 			this.mnuRefresh.Click += new System.EventHandler(this.mnuRefresh_Click);
 			// 
-			// menuItem3
+			// mnuSeparator3
 			// 
-			this.menuItem3.Index = 15;
-			this.menuItem3.Text = "-";
+			this.mnuSeparator3.Index = 15;
+			this.mnuSeparator3.Text = "-";
 			// 
 			// mnuAddSubmenu
 			// 
@@ -606,7 +606,7 @@ namespace BASS_FORM_LIBRARY
 			// 
 			this.addNewMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
                                                                                        this.mnuAddClone,
-                                                                                       this.menuItem2,
+                                                                                       this.mnuSeparator2,
                                                                                        this.mnuAddPrjDir,
                                                                                        this.mnuAddPrjFile,
                                                                                        this.mnuAddCmmFile,
@@ -620,11 +620,11 @@ namespace BASS_FORM_LIBRARY
 			this.mnuAddClone.Index = 0;
 			this.mnuAddClone.Text = "Duplicate selected project folder";
 			// 
-			// menuItem2
+			// mnuSeparator2
 			// 
-			this.menuItem2.Enabled = false;
-			this.menuItem2.Index = 1;
-			this.menuItem2.Text = "-";
+			this.mnuSeparator2.Enabled = false;
+			this.mnuSeparator2.Index = 1;
+			this.mnuSeparator2.Text = "-";
 			// 
 			// mnuAddPrjDir
 			// 
@@ -681,7 +681,7 @@ namespace BASS_FORM_LIBRARY
 			// 
 			this.runMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
                                                                                     this.mnuRunProjectButton,
-                                                                                    this.menuItem4,
+                                                                                    this.mnuSeparator4,
                                                                                     this.mnuRunProjectOptions});
 			// 
 			// mnuRunProjectButton
@@ -690,10 +690,10 @@ namespace BASS_FORM_LIBRARY
 			this.mnuRunProjectButton.Text = "Run Project";
 			this.mnuRunProjectButton.Click += new System.EventHandler(this.mnuRunProjectButton_Click);
 			// 
-			// menuItem4
+			// mnuSeparator4
 			// 
-			this.menuItem4.Index = 1;
-			this.menuItem4.Text = "-";
+			this.mnuSeparator4.Index = 1;
+			this.mnuSeparator4.Text = "-";
 			// 
 			// mnuRunProjectOptions
 			// 
