@@ -75,7 +75,7 @@ namespace BASS_22_GUI_code
       // the project-file setup below is skipped.
       try
       {
-        schemaData.Load(Application.StartupPath + "\\XML\\bassCommandNames.xml");
+        schemaData.Load(Application.StartupPath + "\\xml\\bassCommandNames.xml");
       }
       catch (System.Xml.XmlException)
       {

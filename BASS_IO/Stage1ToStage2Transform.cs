@@ -22,7 +22,7 @@ namespace BASS_IO
 			if(xslt == null)
 			{
 				xslt = new XslTransform();
-				xslt.Load(Application.StartupPath + "\\XML\\stage2Parser.xslt");
+				xslt.Load(Application.StartupPath + "\\xml\\stage2Parser.xslt");
 			}
 			return xslt;
 		}

@@ -70,7 +70,7 @@ namespace Unit_Tests
 			// loading.
 			doc.XmlResolver = null;
 			XslTransform xslt = new XslTransform();
-			xslt.Load("..\\..\\..\\XML\\stage2Parser.xslt");
+			xslt.Load("..\\..\\..\\xml\\stage2Parser.xslt");
 
 			XmlDocument parsedXml = new XmlDocument();
 			parsedXml.XmlResolver = null;
