@@ -497,9 +497,8 @@ namespace BASS_22_GUI_code
 
         XmlNode nn = np.DocumentElement;
         // set up the nodes inner xml
-        string inner = string.Empty;
         // Values are escaped as they are joined into the markup.
-        inner = "<harvestParameter units=\"" + System.Security.SecurityElement.Escape(units) + "\" bass:comment=\"" + System.Security.SecurityElement.Escape(comment) + "\">";
+        string inner = "<harvestParameter units=\"" + System.Security.SecurityElement.Escape(units) + "\" bass:comment=\"" + System.Security.SecurityElement.Escape(comment) + "\">";
 
         inner += "<bass:selectionClass awl=\"l\" units=\"" + System.Security.SecurityElement.Escape(length_units) + "\">";
         inner += "<bass:selectionClassMin>" + System.Security.SecurityElement.Escape(min) + "</bass:selectionClassMin>";
@@ -528,10 +527,9 @@ namespace BASS_22_GUI_code
 
             XmlNode nn = np.DocumentElement;
             // set up the nodes inner xml
-            string inner = string.Empty;
             // Same namespace and escaping rules as the harvest builder; the child order here is
             // the order dataArrived reads back.
-            inner = "<stockingParameter units=\"" + System.Security.SecurityElement.Escape(units) + "\" bass:comment=\"" + System.Security.SecurityElement.Escape(comment) + "\">";
+            string inner = "<stockingParameter units=\"" + System.Security.SecurityElement.Escape(units) + "\" bass:comment=\"" + System.Security.SecurityElement.Escape(comment) + "\">";
 
             inner += "<bass:stockingAge units=\"" + System.Security.SecurityElement.Escape(aunits) + "\">" + System.Security.SecurityElement.Escape(age) + "</bass:stockingAge>";
             inner += "<bass:stockingWt units=\"" + System.Security.SecurityElement.Escape(wunits) + "\">" + System.Security.SecurityElement.Escape(wt) + "</bass:stockingWt>";

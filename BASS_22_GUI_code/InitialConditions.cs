@@ -266,8 +266,7 @@ namespace BASS_22_GUI_code
 					((DataView) grid.DataSource).AllowNew = true;
 // use a try loop because of the unique constraint
 // (one chemical per column - no duplicates)
-				    DataRow drNew;
-					drNew = ((DataView) grid.DataSource).Table.NewRow();
+					DataRow drNew = ((DataView) grid.DataSource).Table.NewRow();
 					drNew["Name"] = frmAddColumn.cboName.Text;
 					drNew["Units"] = frmAddColumn.txtUnits.Text;
 					drNew["Comment"] = frmAddColumn.txtComment.Text;

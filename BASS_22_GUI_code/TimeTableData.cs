@@ -127,8 +127,7 @@ namespace BASS_22_GUI_code
 				// below it with the same size.
 				size.Height = (int)(size.Height * .5);
 				grid.Size = size;
-				Point loc = new Point();
-				loc = grid.Location;
+				Point loc = grid.Location;
 				loc.Y -= 10;
 				grid.Location = loc;
 				grid.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;

@@ -603,8 +603,7 @@ namespace BASS_FORM_LIBRARY
 				return;
 			}
 			string strVal = lstRanges.SelectedValue.ToString();
-			string[] parsedStr;
-			parsedStr = strVal.Split('-');
+			string[] parsedStr = strVal.Split('-');
 			AddRange rangeDialog = new AddRange(RangeTable,this.DietTable,"edit",parsedStr[0],parsedStr[1]);
 			rangeDialog.BringToFront();
 			rangeDialog.ShowDialog();
