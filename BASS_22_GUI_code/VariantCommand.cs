@@ -87,8 +87,8 @@ namespace BASS_22_GUI_code
             try
             {
                 // get the alias for this command
-                var a = (XmlAttribute)getConfigData().SelectSingleNode("/bassconfig/command_editors/command[@name='" + getDataXPath().prefix + _commandName + "']").Attributes.GetNamedItem("labeled");
-                _commandAlias = a.Value;
+                XmlNode labeled = getConfigData().SelectSingleNode("/bassconfig/command_editors/command[@name='" + getDataXPath().prefix + _commandName + "']").Attributes.GetNamedItem("labeled");
+                _commandAlias = labeled.Value;
             }
             catch (NullReferenceException)
             {
@@ -308,7 +308,7 @@ namespace BASS_22_GUI_code
                         catch (ArgumentException ex)
                         {
                             // There was exeption about a column named use file, but the regular column was named 'Use File'
-                            var r = new Regex("Use File");
+                            Regex r = new Regex("Use File");
                             // When the error message names "Use File", the parameter is built
                             // again with the flag false; any other ArgumentException leaves node
                             // null and the row is dropped.
